@@ -1,0 +1,25 @@
+namespace AnimationOrTween
+{
+    public enum Direction
+    {
+        /// <summary>
+        /// The signs are meaningful: Reverse is negative and Forward positive, with Toggle as zero.
+        /// </summary>
+        Reverse = -1,
+        Toggle = 0,
+        Forward = 1,
+    }
+
+    public enum DisableCondition
+    {
+        DisableAfterReverse = -1,
+        DoNotDisable = 0,
+        DisableAfterForward = 1,
+    }
+
+    public enum EnableCondition
+    {
+        DoNothing = 0,
+        EnableThenPlay,
+    }
+}

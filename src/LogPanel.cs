@@ -1,0 +1,77 @@
+using UnityEngine;
+
+public class LogPanel : MonoBehaviour 
+{
+	public UILabel loglabel;
+
+	/// <summary>
+	/// Set in Awake, so with several panels the last one awoken is returned.
+	/// </summary>
+	private static LogPanel lp_instance;
+
+	bool showLog;               //是否显示log
+	public Vector2 vbegin;  //滑动最开始的位置
+	public Vector2 vend;    //滑动最终的位置
+
+	// Use this for initialization
+	void Awake () 
+	{
+		lp_instance = this;
+
+	}
+	void Start()
+	{
+		showLog = true;
+	}
+	// Update is called once per frame
+	void Update () 
+	{
+		
+	}
+
+	public void onShowLogBtnClick()
+	{
+		Utility.DebugLog("onShowLogBtnClick");
+		if(showLog)
+		{
+			loglabel.gameObject.SetActive(false);
+			showLog = false;
+		}
+		else
+		{
+			loglabel.gameObject.SetActive(true);
+			showLog = true;
+		}
+
+		//通过触摸判断大概的方向
+		float tx,ty;
+		tx = (vend.x-vbegin.x);
+		ty = (vend.y-vbegin.y);
+		
+		float fangle;
+		// Atan2 gives -180..180 degrees. From (0,0) to (10,0) is 0°, logged as right. Exactly 45°
+		// or 135° logs no direction.
+		fangle = Mathf.Atan2(ty,tx);
+		
+		float fangle2;
+		fangle2 = fangle*(180f/3.141592653f);
+		
+		
+		float fllength;
+		fllength = Mathf.Sqrt(tx*tx+ty*ty);
+		Utility.DebugLogWarning("tocuh angle:"+fangle2+"lenght:"+fllength);
+		
+		if(fangle2<45&&fangle2>-45)
+		{
+			Utility.DebugLogWarning("tocuh --->");
+		}
+		else if((fangle2<180&&fangle2>135)||(fangle2<-135&&fangle2>-180))
+		{
+			Utility.DebugLogWarning("tocuh <---");
+		}
+	}
+	public static LogPanel Instance
+	{
+		get{return lp_instance;}
+	}
+}

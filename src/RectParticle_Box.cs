@@ -1,0 +1,68 @@
+using UnityEngine;
+
+/// <summary>
+/// Same rectangle outline as RectParticle, with fixed sizes of 10 to 25 and life of 0.1 to 0.5
+/// seconds.
+/// </summary>
+public class RectParticle_Box : MonoBehaviour {
+
+    public Vector2 bias;
+    public float recH = 100;
+    public float recV = 50;
+    public int emitNum = 50;
+    public float delay = 1.5f;
+
+    private ParticleEmitter emitter;
+    private float t;
+    private float interval;
+    private Transform myTransform;
+    private Particle[] particles;
+    private int A, B, C;
+
+    void Awake()
+    {
+        myTransform = transform;
+    }
+	// Use this for initialization
+	void Start () {
+        emitter = particleEmitter;
+        emitter.emit = false;
+
+        // Spacing is the perimeter over emitNum, e.g. 300/50 = 6 with the defaults.
+        interval = (recH + recV) * 2 / emitNum;
+        emitter.Emit(emitNum);
+        particles = emitter.particles;
+
+        // Defaults give A = 8, B = 24 and C = 32, ending the left, top and right sides.
+        A = Mathf.FloorToInt(recV / interval);//2/4
+        B = Mathf.FloorToInt((A) + recH / interval);//6/8
+        C = A + B;//8/12
+        for (int index = 0; index < emitNum; index++)
+        {
+            if (index >= 0 && index < A)//左边
+            {
+                particles[index].position = myTransform.position + new Vector3(-recH / 2, -recV / 2 + index * interval, 0) + new Vector3(bias.x, bias.y, 0);
+            }
+            else if (index >= A && index < B)//上边
+            {
+                particles[index].position = myTransform.position + new Vector3(-recH / 2 + (index - (A)) * interval, recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
+            }
+            else if (index >= B && index < C)//右边
+            {
+                particles[index].position = myTransform.position + new Vector3(recH / 2, recV / 2 - (index - (B)) * interval, 0) + new Vector3(bias.x, bias.y, 0);
+            }
+            else if (index >= C && index < emitNum)//下边
+            {
+                particles[index].position = myTransform.position + new Vector3(recH / 2 - ((index - (C))) * interval, -recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
+            }
+
+            particles[index].energy = Random.Range(0.1f, 0.5f);
+
+            particles[index].size = Random.Range(10f, 25f);
+        }
+
+        emitter.particles = particles;
+
+        Destroy(gameObject, delay);
+	}	
+}
