@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using Umeng;
-using PMNetwork;
 
 public class DataAnalysisManager : MonoBehaviour
 {

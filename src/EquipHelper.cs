@@ -5,7 +5,7 @@ public class EquipHelper
     /// <summary>
     /// 加上星级系数
     /// </summary>
-    public static List<int> GetSingleEquipEffect(int equipID, int equipLv, int equipDiamondStar)
+    public static List<int> GetSingleEquipEffect(int equipID, int equipLv, int equipDiamondStar = 0)
     {
         EquipData edata = Globals.Instance.EquipManager.GetEquipData(equipID);
         return GetSingleEquipEffectEx(edata, equipLv, equipDiamondStar);

@@ -557,7 +557,7 @@ public class GUIListener : MonoBehaviour
         }
     }
 
-    public void OnCardBagUIShow(CardBagUI.BagType type, bool bNewGuide)
+    public void OnCardBagUIShow(CardBagUI.BagType type, bool bNewGuide = false)
     {
         StartCoroutine(DoOnCardBagUIShow(type, bNewGuide));
     }
@@ -753,7 +753,7 @@ public class GUIListener : MonoBehaviour
      
     }
 
-    public void OnCardLevelupUIShow(int instID,List<int> cardList)
+    public void OnCardLevelupUIShow(int instID = -1,List<int> cardList = null)
     {
         StartCoroutine(DoOnCardLevelupUIShow(instID, cardList));
     }
@@ -817,7 +817,7 @@ public class GUIListener : MonoBehaviour
         }
     }
 
-    public void OnCardZhuanUIShow(int instID)
+    public void OnCardZhuanUIShow(int instID = -1)
     {
         StartCoroutine(DoOnCardZhuanUIShow(instID));
     }

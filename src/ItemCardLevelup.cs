@@ -69,7 +69,7 @@ public class ItemCardLevelup : MonoBehaviour
         LifeLabel.text = ((cd.m_BaseLife + level * cd.m_LifeFactor) + all_attr[1]).ToString();
         AttackLabel.text = ((cd.m_BaseAttack + level * cd.m_AttackFactor) + all_attr[0]).ToString();
 
-        if (type == SelectCardLevelupUI.SelectCardFromType.CardLevelUp)
+        if (type == SelectCardLevelupUI.SelectCardFromType.CardLevelup)
         {
             // Card ids above 100000 cannot be levelled or transformed, so the row is greyed out
             // and clicks are ignored.
@@ -285,7 +285,7 @@ public class ItemCardLevelup : MonoBehaviour
             return;
         }
 
-        if (m_type == SelectCardLevelupUI.SelectCardFromType.CardLevelUp)
+        if (m_type == SelectCardLevelupUI.SelectCardFromType.CardLevelup)
         {
             if (m_bMaxTransform)
             {

@@ -546,7 +546,7 @@ public class Actor : MonoBehaviour, IObservable
 		}
 	}
 	
-	public void SetNotifyInfo(bool bNoti, ObserverType t, int eve)
+	public void SetNotifyInfo(bool bNoti, ObserverType t, int eve = 0)
 	{
 		// Skips an entry whose flag, type and event all match an existing one, so the same pending
 		// notice is queued only once.

@@ -1,8 +1,6 @@
-using PMCommon;
 using System.Net.Sockets;
 using ProtoBuf;
 using UnityEngine;
-using PME;
 
 public enum ObserverType
 {

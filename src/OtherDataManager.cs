@@ -1,6 +1,4 @@
-using PMProtocol;
 using System;
-using ProtoPublic;
 using m;
 using UnityEngine;
 

@@ -103,3 +103,28 @@ public class CompareCardBag : System.Collections.Generic.IComparer<CardBagData>
         return 0;
     }
 }
+
+/// <summary>
+/// The start class: builds what the start scene held, the Globals object with its managers, the
+/// UI root with "Anchor" and "MainBackground", the GUIListener and the login screen.
+/// </summary>
+public class StartUpScene : MonoBehaviour
+{
+	void Awake()
+	{
+		GameObject globalsObj = new GameObject("Globals");
+		globalsObj.AddComponent<Globals>();
+
+		GameObject uiRoot = new GameObject("UI Root");
+		GameObject anchor = new GameObject("Anchor");
+		anchor.transform.parent = uiRoot.transform;
+		GameObject mainBg = new GameObject("MainBackground");
+		mainBg.transform.parent = uiRoot.transform;
+
+		GUIListener listener = uiRoot.AddComponent<GUIListener>();
+		listener.MainBackground = mainBg;
+		Globals.Instance.GUIListener = listener;
+		Globals.Instance.CreateLoginUI();
+		Utility.DebugLog("StartUpScene ready", this);
+	}
+}

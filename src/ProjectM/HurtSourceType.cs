@@ -1,13 +1,6 @@
-using FlyWing;
 using ProtoBuf;
-using PMProtocol.PMClientProto;
-using PMCommon;
 using UnityEngine;
-using PME;
-using FBCallback;
 using AnimationOrTween;
-using PMProtocol.PMProto;
-using EffectExtensions;
 using System.Security.Cryptography;
 
 

@@ -1,10 +1,7 @@
 using System;
 using System.Net.Sockets;
 using UnityEngine;
-using Network;
-using PackHelper;
 using ProjectM;
-using LuaInterface;
 using myth;
 
 namespace ProjectM

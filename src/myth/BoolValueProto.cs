@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace myth
+{
+	[ProtoContract]
+	public class BoolValueProto
+	{
+		[ProtoMember(1)] public bool value;
+	}
+}

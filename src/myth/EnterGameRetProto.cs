@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace myth
+{
+	[ProtoContract]
+	public class EnterGameRetProto
+	{
+		[ProtoMember(1)] public EnterGameCharProto enterGameChar;
+	}
+}

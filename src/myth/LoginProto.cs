@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace myth
+{
+	[ProtoContract]
+	public class LoginProto
+	{
+		[ProtoMember(1)] public string loginsession;
+	}
+}

@@ -1,0 +1,9 @@
+using ProtoBuf;
+
+namespace myth
+{
+	[ProtoContract]
+	public class NormalActivityItemsProto
+	{
+	}
+}

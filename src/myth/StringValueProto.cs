@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace myth
+{
+	[ProtoContract]
+	public class StringValueProto
+	{
+		[ProtoMember(1)] public string value;
+	}
+}

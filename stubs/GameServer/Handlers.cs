@@ -1,0 +1,64 @@
+// Stand-in for the game's servers (login/HTTP and game TCP): plain, in memory, loopback only.
+// The request table: request type -> handler. Handlers run holding Server.Lock; past login, c.Player is set.
+using myth;
+using ProjectM.Network;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		void RegisterHandlers()
+		{
+			m_handlers[MessageTypeDefine.C2S_LOGIN] = OnLogin;
+			m_handlers[MessageTypeDefine.C2S_CREATE_CHAR] = OnCreateChar;
+		}
+
+		void SendEnterGame(Connection c)
+		{
+			c.Player.Char.currentTime = NowMs();
+			c.Send(MessageTypeDefine.S2C_ENTERGAME_RETURN, new EnterGameRetProto { enterGameChar = c.Player.Char });
+		}
+
+		void OnLogin(Connection c, ProtoMessage msg)
+		{
+			LoginProto p = msg.Data as LoginProto;
+			string passport = SessionPassport(p != null ? p.loginsession : null);
+			if (passport == null)
+			{
+				c.Send(MessageTypeDefine.S2C_LOGIN_FAIL, null);
+				return;
+			}
+			c.Passport = passport;
+			m_players.TryGetValue(passport, out c.Player);
+			if (c.Player == null)
+			{
+				c.Send(MessageTypeDefine.S2C_GAME_WITHOUT_EXISTING_CHARACTOR, null);
+			}
+			else
+			{
+				SendEnterGame(c);
+			}
+		}
+
+		void OnCreateChar(Connection c, ProtoMessage msg)
+		{
+			CreateCharProto p = msg.Data as CreateCharProto;
+			if (c.Passport == null || p == null)
+			{
+				Log("GameServer: C2S_CREATE_CHAR without login, ignored");
+				return;
+			}
+			if (c.Player == null)
+			{
+				string name = p.name != null ? p.name.Trim() : "";
+				if (name.Length == 0 || p.job <= 0 || FindPlayer(name) != null)
+				{
+					c.Send(MessageTypeDefine.S2C_CHOICE_NAME_NOT_OK, null);
+					return;
+				}
+				c.Player = AddPlayer(c.Passport, name, p.job);
+			}
+			SendEnterGame(c);
+		}
+	}
+}
