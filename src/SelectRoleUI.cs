@@ -108,7 +108,7 @@ public class SelectRoleUI : MonoBehaviour
     {
         int cardID = GetSelectedCardID();
         CardData data = Globals.Instance.CardManager.GetCardData(cardID);
-        m_CardLabel.text = data != null ? data.m_CardName + " (" + data.m_CardTypeName + ")" : string.Empty;
+        m_CardLabel.text = data != null ? data.m_CardName + " (" + data.m_CardTypeDesc + ")" : string.Empty;
         Utility.DebugLog("SelectRoleUI card " + (m_CardIndex + 1) + "/" + m_CardIDs.Count + ": " + cardID + " " + m_CardLabel.text);
     }
 

@@ -108,10 +108,10 @@ public class SkillRunner : MonoBehaviour
     {
         if (args == null)
             return;
-        BattleSceneUI ui = Globals.Instance.GUIListener.battleSceneUI;
-        if (ui != null)
+        GUIListener gl = Globals.Instance.GUIListener;
+        if (gl != null && gl.battleSceneUI != null)
         {
-            ui.SetBloodbar(args.slot, args.hp, args.reward);
+            gl.battleSceneUI.SetBloodbar(args.slot, args.hp, args.reward);
         }
     }
 }

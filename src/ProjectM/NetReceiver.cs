@@ -37,6 +37,8 @@ namespace ProjectM
 
         public void CreateCharError()
         {
+            if (Globals.Instance.GUIListener.selectRoleUI != null)
+                Globals.Instance.GUIListener.selectRoleUI.OnNameTaken();
         }
 
         //没有角色

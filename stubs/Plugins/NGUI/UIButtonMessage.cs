@@ -1,8 +1,6 @@
-// Stands in for NGUI 2.x UIButtonMessage: on its trigger it calls functionName on every script of target
-// (this object when target is null), passing the clicked gameObject when the method takes a parameter.
+// Stands in for NGUI 2.x UIButtonMessage: on its trigger it sends functionName to target (this object when
+// target is null) with the clicked gameObject as argument (methods without a parameter are called without).
 // The engine's prefab loader adds it for `child -> Handler` lines and sets target/functionName.
-using System;
-using System.Reflection;
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
@@ -28,46 +26,12 @@ public class UIButtonMessage : MonoBehaviour
 	void Send ()
 	{
 		if (string.IsNullOrEmpty(functionName)) return;
-		// A disabled button has no live collider in NGUI, so it gets no events.
+		// A disabled button or collider gets no events in NGUI.
 		UIButton btn = GetComponent<UIButton>();
-		if (btn != null && !btn.isEnabled) return;
+		Collider col = GetComponent<Collider>();
+		if ((btn != null && !btn.isEnabled) || (col != null && !col.enabled)) return;
 		if (target == null) target = gameObject;
-		if (includeChildren)
-		{
-			foreach (Transform t in target.GetComponentsInChildren<Transform>()) Call(t.gameObject, functionName, gameObject);
-		}
-		else Call(target, functionName, gameObject);
-	}
-
-	/// <summary>As Unity's SendMessage with an argument: every script of go with a method of that name
-	/// (any access) is called, with arg when the method takes one parameter, without it when it takes none.</summary>
-	public static void Call (GameObject go, string method, object arg)
-	{
-		if (go == null) return;
-		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-		{
-			if (mb == null) continue;
-			for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-			{
-				MethodInfo m = Find(t, method, arg);
-				if (m == null) continue;
-				try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new object[] { arg }); }
-				catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); }
-				break;
-			}
-		}
-	}
-
-	static MethodInfo Find (Type t, string name, object arg)
-	{
-		MethodInfo none = null;
-		foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-		{
-			if (m.Name != name) continue;
-			ParameterInfo[] ps = m.GetParameters();
-			if (ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) return m;
-			if (ps.Length == 0) none = m;
-		}
-		return none;
+		if (includeChildren) target.BroadcastMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		else target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -67,7 +67,7 @@ public class UICheckbox : MonoBehaviour
 		if (checkSprite != null) checkSprite.alpha = state ? 1f : 0f;
 		if (!changed) return;
 		if (onStateChange != null) onStateChange(state);
-		if (eventReceiver != null && !string.IsNullOrEmpty(functionName)) UIButtonMessage.Call(eventReceiver, functionName, state);
+		if (eventReceiver != null && !string.IsNullOrEmpty(functionName)) eventReceiver.SendMessage(functionName, state, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
@@ -123,7 +123,7 @@ public class UIInput : MonoBehaviour
 	{
 		current = this;
 		if (onSubmit != null) onSubmit(mText);
-		UIButtonMessage.Call(eventReceiver != null ? eventReceiver : gameObject, functionName, null);
+		(eventReceiver != null ? eventReceiver : gameObject).SendMessage(functionName, SendMessageOptions.DontRequireReceiver);
 		current = null;
 	}
 }
