@@ -279,6 +279,10 @@ public class Globals : MonoBehaviour
 		go.transform.parent = GameObject.Find("Anchor").transform;
 		go.transform.localPosition = Vector3.zero;
 		GUIListener.loginUI = go.GetComponent<LoginUI>();
+		// The saved-account panel the login scene held; LoginUI removes it by name once in game.
+		GameObject panel = Instantiate(Resources.Load("GUI/Login/PanelReacentLogin")) as GameObject;
+		panel.name = "PanelLogin";
+		panel.transform.parent = go.transform.parent;
 		return GUIListener.loginUI;
 	}
 

@@ -11,7 +11,23 @@ namespace GameServer
 		{
 			m_handlers[MessageTypeDefine.C2S_LOGIN] = OnLogin;
 			m_handlers[MessageTypeDefine.C2S_CREATE_CHAR] = OnCreateChar;
+			RegisterHomeHandlers();
+			RegisterActivityHandlers();
+			RegisterCardHandlers();
+			RegisterDrawHandlers();
+			RegisterSocialHandlers();
+			RegisterBattleHandlers();
+			RegisterPvpHandlers();
 		}
+
+		// Each area of requests registers its handlers in a file of its own (Handlers.<Area>.cs).
+		partial void RegisterHomeHandlers();
+		partial void RegisterActivityHandlers();
+		partial void RegisterCardHandlers();
+		partial void RegisterDrawHandlers();
+		partial void RegisterSocialHandlers();
+		partial void RegisterBattleHandlers();
+		partial void RegisterPvpHandlers();
 
 		void SendEnterGame(Connection c)
 		{

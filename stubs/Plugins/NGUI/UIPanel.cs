@@ -70,7 +70,6 @@ public class UIDraggablePanel : MonoBehaviour
 	public float momentumAmount = 35f;
 	public OnDragFinished onDragFinished;
 	Vector3 mMomentum = Vector3.zero;
-	bool mPressed;
 
 	/// <summary>The drag speed left after release (this project's name for NGUI's momentum).</summary>
 	public Vector3 Momentum { get { return mMomentum; } set { mMomentum = value; } }
@@ -103,14 +102,13 @@ public class UIDraggablePanel : MonoBehaviour
 	public void Press (bool pressed)
 	{
 		if (!enabled || !gameObject.activeSelf) return;
-		mPressed = pressed;
 		if (pressed) mMomentum = Vector3.zero;
 		else if (onDragFinished != null) onDragFinished();
 	}
 
 	public void Drag (Vector2 delta)
 	{
-		if (!enabled || !gameObject.activeSelf || !mPressed) return;
+		if (!enabled || !gameObject.activeSelf) return;
 		Vector3 offset = new Vector3(delta.x * scale.x, delta.y * scale.y, 0f);
 		mMomentum = mMomentum + offset * (0.01f * momentumAmount);
 		MoveRelative(offset);
