@@ -98,7 +98,7 @@ public class Globals : MonoBehaviour
 		PlayerManager.GetMainPlayer();
 
 		// The frame loop waits real time, not game time, while a reply is on its way.
-		m_Waiter = delegate() { return m_bWaitReply && Client.Instance.Connected; };
+		m_Waiter = delegate() { return m_bWaitReply && Client.Instance.Connected && !Client.Instance.HasMessage; };
 		EngineLoop.Waiters.Add(m_Waiter);
 		Utility.DebugLog("Globals Awake", this);
 	}

@@ -39,7 +39,7 @@ public sealed class GameRun : IDisposable
 
 	public static void Until(Func<bool> cond, float seconds = 20f)
 	{
-		Assert.True(EngineLoop.RunUntil(cond, seconds), "condition not reached in time");
+		Assert.True(EngineLoop.RunUntil(cond, seconds), "condition not reached in time" + (EngineLoop.Errors.Count > 0 ? "; first error: " + EngineLoop.Errors[0] : ""));
 	}
 
 	// A click as NGUI sends it: OnClick to the named active object of the screen tree.

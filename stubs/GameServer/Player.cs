@@ -4,7 +4,7 @@ using myth;
 
 namespace GameServer
 {
-	public class Player
+	public partial class Player
 	{
 		public const int LeaderSlot = 0;
 		public const int HelperSlot = 1;	// sandbox slot where a chosen helper stands

@@ -99,6 +99,11 @@ namespace ProjectM.Network
 			}
 		}
 
+		/// <summary>True while a received message waits to be taken.</summary>
+		public bool HasMessage {
+			get { lock (m_lock) { return m_queue.Count > 0; } }
+		}
+
 		/// <summary>The next received message, or null when none is queued.</summary>
 		public ProtoMessage Receive ()
 		{

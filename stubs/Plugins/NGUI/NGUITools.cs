@@ -66,10 +66,6 @@ public static class NGUITools
 		return null;
 	}
 
-	public static bool GetActive (GameObject go) { return go != null && go.activeSelf; }
-
-	public static void SetActive (GameObject go, bool state) { if (go != null) go.SetActiveRecursively(state); }
-
 	/// <summary>A GameObject leaves its parent at once (so child counts drop now), and is destroyed at the end of the frame.</summary>
 	public static void Destroy (Object obj)
 	{
@@ -86,10 +82,6 @@ public class UICamera : MonoBehaviour
 	public static RaycastHit lastHit;
 	/// <summary>-1 left mouse or first touch; -2 and below other mouse buttons.</summary>
 	public static int currentTouchID = -1;
-	public static Vector2 lastTouchPosition = Vector2.zero;
-	public static GameObject hoveredObject;
-	public static GameObject selectedObject;
-	public static UICamera current;
 }
 
 public class DragDropRoot : MonoBehaviour

@@ -23,7 +23,6 @@ public class UIButton : MonoBehaviour
 			}
 			return mDefaultColor;
 		}
-		set { mColorKnown = true; mDefaultColor = value; }
 	}
 
 	/// <summary>NGUI keeps this in the collider: a disabled button gets no events.</summary>
@@ -74,22 +73,15 @@ public class UICheckbox : MonoBehaviour
 public class UISlider : MonoBehaviour
 {
 	[SerializeField] float rawValue = 1f;
-	public int numberOfSteps = 0;
 
-	public float sliderValue
-	{
-		get { return (numberOfSteps > 1) ? Mathf.Round(rawValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : rawValue; }
-		set { rawValue = Mathf.Clamp01(value); }
-	}
+	public float sliderValue { get { return rawValue; } set { rawValue = Mathf.Clamp01(value); } }
 }
 
 public class UIScrollBar : MonoBehaviour
 {
 	[SerializeField] float mScroll = 0f;
-	[SerializeField] float mSize = 1f;
 
 	public float scrollValue { get { return mScroll; } set { mScroll = Mathf.Clamp01(value); } }
-	public float barSize { get { return mSize; } set { mSize = Mathf.Clamp01(value); } }
 }
 
 public class UIInput : MonoBehaviour

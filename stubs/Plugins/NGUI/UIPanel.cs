@@ -1,16 +1,12 @@
-// Stands in for NGUI 2.x layout classes (UIPanel, UIGrid, UIDraggablePanel, UIDragPanelContents, UIRoot,
-// UIAnchor, UIStretch): clip rectangle, grid layout, drag offsets; nothing is drawn or clipped.
+// Stands in for NGUI 2.x layout classes (UIPanel, UIGrid, UIDraggablePanel, UIDragPanelContents): clip
+// rectangle, grid layout, drag offsets; nothing is drawn or clipped.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
-	public enum Clipping { None, HardClip, AlphaClip, SoftClip }
-
-	[SerializeField] Clipping mClipping = Clipping.None;
 	[SerializeField] Vector4 mClipRange = Vector4.zero;
 
-	public Clipping clipping { get { return mClipping; } set { mClipping = value; } }
 	/// <summary>x, y: centre offset; z, w: width and height.</summary>
 	public Vector4 clipRange { get { return mClipRange; } set { mClipRange = value; } }
 }
@@ -65,7 +61,6 @@ public class UIDraggablePanel : MonoBehaviour
 	public delegate void OnDragFinished ();
 
 	public bool restrictWithinPanel = true;
-	public bool disableDragIfFits = false;
 	public Vector3 scale = Vector3.one;
 	public float momentumAmount = 35f;
 	public OnDragFinished onDragFinished;
@@ -121,35 +116,10 @@ public class UIDragPanelContents : MonoBehaviour
 
 	UIDraggablePanel Find ()
 	{
-		if (draggablePanel == null)
-			for (Transform t = transform; t != null && draggablePanel == null; t = t.parent) draggablePanel = t.GetComponent<UIDraggablePanel>();
+		if (draggablePanel == null) draggablePanel = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
 		return draggablePanel;
 	}
 
 	void OnPress (bool pressed) { if (enabled && Find() != null) draggablePanel.Press(pressed); }
 	void OnDrag (Vector2 delta) { if (enabled && Find() != null) draggablePanel.Drag(delta); }
-}
-
-public class UIRoot : MonoBehaviour
-{
-	public bool automatic = false;
-	public int manualHeight = 960;
-}
-
-public class UIAnchor : MonoBehaviour
-{
-	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
-
-	public Camera uiCamera;
-	public Side side = Side.Center;
-	public Vector2 relativeOffset = Vector2.zero;
-}
-
-public class UIStretch : MonoBehaviour
-{
-	public enum Style { None, Horizontal, Vertical, Both, BasedOnHeight }
-
-	public Camera uiCamera;
-	public Style style = Style.None;
-	public Vector2 relativeSize = Vector2.one;
 }

@@ -18,8 +18,6 @@ public class UIWidget : MonoBehaviour
 
 	public virtual void MakePixelPerfect () { }
 	public virtual void MarkAsChanged () { }
-	// Message NGUI broadcasts after reparenting; nothing to re-find here.
-	public void CheckParent () { }
 }
 
 public class UISprite : UIWidget
@@ -29,18 +27,12 @@ public class UISprite : UIWidget
 
 	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
-	/// <summary>The atlas entry of spriteName, null when the atlas does not hold it.</summary>
-	public UIAtlas.Sprite sprite { get { return (mAtlas != null) ? mAtlas.GetSprite(mSpriteName) : null; } }
 	public override Material material { get { return (mAtlas != null) ? mAtlas.spriteMaterial : null; } set { } }
 }
 
 public class UISlicedSprite : UISprite { }
 
-public class UIFilledSprite : UISprite
-{
-	[SerializeField] float mFillAmount = 1f;
-	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
-}
+public class UIFilledSprite : UISprite { }
 
 public class UILabel : UIWidget
 {
