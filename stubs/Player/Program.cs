@@ -2,6 +2,7 @@
 // scene (a GameObject with StartUpScene), runs the frame loop in real time, prints the active screen tree
 // as text and takes typed commands: show, click <path>, type <path> <text>, wait <seconds>,
 // waitfor <text>, quit. A path is a child path from the UI root, or the name of an active object.
+// --server host:port points the login screen at a server stand-in other than the prefab's default.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -19,6 +20,9 @@ public static class PlayerHost
 		UnityEngine.Debug.Quiet = !verbose;
 		GameObject scene = new GameObject("StartUpScene");
 		scene.AddComponent<StartUpScene>();
+		int at = Array.IndexOf(args, "--server");
+		if (at >= 0 && at + 1 < args.Length)
+			Globals.Instance.GUIListener.loginUI.url = args[at + 1];
 		var reader = new Thread(() =>
 		{
 			string line;
