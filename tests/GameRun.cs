@@ -10,12 +10,13 @@ public sealed class GameRun : IDisposable
 {
 	public readonly Server Server;
 
-	public GameRun(bool withServer = true)
+	public GameRun(bool withServer = true, string uid = "player1")
 	{
 		string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
 		ProjectM.Network.Client.Instance.Close();
+		Environment.SetEnvironmentVariable("ANYSDK_UID", uid);
 		EngineLoop.Reset();
 		Server = new Server(new ServerOptions { HttpPort = 0, GamePort = 0, Log = s => { } });
 		if (withServer)
@@ -45,7 +46,13 @@ public sealed class GameRun : IDisposable
 	// A click as NGUI sends it: OnClick to the named active object of the screen tree.
 	public static void Click(string name)
 	{
-		GameObject go = Find(name);
+		int slash = name.IndexOf('/');
+		GameObject go = Find(slash < 0 ? name : name.Substring(0, slash));
+		if (go != null && slash >= 0)
+		{
+			Transform child = go.transform.Find(name.Substring(slash + 1));
+			go = child != null ? child.gameObject : null;
+		}
 		Assert.True(go != null, "no active object " + name);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineLoop.Frame();
