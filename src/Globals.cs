@@ -13,10 +13,8 @@ public class Globals : MonoBehaviour
 	public static Globals Instance;
 	public static string umengAppKey = "YOUR_UMENG_APP_KEY";
 
-	// Seconds of real time a reply may take before the weak-signal tip shows, and before the
-	// connection is given up as lost.
+	// Seconds of real time a reply may take before the weak-signal tip shows.
 	public const float WeakSignalSeconds = 5f;
-	public const float ReplyTimeoutSeconds = 20f;
 
 	public GUIListener GUIListener;
 	public BundleManager BundleManager;
@@ -176,14 +174,7 @@ public class Globals : MonoBehaviour
 			return;
 		}
 		float waited = (float)m_WaitWatch.Elapsed.TotalSeconds;
-		if (waited > ReplyTimeoutSeconds)
-		{
-			Utility.DebugLogWarning("No reply from the server for " + waited + " s, connection given up");
-			m_bWeakTipShown = false;
-			NetSender.Instance.Close();
-			ServerDisconnect();
-		}
-		else if (waited > WeakSignalSeconds && !m_bWeakTipShown && GUIListener != null)
+		if (waited > WeakSignalSeconds && !m_bWeakTipShown && GUIListener != null)
 		{
 			m_bWeakTipShown = true;
 			GUIListener.OnReconnectUIShow(true);
