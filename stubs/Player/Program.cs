@@ -1,7 +1,8 @@
 // Stand-in for the Unity player (host program): does the player's part and no more. It loads the start
 // scene (a GameObject with StartUpScene), runs the frame loop in real time, prints the active screen tree
 // as text and takes typed commands: show, click <path>, type <path> <text>, wait <seconds>,
-// waitfor <text>, quit. A path is a child path from the UI root, or the name of an active object.
+// waitfor <text>, quit. A path is a child path from the UI root, or the name of an active object
+// followed by a path below it.
 // --server host:port points the login screen at a server stand-in other than the prefab's default.
 using System;
 using System.Collections.Concurrent;
@@ -123,7 +124,12 @@ public static class PlayerHost
 		Transform t = root.transform.Find(path);
 		if (t != null && t.gameObject.activeInHierarchy)
 			return t.gameObject;
-		return FindByName(root.transform, path);
+		int slash = path.IndexOf('/');
+		GameObject go = FindByName(root.transform, slash < 0 ? path : path.Substring(0, slash));
+		if (go == null || slash < 0)
+			return go;
+		t = go.transform.Find(path.Substring(slash + 1));
+		return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
 	}
 
 	static GameObject FindByName(Transform t, string name)
