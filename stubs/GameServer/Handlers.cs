@@ -28,10 +28,12 @@ namespace GameServer
 		partial void RegisterSocialHandlers();
 		partial void RegisterBattleHandlers();
 		partial void RegisterPvpHandlers();
+		partial void EnterGameActivity(Player p);	// the day's sign-in and cumulative login (Handlers.Activity.cs)
 
 		void SendEnterGame(Connection c)
 		{
 			c.Player.Char.currentTime = NowMs();
+			EnterGameActivity(c.Player);
 			c.Send(MessageTypeDefine.S2C_ENTERGAME_RETURN, new EnterGameRetProto { enterGameChar = c.Player.Char });
 		}
 

@@ -4,6 +4,7 @@
 //   POST /session/get    passport, serverid, auth          -> result, serverip, serverport, sessionid, expiretime
 //   POST /fastlogin.php  key, deviceid                     -> status, user{userid, username}
 //   POST /login.php      key, username, password           -> status (0, -1, -2 wrong password), user{userid}
+//   POST /billing/...    see Http.Billing.cs
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +38,7 @@ namespace GameServer
 		readonly Dictionary<string, Session> m_sessions = new Dictionary<string, Session>();
 		int m_nextUserId = 10001;
 
-		/// <summary>Where the client would pay (recorded for the payment issue; nothing answers there yet).</summary>
+		/// <summary>Where the payment side records paid orders (Http.Billing.cs).</summary>
 		public string BillingBaseUrl
 		{
 			get { return "http://127.0.0.1:" + HttpPort + "/billing/"; }
@@ -133,7 +134,7 @@ namespace GameServer
 			case "/fastlogin.php": return HttpFastLogin(Field(form, "deviceid"));
 			case "/login.php": return HttpLogin(Field(form, "username"), Field(form, "password"));
 			}
-			return null;
+			return path.StartsWith("/billing/") ? HttpBilling(path, form) : null;
 		}
 
 		object HttpServices()
