@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Tutorial overlay (GUI/NewGuideUI). It shows the hint of the current step (language ids from
-/// HintBase); the server moves the tutorial on (NetReceiver calls Init at login and StepChange on
+/// HintBase) over the main page, which it opens at login; the server moves the tutorial on (NetReceiver calls Init at login and StepChange on
 /// each change; step 0 removes the overlay). OnStep reports that the player finished the shown
 /// step by asking for the next one: from nextBtn, or on the step whose target is the first member
 /// slot of the main page, from that slot's m_OnNewGuideClick (the only slot that takes clicks
@@ -22,6 +22,13 @@ public class NewGuideUI : MonoBehaviour
     public void Init(int step)
     {
         Utility.DebugLog("NewGuideUI.Init step:" + step);
+        // At login the tutorial, not NetReceiver, opens the main page, in its tutorial layout.
+        GUIListener ui = Globals.Instance.GUIListener;
+        if (ui.mainPageUI == null)
+        {
+            ui.EnterMainUI(true);
+            ui.OnFirstMainPageShow(UIMainPage.MainPageType.MPT_MainPage, true);
+        }
         SetStep(step);
     }
 

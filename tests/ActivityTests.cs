@@ -1,0 +1,210 @@
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// The activity jobs (sign-in, VIP gifts, timed activities, cumulative login, shop and payment, tutorial),
+// each from the screens as the Player shows them, against the server stand-in.
+public class ActivityTests
+{
+	const string Passport = "000000_player1";	// the account the anysdk sign-in stand-in gives by default
+
+	static PlayerPropertyMain Main { get { return GameRun.Me.m_mainPro; } }
+
+	static bool Enabled(string row)
+	{
+		return GameRun.Find(row).GetComponent<UIButton>().isEnabled;
+	}
+
+	// Lets the client send, the server answer and the client take the answer in.
+	static void Settle()
+	{
+		GameRun.Until(() => !Globals.Instance.IsWaitingReply());
+		EngineLoop.RunFor(0.3f);
+	}
+
+	[Fact]
+	public void SignInRewardClaimedOnceADayAndSecondClaimRefused()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			// A first login has day 1 unclaimed: the sign-in page opens by itself.
+			GameRun.Until(() => GameRun.Find("sign0") != null);
+			Assert.False(Enabled("sign1"));
+			GameRun.Click("sign0");
+			GameRun.Until(() => Main.m_silver == 11000);
+			Assert.Equal(61, Main.m_energy);
+			Assert.False(Enabled("sign0"));
+
+			NetSender.Instance.SendContSignReceiveCmd(0);
+			Settle();
+			Assert.Equal(11000, Main.m_silver);
+			Assert.Equal(11000, run.Server.FindPlayer("Ann").Char.silver);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void VipGiftAboveTheLevelRefusedAndOneAtItClaimed()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			GameRun.Until(() => GameRun.Find("sign0") != null);
+			GameRun.Click("vipGiftBtn");
+			GameRun.Until(() => GameRun.Find("vipGift1") != null);
+			Assert.False(Enabled("vipGift1"));
+			NetSender.Instance.SendVipGiftReceiveCmd(1);
+			Settle();
+			Assert.Equal(0, Main.m_vipGift);
+			Assert.Equal(10000, Main.m_silver);
+
+			GameRun.Click("vipGift0");
+			GameRun.Until(() => Main.m_vipGift == 1 && Main.m_silver == 15000);
+			Assert.Equal(1, Main.GetItemNum(900));
+			GameRun.Until(() => !Enabled("vipGift0"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void ActivityListItemsAndRewardTakenOnce()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			GameRun.Until(() => GameRun.Find("sign0") != null);
+			GameRun.Click("activityBtn");
+			GameRun.Until(() => GameRun.Find("act1") != null && GameRun.Find("act2") != null);
+			GameRun.Click("act1");
+			GameRun.Until(() => GameRun.Find("actItem2") != null);
+			int energy = Main.m_energy;
+			GameRun.Click("actItem1");
+			GameRun.Until(() => Main.m_energy == energy + 30 && !Enabled("actItem1"));
+			Assert.True(Enabled("actItem2"));
+
+			NetSender.Instance.SendNormalActGetRewardCmd(1, 1);
+			Settle();
+			Assert.Equal(energy + 30, Main.m_energy);
+			Assert.False(Enabled("actItem1"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void AccumulatedLoginRewardOfferedAtLoginAndTaken()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Player p = run.Server.AddPlayer(Passport, "Ann", 101);
+			p.LastLoginDay = Server.Today() - 1;
+			p.Char.contSign.consecutiveNum = 7;
+			p.Char.contSign.cumulativeNum = 2;
+			run.EnterGame();
+			GameRun.Until(() => GameRun.UI.accumulateLoginUI != null && GameRun.Find("accuLogin0") != null);
+			Assert.Equal(3, Main.m_ContSign.m_CumulateNum);
+			Assert.Equal("Ready", GameRun.Find("accuLogin0").GetComponent<ItemReward>().m_StateLabel.text);
+			GameRun.Click("getRewardBtn");
+			GameRun.Until(() => GameRun.UI.accumulateLoginUI == null && Main.m_silver == 15000);
+			Assert.Equal(1, Main.GetItemNum(900));
+			Assert.Equal(0, p.Char.contSign.cumulativeRewardNum);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void ShopRechargeUnpaidCreditsNothing()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			GameRun.Click("iapBtn");
+			GameRun.Until(() => GameRun.Find("recharge1") != null);
+			Assert.Equal("60 gold X2", GameRun.Find("recharge1").GetComponent<ItemConsume>().NameLabel.text);
+			GameRun.Click("recharge1");
+			EngineLoop.RunFor(1f);
+			Assert.Equal(100, Main.m_gold1);
+			Assert.Empty(run.Server.Orders);
+			Assert.Null(GameRun.UI.tipsUI);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void PaidPurchaseCreditsTheGoldOnce()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			GameRun.Click("iapBtn");
+			GameRun.Until(() => GameRun.Find("recharge1") != null);
+			anysdk.AnySDKIAP.SetPaidForTest(true);
+			try
+			{
+				GameRun.Click("recharge1");
+			}
+			finally
+			{
+				anysdk.AnySDKIAP.SetPaidForTest(false);
+			}
+			// First top-up: 60 gold doubled; the 60 paid count as VIP exp.
+			GameRun.Until(() => Main.m_gold1 == 220 && GameRun.UI.tipsUI != null);
+			Assert.Equal("Top-up received: 120 gold.", GameRun.UI.tipsUI.m_TipLabel.text);
+			Assert.Equal(1, Main.m_VipInfo.level);
+			Assert.Equal("60 gold ", GameRun.Find("recharge1").GetComponent<ItemConsume>().NameLabel.text);
+			Assert.Single(run.Server.Orders);
+
+			NetSender.Instance.SendGetBill();
+			EngineLoop.RunFor(1f);
+			Assert.Equal(220, Main.m_gold1);
+			Assert.Equal(220, run.Server.FindPlayer("Ann").Char.gold1);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void VipPageShowsLevelProgressAndLevels()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Player p = run.Server.AddPlayer(Passport, "Ann", 101);
+			p.Char.vip.exp = 300;
+			p.Char.vip.level = 2;
+			run.EnterGame();
+			GameRun.Click("iapBtn");
+			GameRun.Until(() => GameRun.UI.shopUI != null);
+			GameRun.Click("vipBtn");
+			Assert.Null(GameRun.Find("recharge1"));
+			Assert.NotNull(GameRun.Find("vip6"));
+			Assert.Equal("VIP 2 (300 gold topped up)", GameRun.UI.shopUI.m_VipLabel.text);
+			Assert.Equal("Top up 700 more gold to reach VIP 3.", GameRun.UI.shopUI.m_VipExpLabel.text);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void TutorialStepsAdvanceAndEnd()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Server.Options.GuideStep = 1;
+			run.EnterGame("Ann");
+			GameRun.Until(() => GameRun.UI.newGuideUI != null);
+			Assert.StartsWith("Welcome", GameRun.UI.newGuideUI.m_StepLabel.text);
+			GameRun.Click("nextBtn");
+			GameRun.Until(() => Main.m_NewGuideStep == 2);
+			Assert.Null(GameRun.Find("nextBtn"));
+			// Step 2 goes on from the main page's member slot, the only one taking clicks now.
+			GameRun.Until(() => GameRun.UI.mainPageUI.m_Slots[1].GetComponent<MainPageSlot>() != null
+				&& GameRun.UI.mainPageUI.m_Slots[1].GetComponent<MainPageSlot>().m_OnNewGuideClick != null);
+			GameRun.Click("m_Slots1");
+			GameRun.Until(() => Main.m_NewGuideStep == 3 && GameRun.Find("nextBtn") != null);
+			GameRun.Click("nextBtn");
+			GameRun.Until(() => Main.m_NewGuideStep == 4);
+			GameRun.Click("nextBtn");
+			GameRun.Until(() => Main.m_NewGuideStep == 0 && GameRun.UI.newGuideUI == null);
+			Assert.Equal(0, run.Server.FindPlayer("Ann").Char.guideStep);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+}
