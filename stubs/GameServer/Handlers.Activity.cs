@@ -66,6 +66,9 @@ namespace GameServer
 			m_handlers[(int)S2CCommandIndex.NormalTaskGet] = OnNormalActGet;
 			m_handlers[(int)S2CCommandIndex.NormalTaskGetItem] = OnNormalActGetItem;
 			m_handlers[(int)S2CCommandIndex.NormalTaskGetEnergy] = OnNormalActGetReward;
+			// Stage battles are the battle area's: RegisterBattleHandlers runs later and replaces this
+			// stand-in, which only answers (with the activity's items) so that the client is not left waiting.
+			m_handlers[(int)S2CCommandIndex.NormalTaskEnterStage] = OnNormalActEnterStage;
 			m_handlers[(int)S2CCommandIndex.GuideIndex] = OnGuideNext;
 			m_handlers[(int)S2CCommandIndex.BillingReq] = OnBilling;
 			m_signDays = Table<loginGiftConfig, ContSignData>("loginGiftConfig", (r, d) => d.SetData(r));
@@ -203,6 +206,15 @@ namespace GameServer
 				info.items.Add(new NormalActivityItemProto { id = it.Id, name = it.Name, desc = it.Desc, type = it.Type, state = ActivityTaken(c.Player, a.Id, it.Id) ? 1 : 0 });
 			}
 			c.Send(MessageTypeDefine.S2C_NORMAL_ACT_ACTIVITY_ITEMS_INFO, info);
+		}
+
+		void OnNormalActEnterStage(Connection c, ProtoMessage msg)
+		{
+			EnterActivityStageProto p = (EnterActivityStageProto)msg.Data;
+			Log("GameServer: activity stage " + p.activityId + "/" + p.itemId + " asked; no battle area here");
+			Activity a = Array.Find(Activities, x => x.Id == p.activityId);
+			if (a != null) SendActivityItems(c, a);
+			else OnNormalActGet(c, msg);
 		}
 
 		static bool ActivityTaken(Player p, int activityId, int itemId)
