@@ -28,7 +28,7 @@ public class ActiveUI : CommonUI, IObserver
 
     void OnDestroy()
     {
-        Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
+        Actor player = Globals.Instance != null && Globals.Instance.PlayerManager != null ? Globals.Instance.PlayerManager.GetMainPlayer() : null;
         if (player != null)
         {
             player.Unregister(this);

@@ -65,6 +65,10 @@ public class NewGuideUI : MonoBehaviour
 
     private void HookSlot(bool bHook)
     {
+        if (Globals.Instance == null || Globals.Instance.GUIListener == null)
+        {
+            return;
+        }
         UIMainPage page = Globals.Instance.GUIListener.mainPageUI;
         if (page == null || page.m_Slots == null || page.m_Slots.Length < 2 || page.m_Slots[1] == null)
         {

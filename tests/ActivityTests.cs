@@ -45,6 +45,32 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void SignInRunGoesOnTheNextDayAndRestartsAfterAMissedDay()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Player p = run.Server.AddPlayer(Passport, "Ann", 101);
+			p.LastLoginDay = Server.Today() - 1;
+			p.Char.contSign.consecutiveNum = 3;
+			p.Char.contSign.consecutiveReceiveFlag = 7;
+			run.EnterGame();
+			GameRun.Until(() => GameRun.Find("sign3") != null);
+			Assert.False(Enabled("sign2"));
+			Assert.True(Enabled("sign3"));
+			Assert.False(Enabled("sign4"));
+
+			p.LastLoginDay = Server.Today() - 2;
+			p.Char.contSign.cumulativeNum = 0;
+			GameRun.Click("returnBtn");
+			ProjectM.Network.Client.Instance.Close();	// the link drops; the next request logs in again
+			NetSender.Instance.SendNormalActGetCmd();
+			GameRun.Until(() => p.Char.contSign.cumulativeNum == 1);
+			Assert.Equal(1, p.Char.contSign.consecutiveNum);
+			Assert.Equal(0, p.Char.contSign.consecutiveReceiveFlag);
+		}
+	}
+
+	[Fact]
 	public void VipGiftAboveTheLevelRefusedAndOneAtItClaimed()
 	{
 		using (GameRun run = new GameRun())
