@@ -62,4 +62,107 @@ public class CardTests
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
+
+	[Fact]
+	public void LeaderAndMemberChangedFromTheMainPageSlots()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			int oldLeader = Leader();
+			int leader = Give(run, 301, 5);
+			int member = Give(run, 202, 3);
+
+			GameRun.Click("m_Slots0");
+			GameRun.Until(() => GameRun.Find("card" + leader) != null);
+			GameRun.Click("card" + leader);
+			GameRun.Until(() => GameRun.UI.mainPageUI != null && GameRun.UI.cardBagUI == null);
+			Assert.Equal(leader, Leader());
+			Assert.False(GameRun.Me.m_mainPro.HasCard(oldLeader));
+
+			GameRun.Click("m_Slots1");
+			GameRun.Until(() => GameRun.Find("card" + member) != null);
+			GameRun.Click("card" + member);
+			GameRun.Until(() => GameRun.UI.mainPageUI != null && GameRun.UI.cardBagUI == null);
+			Assert.True(GameRun.Me.m_mainPro.HasCard(member));
+			Assert.Equal(member, GameRun.UI.mainPageUI.m_Slots[1].GetComponent<MainPageSlot>().m_InstID);
+			Assert.Equal(leader, GameRun.UI.mainPageUI.m_Slots[0].GetComponent<MainPageSlot>().m_InstID);
+			lock (run.Server.Lock)
+				Assert.Equal(2, run.Server.Players[0].Char.sandbox.slots.values.Count);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void LevelUpACardWithTwoFoods()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			int card = Leader();
+			int food1 = Give(run, 102), food2 = Give(run, 103);
+
+			GameRun.Click("levelupBtn");
+			GameRun.Until(() => GameRun.UI.cardLvlup != null);
+			GameRun.Click("selectCardBtn");
+			GameRun.Until(() => GameRun.Find("ItemCardLevelup(Clone)") != null);
+			ClickRow("ItemCardLevelup(Clone)");	// the formation's cards come first: the leader
+			GameRun.Until(() => GameRun.UI.cardLvlup != null);
+			GameRun.Click("addFoodBtn");
+			GameRun.Until(() => GameRun.Find("card" + food2) != null);
+			GameRun.Click("card" + food1);
+			GameRun.Click("card" + food2);
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.UI.cardLvlup != null && GameRun.UI.selectSacrificeUI == null);
+			CardLevelupUI ui = GameRun.UI.cardLvlup;
+			Assert.Equal("1/20 -> 3", ui.LevelLabel.text);
+			Assert.Equal("Silver 200", ui.SilverLabel.text);
+
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.Me.m_CardPro.GetCard(food2) == null && GameRun.Me.m_mainPro.m_silver == 9800);
+			Assert.Equal(3, GameRun.Me.m_CardPro.GetCard(card).level);
+			Assert.Equal(50, GameRun.Me.m_CardPro.GetCard(card).exp);
+			Assert.Null(GameRun.Me.m_CardPro.GetCard(food1));
+			Assert.Equal("3/20", ui.LevelLabel.text);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void LevelUpWithTooLittleSilverIsRefused()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			int card = Leader();
+			int food = Give(run, 201, 10);	// 200 + 2250 exp: 2450 silver
+			lock (run.Server.Lock)
+			{
+				run.Server.Players[0].Char.silver = 2000;
+				foreach (Connection c in run.Server.Online)
+					c.Send(MessageTypeDefine.S2C_ACCOUNT_SILVER_CHANGE, new IntValueProto { value = 2000 });
+			}
+			GameRun.Until(() => GameRun.Me.m_mainPro.m_silver == 2000);
+
+			GameRun.Click("heroBtn");
+			GameRun.Until(() => GameRun.Find("card" + card) != null);
+			GameRun.Click("card" + card);
+			GameRun.Until(() => GameRun.UI.singleCardUI != null);
+			GameRun.Click("BtnCardLvUp");
+			GameRun.Until(() => GameRun.UI.cardLvlup != null && GameRun.UI.singleCardUI == null);
+			GameRun.Click("addFoodBtn");
+			GameRun.Until(() => GameRun.Find("card" + food) != null);
+			GameRun.Click("card" + food);
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.UI.cardLvlup != null && GameRun.UI.selectSacrificeUI == null);
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.UI.tipsUI != null);
+			Assert.Equal(Globals.Instance.LangManager.GetString(TipsUI.LangBase + (int)TipsUI.TipType.SilverNotEnough), GameRun.UI.tipsUI.m_TipLabel.text);
+			EngineLoop.RunFor(0.5f);
+			Assert.NotNull(GameRun.Me.m_CardPro.GetCard(food));
+			lock (run.Server.Lock)
+				Assert.Equal(1, run.Server.Players[0].FindCard(card).level);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
 }
