@@ -165,4 +165,84 @@ public class CardTests
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
+
+	[Fact]
+	public void TransformACardWithTheCopyItNeeds()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			int card = Give(run, 301, 40);	// max level; its row needs one more card 301
+			int copy = Give(run, 301, 2);
+
+			GameRun.Click("heroBtn");
+			GameRun.Until(() => GameRun.Find("card" + card) != null);
+			GameRun.Click("card" + card);
+			GameRun.Until(() => GameRun.UI.singleCardUI != null);
+			GameRun.Click("BtnCardZhuan");
+			GameRun.Until(() => GameRun.UI.cardZhuanUI != null && GameRun.UI.singleCardUI == null);
+			Assert.Equal("Card 3-1 T1", GameRun.UI.cardZhuanUI.TargetLabel.text);
+			Assert.Equal("Card 3-1 1/1 ", GameRun.UI.cardZhuanUI.NeedLabel.text);
+
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.Me.m_CardPro.GetCard(card).id == 311);
+			EngineLoop.Frame();
+			Assert.Null(GameRun.Me.m_CardPro.GetCard(copy));
+			Assert.Equal("Card 3-1 T1", GameRun.UI.cardZhuanUI.NameLabel.text);
+			Assert.Equal(Globals.Instance.LangManager.GetString(56), GameRun.UI.cardZhuanUI.TargetLabel.text);
+			lock (run.Server.Lock)
+				Assert.Equal(311, run.Server.Players[0].FindCard(card).id);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void ExplodeCardsIntoItemsAndSilver()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			int stoneCard = Give(run, 401);		// needs 2 stones (item 900): gives 1 back
+			int plain = Give(run, 102, 3);		// needs no item: gives its price, 100 + 3 * 10 silver
+
+			// ItemUI's explode button opens the bag so (the item screen is the items work's)
+			GameRun.UI.OnCardBagUIShow(CardBagUI.BagType.BT_ExplodeCard, false);
+			GameRun.Until(() => GameRun.Find("card" + plain) != null);
+			GameRun.Click("card" + Leader());	// in the formation: not selectable
+			GameRun.Click("card" + stoneCard);
+			GameRun.Click("card" + plain);
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.Me.m_CardPro.GetCard(plain) == null && GameRun.Me.m_mainPro.m_silver == 10130);
+			Assert.Null(GameRun.Me.m_CardPro.GetCard(stoneCard));
+			Assert.NotNull(GameRun.Me.m_CardPro.GetCard(Leader()));
+			Assert.Equal(1, GameRun.Me.m_mainPro.GetItemNum(900));
+			EngineLoop.Frame();
+			Assert.Null(GameRun.Find("card" + plain));
+			Assert.NotNull(GameRun.Find("card" + Leader()));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void DiamondUpgradeRefusedWhileSlotsAreNotAtMax()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			int card = Leader();
+			GameRun.Click("heroBtn");
+			GameRun.Until(() => GameRun.Find("card" + card) != null);
+			GameRun.Click("card" + card);
+			GameRun.Until(() => GameRun.UI.singleCardUI != null);
+			GameRun.Click("switchRightBtn");
+			Assert.True(GameRun.UI.singleCardUI.PanelDetailEquip.activeSelf);
+
+			GameRun.Click("BtnAbsorb");
+			GameRun.Until(() => GameRun.UI.tipSpeedupUI != null);
+			Assert.Equal(Globals.Instance.LangManager.GetString(TipSpeedUp.LangBase + (int)TipSpeedUp.TipSpeedupType.CanNotUpDiamond), GameRun.UI.tipSpeedupUI.m_TipLabel.text);
+			Assert.Null(GameRun.UI.tipsUI);
+			Assert.Equal(0, GameRun.Me.m_CardPro.GetCard(card).diamondLevel);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
 }
