@@ -245,4 +245,26 @@ public class CardTests
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
+
+	// The server keeps the formation's cards from being fed or exploded, and still answers so the
+	// client takes its next request.
+	[Fact]
+	public void FormationCardsCannotBeFedOrExplodedAndTheRefusalIsAnswered()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			int card = Give(run, 102);
+			NetSender.Instance.SendCardStrengthCmd(card, new List<int> { Leader() });
+			GameRun.Until(() => !Globals.Instance.IsWaitingReply());
+			NetSender.Instance.SendExplodeCardCmd(new List<int> { Leader() });
+			GameRun.Until(() => !Globals.Instance.IsWaitingReply());
+			Assert.NotNull(GameRun.Me.m_CardPro.GetCard(Leader()));
+			lock (run.Server.Lock)
+				Assert.Equal(2, run.Server.Players[0].Char.cards.cards.Count);
+			Assert.Equal(1, GameRun.Me.m_CardPro.GetCard(card).level);
+			Assert.Equal(10000, GameRun.Me.m_mainPro.m_silver);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
 }
