@@ -119,7 +119,7 @@ public class CardBagUI : CommonUI, IObserver
         foreach (KeyValuePair<int, CardInfo> pair in Me().m_CardPro.m_CardList)
         {
             CardData cd = Globals.Instance.CardManager.GetCardData(pair.Value.id);
-            // the leader is not offered as a member, and special cards cannot be exploded
+            // special cards (id 100000 and up) cannot be exploded
             if (cd == null || (m_BagType == BagType.BT_ExplodeCard && cd.m_CardID >= 100000))
                 continue;
             m_Cards.Add(pair.Value);
