@@ -130,7 +130,11 @@ public class CardBagUI : CommonUI, IObserver
         if (m_Page > m_TotalPage - 1)
             m_Page = m_TotalPage - 1;
         PageLabel.text = (m_Page + 1) + "/" + m_TotalPage;
-        TotalCardNumLabel.text = m_Cards.Count.ToString();
+        // the bag holds the VIP slots plus the base slots of the player's level, as the card picker shows
+        PlayerPropertyMain mainPro = Me().m_mainPro;
+        LevelData levelData = Globals.Instance.LevelManager.GetLevelData(mainPro.m_level - 1);
+        VipData vipData = Globals.Instance.OtherDataManager.GetVipData(mainPro.m_VipInfo.level);
+        TotalCardNumLabel.text = Me().m_CardPro.m_CardList.Count + (vipData != null && levelData != null ? "/" + (vipData.m_MaxSlot + levelData.baseSlots) : string.Empty);
         transform.Find("leftArrowBtn").gameObject.SetActiveRecursively(m_Page > 0);
         transform.Find("rightArrowBtn").gameObject.SetActiveRecursively(m_Page + 1 < m_TotalPage);
 
