@@ -27,7 +27,7 @@ public class ActivityTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.EnterGame("Ann");
+			run.EnterGame("Ann", true);
 			// A first login has day 1 unclaimed: the sign-in page opens by itself.
 			GameRun.Until(() => GameRun.Find("sign0") != null);
 			Assert.False(Enabled("sign1"));
@@ -53,7 +53,7 @@ public class ActivityTests
 			p.LastLoginDay = Server.Today() - 1;
 			p.Char.contSign.consecutiveNum = 3;
 			p.Char.contSign.consecutiveReceiveFlag = 7;
-			run.EnterGame();
+			run.EnterGame(null, true);
 			GameRun.Until(() => GameRun.Find("sign3") != null);
 			Assert.False(Enabled("sign2"));
 			Assert.True(Enabled("sign3"));
@@ -75,7 +75,7 @@ public class ActivityTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.EnterGame("Ann");
+			run.EnterGame("Ann", true);
 			GameRun.Until(() => GameRun.Find("sign0") != null);
 			GameRun.Click("vipGiftBtn");
 			GameRun.Until(() => GameRun.Find("vipGift1") != null);
@@ -98,7 +98,7 @@ public class ActivityTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.EnterGame("Ann");
+			run.EnterGame("Ann", true);
 			GameRun.Until(() => GameRun.Find("sign0") != null);
 			GameRun.Click("activityBtn");
 			GameRun.Until(() => GameRun.Find("act1") != null && GameRun.Find("act2") != null);

@@ -84,8 +84,9 @@ public sealed class GameRun : IDisposable
 		return null;
 	}
 
-	// Logs in through the SDK sign-in and the enter-game button; a new account creates a role.
-	public void EnterGame(string roleName = null)
+	// Logs in through the SDK sign-in and the enter-game button; a new account creates a role. The
+	// sign-in page that a first login of the day opens is left for the main page unless kept.
+	public void EnterGame(string roleName = null, bool keepSignIn = false)
 	{
 		Until(() => UI.loginUI != null && UI.loginUI.serviceBtnLabel.text.Contains("Server 1"));
 		Click("enterGameBtn");
@@ -96,6 +97,13 @@ public sealed class GameRun : IDisposable
 			Click("confirmBtn");
 		}
 		Until(() => UI.mainPageUI != null && Globals.Instance.ServerIsConnect == 2);
+		if (!keepSignIn && EngineLoop.RunUntil(() => UI.activeUI != null, 1f))
+		{
+			Until(() => UI.GlobalObj is ActiveUI && !UI.BtnFuncLocked);
+			EngineLoop.RunFor(1f);
+			Click("mainPageBtn");
+			Until(() => UI.mainPageUI != null && UI.activeUI == null);
+		}
 	}
 
 	public void Dispose()
