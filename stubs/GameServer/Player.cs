@@ -74,6 +74,7 @@ namespace GameServer
 			c.sandbox.leader = LeaderSlot;
 			c.sandbox.helper = HelperSlot;
 			c.sandbox.slots.values.Add(new VariableValueProto { id = LeaderSlot, value = leader.instId });
+			p.CreateHome(o);
 			return p;
 		}
 	}
