@@ -342,13 +342,18 @@ public class UIMainPage : CommonUI,IObserver
 
         if (!bNewGuide && m_MainPageType == MainPageType.MPT_MainPage)
         {
+            // The marker of the previous FillData is removed first, so refreshes do not stack them.
+            Transform oldMark = QuestBtn.transform.Find("QuestMark");
+            if (oldMark)
+            {
+                GameObject.DestroyImmediate(oldMark.gameObject);
+            }
             if (questPro.HasQuestFinish())
             {
-                // This marker is added every time FillData runs and is never removed here, so
-                // repeated refreshes stack more sprites on the quest button.
                 UISprite sprite = NGUITools.AddSprite(QuestBtn.gameObject, m_ItemAtlas, m_ItemAtlas.spriteList[1].name);
                 if (sprite)
                 {
+                    sprite.name = "QuestMark";
                     sprite.MakePixelPerfect();
                     sprite.transform.localPosition = new Vector3(60, 0, -2);
                 }

@@ -137,6 +137,23 @@ public class HomeTests
 	}
 
 	[Fact]
+	public void BuyEnergyIsFreeForTheBuysOfTheVipLevel()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// tpcostsConfig gives its last row's buy count free to VIP level = row count (10), as the client reads it
+			EnterAs(run, p => { p.Char.energy = 10; p.Char.vip.level = 10; });
+			GameRun.Click("m_BtnAddEnergy");
+			Assert.True(Tip(TipsUI.TipType.BuyEnergyFree));
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => Main.m_EnergyInfo.count == 1);
+			Assert.Equal(70, Main.m_energy);
+			Assert.Equal(100, Main.m_gold1 + Main.m_gold2);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
 	public void BuyEnergyWithNoBuysLeftToday()
 	{
 		using (GameRun run = new GameRun())
@@ -178,7 +195,9 @@ public class HomeTests
 			GameRun.Click("exchangeBtn");
 			GameRun.Until(() => GameRun.Me.m_QuestPro.HasQuestFinish());
 			GameRun.Click("closeBtn");
-			GameRun.Click("QuestBtn");
+			GameRun.Click("jianglinBtn");	// the main page shown again marks the finished quest
+			GameRun.Until(() => GameRun.UI.mainPageUI != null && GameRun.UI.mainPageUI.QuestBtn.transform.Find("QuestMark") != null);
+			ClickIn(GameRun.UI.mainPageUI, "QuestBtn");
 			GameRun.Until(() => GameRun.UI.questUI != null);
 
 			GameRun.Click("Quest1");	// not finished
@@ -194,6 +213,10 @@ public class HomeTests
 			EngineLoop.Frame();
 			Assert.Null(GameRun.Find("Quest2"));
 			Assert.NotNull(GameRun.Find("Quest1"));
+			GameRun.Click("returnBtn");
+			GameRun.Until(() => GameRun.UI.mainPageUI != null && GameRun.UI.GlobalObj == GameRun.UI.mainPageUI);
+			EngineLoop.RunFor(0.5f);
+			Assert.Null(GameRun.UI.mainPageUI.QuestBtn.transform.Find("QuestMark"));
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
