@@ -158,7 +158,8 @@ public class HomeTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			EnterAs(run, p => { p.Char.energy = 10; p.Char.buyEnergyCount = 20; p.Char.lastBuyEnergyDay = Server.Today(); });
+			// 10 buys done: the price table (tpcostsConfig) has no 11th price, so none are left
+			EnterAs(run, p => { p.Char.energy = 10; p.Char.buyEnergyCount = 10; p.Char.lastBuyEnergyDay = Server.Today(); });
 			GameRun.Click("m_BtnAddEnergy");
 			Assert.True(Tip(TipsUI.TipType.BuyEnergyNoTimes), GameRun.UI.tipsUI == null ? "no tip" : GameRun.UI.tipsUI.m_TipLabel.text);
 			Assert.Empty(EngineLoop.Errors);
@@ -251,6 +252,14 @@ public class HomeTests
 			Assert.Equal(0, PlayerPrefs.GetInt("KDSG_MUSIC"));
 			GameRun.Click("Setting1");
 			Assert.Equal(0f, PlayerPrefs.GetFloat("KDSG_SE"));
+			GameRun.Click("returnBtn");
+			GameRun.Until(() => GameRun.UI.settingsUI == null && GameRun.UI.mainPageUI != null);
+			Globals.Instance.SoundManager.bSoundClosed = false;	// the rows read the kept choices back
+			NGUITools.soundVolume = 1f;
+			GameRun.Click("settingBtn");
+			GameRun.Until(() => GameRun.UI.settingsUI != null);
+			Assert.True(Globals.Instance.SoundManager.bSoundClosed);
+			Assert.Equal(0f, NGUITools.soundVolume);
 			GameRun.Click("Setting1");
 			Assert.Equal(1f, PlayerPrefs.GetFloat("KDSG_SE"));
 			Assert.Empty(EngineLoop.Errors);
