@@ -102,7 +102,7 @@ public sealed class GameRun : IDisposable
 			Until(() => UI.GlobalObj is ActiveUI && !UI.BtnFuncLocked);
 			EngineLoop.RunFor(1f);
 			Click("mainPageBtn");
-			Until(() => UI.mainPageUI != null && UI.activeUI == null);
+			Until(() => UI.mainPageUI != null && UI.activeUI == null && !UI.BtnFuncLocked);
 		}
 	}
 
