@@ -211,6 +211,7 @@ public class ItemBox : MonoBehaviour
                 ItemData itemData = itemManager.GetItemData( kvp.Key );
                 ItemCrackInfo crackInfo = new ItemCrackInfo();
                 crackInfo.m_ItemData = itemData;
+                subWnd.gameObject.SetActiveRecursively(true);
                 subWnd.SetData( crackInfo );
                 break;
             }
@@ -221,18 +222,23 @@ public class ItemBox : MonoBehaviour
 
     public void OnSlot0Click()
     {
+        SetCrackData(0);
     }
     public void OnSlot1Click()
     {
+        SetCrackData(1);
     }
     public void OnSlot2Click()
     {
+        SetCrackData(2);
     }
     public void OnSlot3Click()
     {
+        SetCrackData(3);
     }
     public void OnSlot4Click()
     {
+        SetCrackData(4);
     }
 
 }

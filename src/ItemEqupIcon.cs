@@ -72,6 +72,16 @@ public class ItemEqupIcon : MonoBehaviour
 		CardInfo card = propCard.GetCard(cardInstID);
 		
 		ItemData equipItem = Globals.Instance.ItemManager.GetItemData(equipID);
+
+		//	没有此格子 (-1 in the card's slot row): an empty slot
+		if (equipItem == null)
+		{
+			labelTouchToDo.text = string.Empty;
+			labellv.text = string.Empty;
+			labelOwnNum.text = string.Empty;
+			LvSprite.active = false;
+			return;
+		}
 		
 		//	计算合成所需数值
 		int		ussueNum = 0;	//	合成需要数量
@@ -263,6 +273,11 @@ public class ItemEqupIcon : MonoBehaviour
 	//	单击触发事件
 	public void OnClick()
 	{
+		if (Globals.Instance.ItemManager.GetItemData(m_equipID) == null)
+		{
+			return;
+		}
+
 		//	显示 所选装备描述信息
 		scu.changeEquipDesc(slotIndex);
 		
