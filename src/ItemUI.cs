@@ -16,6 +16,7 @@ public class ItemUI : CommonUI, IObserver {
 
     public List<ImageButtonController> m_BtnGroup = new List<ImageButtonController>();
     private double initTime = 0;
+    private int m_InitSerial = 0;	// only the latest refresh fills the list
     public ItemCrackInfoUI m_ItemCrackInfoUI;
 	// Use this for initialization
 	void Start () 
@@ -64,6 +65,8 @@ public class ItemUI : CommonUI, IObserver {
         }
         // 给fixed添加延时 使动画效果与fixed同步
         yield return new WaitForSeconds(0.1f);
+        // An earlier refresh may have removed rows meanwhile.
+        count = this.PanelScrollList.transform.GetChildCount();
         for ( int i = 0 ; i < count ; ++ i )
         {
             Transform t = this.PanelScrollList.transform.GetChild ( i ) ;
@@ -80,25 +83,27 @@ public class ItemUI : CommonUI, IObserver {
         m_BtnGroup[0].isPressed = false;
         m_BtnGroup[1].isPressed = true;
         m_ItemCrackInfoUI.gameObject.SetActiveRecursively(false);         
-        StartCoroutine ( DoInit () ) ;
+        StartCoroutine ( DoInit ( ++m_InitSerial ) ) ;
 		Actor mainPlayer = Globals.Instance.PlayerManager.GetMainPlayer();
 		PlayerPropertyMain mainPro = mainPlayer.m_property.m_mainPro;
 		// Timestamp used by OnTransBtnClick to ignore taps in the first second after opening.
 		initTime = mainPro.CurTimeMillisecond;
     }
 
-    IEnumerator DoInit ()
+    IEnumerator DoInit ( int serial )
     {
         // Old rows are cleared before new ones are built, so Init may be called again while rows
         // exist.
         yield return StartCoroutine ( ClearPanelList() );
+        if ( serial != m_InitSerial )
+            yield break;
         // 给fixed添加延时 使动画效果与fixed同步
         yield return new WaitForSeconds(0.1f);
         ItemManager iMgr = Globals.Instance.ItemManager;
 
         List<ItemData> itemDatas = iMgr.GetComposedItemData();
         int count = itemDatas.Count;
-        for ( int i = 0 ; i < count ; ++ i )
+        for ( int i = 0 ; i < count && serial == m_InitSerial ; ++ i )
         {
             GameObject  go = (GameObject) Instantiate ( this.ItemBoxPrefab ) ;
             if ( go != null )

@@ -14,7 +14,7 @@ namespace GameServer
 	public partial class Server
 	{
 		// Cards of each card bag: star range (from the bags' descriptions). Bag 6 gives items.
-		static readonly Dictionary<int, int[]> DrawBagStars = new Dictionary<int, int[]> { { 1, new[] { 3, 6 } }, { 2, new[] { 1, 3 } }, { 5, new[] { 3, 5 } } };
+		public readonly Dictionary<int, int[]> DrawBagStars = new Dictionary<int, int[]> { { 1, new[] { 3, 6 } }, { 2, new[] { 1, 3 } }, { 5, new[] { 3, 5 } } };
 		static readonly int[] DrawBagItems = { 3001, 3002, 3003, 3004, 3005, 3006, 3007, 3008, 4001, 4002, 4003 };
 		public const int DiscountBag = 5, DiscountId = 0, AddCardBag = 1;
 		static readonly CardDrawAddCardItemProto[] AddCards = { new CardDrawAddCardItemProto { cardId = 501, type = 0 }, new CardDrawAddCardItemProto { cardId = 601, type = 1 } };
