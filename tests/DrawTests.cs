@@ -118,6 +118,27 @@ public class DrawTests
 	}
 
 	[Fact]
+	public void DrawListLinksOpenTheShopAndTheVipGiftsAndReturnGoesBackToTheMainPage()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			OpenDrawList();
+			GameRun.Click("vipBtn");
+			GameRun.Until(() => GameRun.UI.shopUI != null && GameRun.UI.drawCardUI == null);
+			EngineLoop.RunFor(1.1f);	// the draw button ignores a second tap within a second
+			OpenDrawList();
+			GameRun.Click("rewardBtn");
+			GameRun.Until(() => GameRun.UI.activeUI != null && GameRun.UI.drawCardUI == null);
+			EngineLoop.RunFor(1.1f);
+			OpenDrawList();
+			GameRun.Click("returnBtn");
+			GameRun.Until(() => GameRun.UI.mainPageUI != null && GameRun.UI.drawCardUI == null);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
 	public void SingleSilverDrawTakesThePriceAndAddsACardShownInTheDrawScene()
 	{
 		using (GameRun run = new GameRun())
@@ -271,6 +292,8 @@ public class DrawTests
 			Assert.Equal(2, p.ItemNum(3001));
 			GameRun.Click("equipTabBtn");
 			GameRun.Until(() => GameRun.UI.equipMaterialUI.GetComponentInChildren<ItemEquip>() != null && GameRun.UI.equipMaterialUI.GetComponentInChildren<ItemEquip>().lableName.text == "White Sword");
+			GameRun.Click("dressTabBtn");	// to the card picker, to dress it
+			GameRun.Until(() => GameRun.UI.selectCardLvlup != null && GameRun.UI.equipMaterialUI == null);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
@@ -369,6 +392,25 @@ public class DrawTests
 			Assert.Equal(1, GameRun.Me.m_mainPro.GetItemNum(1001));
 			Assert.Equal(1, p.ItemNum(1013));
 			Assert.Equal(0, p.ItemNum(1011));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void ItemScreenLinksOpenCardTransformAndCardBreakdown()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			GameRun.Click("itemBtn");
+			GameRun.Until(() => GameRun.UI.itemUI != null);
+			EngineLoop.RunFor(1.1f);	// the transform link ignores taps for a second after opening
+			GameRun.Click("transBtn");
+			GameRun.Until(() => GameRun.UI.cardZhuanUI != null && GameRun.UI.itemUI == null);
+			GameRun.Click("itemBtn");
+			GameRun.Until(() => GameRun.UI.itemUI != null);
+			GameRun.Click("explodeBtn");
+			GameRun.Until(() => GameRun.UI.cardBagUI != null && GameRun.UI.itemUI == null);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
