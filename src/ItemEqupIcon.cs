@@ -73,7 +73,7 @@ public class ItemEqupIcon : MonoBehaviour
 		
 		ItemData equipItem = Globals.Instance.ItemManager.GetItemData(equipID);
 
-		//	没有此格子 (-1 in the card's slot row): an empty slot
+		//	no such slot (-1 in the card's slot row): an empty slot
 		if (equipItem == null)
 		{
 			labelTouchToDo.text = string.Empty;
