@@ -128,7 +128,7 @@ namespace GameServer
 			return foods;
 		}
 
-		// A refused request still gets a reply (the client waits for one): the silver it has.
+		// A refused request (a card, draw or equipment one) still gets a reply, as the client waits for one: the silver it has.
 		static void Refuse(Connection c, string why)
 		{
 			c.Server.Log("GameServer: card request refused: " + why);
