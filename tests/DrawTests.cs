@@ -290,6 +290,7 @@ public class DrawTests
 			Assert.Equal(2, GameRun.Me.m_mainPro.GetItemNum(3001));
 			Assert.Single(GameRun.Me.m_EquipPro.m_EquipList);
 			Assert.Equal(2, p.ItemNum(3001));
+			EngineLoop.RunFor(0.5f);	// the rows slide in one by one before the tab is switched
 			GameRun.Click("equipTabBtn");
 			GameRun.Until(() => GameRun.UI.equipMaterialUI.GetComponentInChildren<ItemEquip>() != null && GameRun.UI.equipMaterialUI.GetComponentInChildren<ItemEquip>().lableName.text == "White Sword");
 			GameRun.Click("dressTabBtn");	// to the card picker, to dress it

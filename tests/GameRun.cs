@@ -14,10 +14,12 @@ public sealed class GameRun : IDisposable
 	{
 		string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data);
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
 		ProjectM.Network.Client.Instance.Close();
-		Environment.SetEnvironmentVariable("ANYSDK_UID", uid);
 		EngineLoop.Reset();
+		// The prefs of this run start empty: set after the last run's objects are gone.
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
+		Environment.SetEnvironmentVariable("ANYSDK_UID", uid);
+		PlayerPrefs.Reload();
 		Server = new Server(new ServerOptions { HttpPort = 0, GamePort = 0, Log = s => { } });
 		if (withServer)
 			Server.Start();
@@ -38,9 +40,18 @@ public sealed class GameRun : IDisposable
 
 	public static PropertyManager Me { get { return Globals.Instance.PlayerManager.GetMainPlayer().m_property; } }
 
+	// Runs frames until the condition holds, within the given game time. Each frame also lets a little
+	// real time pass, as a player's frames do, so that messages the server pushes unasked arrive.
 	public static void Until(Func<bool> cond, float seconds = 20f)
 	{
-		Assert.True(EngineLoop.RunUntil(cond, seconds), "condition not reached in time" + (EngineLoop.Errors.Count > 0 ? "; first error: " + EngineLoop.Errors[0] : ""));
+		bool ok = cond();
+		for (int i = 0; !ok && i < seconds / EngineLoop.FrameStep; i++)
+		{
+			System.Threading.Thread.Sleep(1);
+			EngineLoop.Frame();
+			ok = cond();
+		}
+		Assert.True(ok, "condition not reached in time" + (EngineLoop.Errors.Count > 0 ? "; first error: " + EngineLoop.Errors[0] : ""));
 	}
 
 	// A click as NGUI sends it: OnClick to the named active object of the screen tree.

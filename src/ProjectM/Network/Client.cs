@@ -70,6 +70,8 @@ namespace ProjectM.Network
 				m_tcp = null;
 				m_stream = null;
 				m_session++;
+				// What the closed link brought and nobody took yet is dropped with it.
+				m_queue.Clear ();
 			}
 			if (tcp != null) {
 				tcp.Dispose ();
