@@ -33,7 +33,11 @@ namespace GameServer
 		{
 			c.Player.Char.currentTime = NowMs();
 			c.Send(MessageTypeDefine.S2C_ENTERGAME_RETURN, new EnterGameRetProto { enterGameChar = c.Player.Char });
+			SendSocialOnEnter(c);
 		}
+
+		// What the Social area pushes after entering the game (Handlers.Social.cs).
+		partial void SendSocialOnEnter(Connection c);
 
 		void OnLogin(Connection c, ProtoMessage msg)
 		{

@@ -2,7 +2,7 @@
 // Entry lines: "prefab Path : RootType, ..." and "atlas Path : sprite sprite ...". Indented lines under a prefab:
 //   field = value        number, true/false, "string", Enum.Member, null, [N] (N elements; reference elements become
 //                        children fieldN), [a, b, c], (x, y, z[, w]) for vectors/colors; a "string" given to a
-//                        GameObject/Component field names a child path (or a Resources path for assets)
+//                        GameObject/Component field names a child path (or a Resources path for assets and table prefabs)
 //   field.member = value dotted path into the object held by a root field (list elements by index: field.0.member)
 //   child/path.Type.member = value   a member of component Type on that child (an extension)
 //   child/path -> Handler            UIButtonMessage {target = root, functionName = Handler} on the child
@@ -324,7 +324,7 @@ namespace UnityEngine
 				if (decimal.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out dv)) return System.Convert.ChangeType(dv, type, CultureInfo.InvariantCulture);
 				return System.Convert.ChangeType(double.Parse(s, CultureInfo.InvariantCulture), type, CultureInfo.InvariantCulture);
 			}
-			if (type == typeof(GameObject)) return Child(ctx.root, s);
+			if (type == typeof(GameObject)) return ctx.root.transform.Find(s) == null && Resources.Table.ContainsKey(s) ? (GameObject)Resources.Load(s, type) : Child(ctx.root, s);
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				Transform ch = s == "." ? ctx.root.transform : ctx.root.transform.Find(s);
