@@ -270,6 +270,7 @@ namespace GameServer
 			c.Send(MessageTypeDefine.S2C_MAIL_NUM_INFO, new MailNumProto { totalNum = mails.Count, unreadNum = mails.FindAll(m => m.Status == 0).Count });
 		}
 
+		// Each request's awaited reply goes last: the client may move on as soon as it is in.
 		// Oldest first: the client reverses the list, so the newest mail shows first.
 		void OnMailList(Connection c, ProtoMessage msg)
 		{
@@ -301,17 +302,13 @@ namespace GameServer
 			{
 				return;
 			}
-			bool wasNew = m.Status == 0;
-			if (wasNew)
+			if (m.Status == 0)
 			{
 				m.Status = 1;
+				SendMailNum(c);
 			}
 			MailContentProto content = new MailContentProto { title = m.Title, description = m.Description, reward = m.Reward };
 			c.Send(MessageTypeDefine.S2C_MAIL_INFO, new MailProto { mailId = m.Id, status = m.Status, content = content });
-			if (wasNew)
-			{
-				SendMailNum(c);
-			}
 		}
 
 		void OnMailClaim(Connection c, ProtoMessage msg)
@@ -347,8 +344,8 @@ namespace GameServer
 			EnterGameCharProto ch = c.Player.Char;
 			if (r.gold > 0)
 			{
-				ch.gold1 += r.gold;
-				c.Send(MessageTypeDefine.S2C_ACCOUNT_GOLD1_CHANGE, new IntValueProto { value = ch.gold1 });
+				ch.gold2 += r.gold;		// granted gold (gold1 is bought gold: the client greets its rise as a top-up)
+				c.Send(MessageTypeDefine.S2C_ACCOUNT_GOLD2_CHANGE, new IntValueProto { value = ch.gold2 });
 			}
 			if (r.silver > 0)
 			{
