@@ -33,7 +33,7 @@ public class SocialUI : CommonUI, IObserver
 
     void OnDestroy()
     {
-        Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
+        Actor player = Globals.Instance != null ? Globals.Instance.PlayerManager.GetMainPlayer() : null;
         if (player != null)
         {
             player.Unregister(this);

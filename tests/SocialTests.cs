@@ -240,6 +240,31 @@ public class SocialTests
 		}
 	}
 
+	// Ten mails a page; a drag past the clip edge (NGUI's OnDragFinish) turns the page.
+	[Fact]
+	public void GrantedMailsArePagedByTen()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Bob");
+			Player bob = run.Server.FindPlayer("Bob");
+			for (int i = 0; i < 11; i++)
+				run.Server.GrantMail(bob, "Grant " + i, "A gift.", null);
+			GameRun.Until(() => GameRun.UI.mainInfoUI.m_MailNum.text == "13");
+			GameRun.Click("mailBtn");
+			GameRun.Until(() => GameRun.UI.mailUI != null && GameRun.UI.mailUI.PanelScroll.transform.childCount == 10);
+			MailUI mail = GameRun.UI.mailUI;
+			Assert.Equal("1/2", mail.PageLabel.text);
+			Assert.True(mail.RightArrow.activeSelf);
+			UIPanel panel = mail.DragPanel.GetComponent<UIPanel>();
+			panel.clipRange = new Vector4(200, 0, panel.clipRange.z, panel.clipRange.w);
+			mail.gameObject.SendMessage("OnDragFinish");
+			GameRun.Until(() => mail.PageLabel.text == "2/2" && mail.PanelScroll.transform.childCount == 3);
+			Assert.False(mail.RightArrow.activeSelf);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	static List<string> RankNames()
 	{
 		List<string> names = new List<string>();
