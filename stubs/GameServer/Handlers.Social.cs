@@ -39,7 +39,7 @@ namespace GameServer
 			m_handlers[(int)S2CCommandIndex.GetMailATTACH] = OnMailClaim;
 			m_handlers[(int)S2CCommandIndex.DeleteMail] = OnMailDelete;
 			// Negative arguments ask for a ranking board; the PvP area answers the others (target refresh).
-			m_handlers[(int)S2CCommandIndex.RefreshHegGoal] = OnRankingBoard;
+			m_handlers[(int)S2CCommandIndex.RefreshHegGoal] = OnRankingRequest;
 		}
 
 		/// <summary>After entering the game: the follow list, the pending notes and the mail counts.</summary>
@@ -387,7 +387,7 @@ namespace GameServer
 
 		#region rankings
 
-		void OnRankingBoard(Connection c, ProtoMessage msg)
+		void OnRankingRequest(Connection c, ProtoMessage msg)
 		{
 			int arg = ((IntValueProto)msg.Data).value;
 			if (arg >= 0)
