@@ -59,7 +59,7 @@ public class HomeTests
 			Assert.Equal(Main.m_silver.ToString(), info.m_Siver.text);
 			Assert.Equal(Main.m_energy + "/" + Globals.Instance.LevelManager.GetLevelData(0).maxEnergy, info.m_EnergyLabel.text);
 			Assert.False(info.m_BtnAddEnergy.isEnabled);	// energy full
-			Assert.Equal("0", info.m_MailNum.text);
+			Assert.Equal("2", info.m_MailNum.text);	// the two mails a new character gets
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
