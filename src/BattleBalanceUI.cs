@@ -1,26 +1,60 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Reward panel shown after the result panel (GUI/BattleBalanceUI). GUIListener.DoBattleBalance
-/// waits until m_BattleBalanceShow reports false; the confirm button reports it.
+/// Reward panel of a cleared stage (GUI/BattleBalanceUI): silver, exp and items of the stage box.
+/// When the stage raised the player's level (the level given is the one before the rewards), it
+/// opens LevelupUI. The confirm button (at once under auto battle) reports through
+/// m_BattleBalanceShow, which GUIListener.DoBattleBalance waits for.
 /// </summary>
 public class BattleBalanceUI : MonoBehaviour
 {
+    public const int LangSilver = 662;
+    public const int LangExp = 663;
+    public const int LangItems = 664;
+
     public delegate void OnBattleBalanceShow(bool bShow);
 
     [HideInInspector]
     public OnBattleBalanceShow m_BattleBalanceShow;
 
+    public UILabel m_SilverLabel;
+    public UILabel m_ExpLabel;
+    public UILabel m_ItemLabel;
+    public float m_AutoConfirmTime = 1.0f;
+
     public void InitData(myth.RewardProto info, int level, int exp, int energy, bool isWin)
     {
         Utility.DebugLog("BattleBalanceUI.InitData level:" + level + " exp:" + exp + " energy:" + energy + " win:" + isWin);
+        LangManager lm = Globals.Instance.LangManager;
+        m_SilverLabel.text = lm.GetStringWithArgs(LangSilver, (info != null ? info.silver : 0).ToString());
+        m_ExpLabel.text = lm.GetStringWithArgs(LangExp, (info != null ? info.experience : 0).ToString());
+        m_ItemLabel.text = lm.GetStringWithArgs(LangItems, (info != null ? info.items.Count : 0).ToString());
+
+        PlayerPropertyMain pm = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_mainPro;
+        if (pm.m_level > level)
+        {
+            Globals.Instance.GUIListener.OnLevelupUIShow(level, pm.m_level, energy);
+        }
+        if (Globals.Instance.AutoBattleManager.isEnableAutoBattle())
+        {
+            StartCoroutine(DoAutoConfirm());
+        }
+    }
+
+    IEnumerator DoAutoConfirm()
+    {
+        yield return new WaitForSeconds(m_AutoConfirmTime);
+        OnConfirmClick();
     }
 
     public void OnConfirmClick()
     {
         if (m_BattleBalanceShow != null)
         {
-            m_BattleBalanceShow(false);
+            OnBattleBalanceShow report = m_BattleBalanceShow;
+            m_BattleBalanceShow = null;
+            report(false);
         }
     }
 }

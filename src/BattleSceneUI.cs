@@ -594,8 +594,9 @@ public class BattleSceneUI : MonoBehaviour
 		}
 
 		if (bNewGuide != true) {
-			// Only battles 0-2 are prepared for a start; battle 3 just refreshes the reward count.
-			if (info.currentBattleId >= 0 && info.currentBattleId < 3) {
+			// Only battles 0-2 are prepared for a start, and not under the revive prompt; battle 3
+			// just refreshes the reward count.
+			if (info.currentBattleId >= 0 && info.currentBattleId < 3 && !info.needRevive) {
 				PrepareBattle ();
 			}
 			SetRewardItem (info.box);

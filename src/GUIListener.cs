@@ -198,9 +198,12 @@ public class GUIListener : MonoBehaviour
             {
                 bShow = true;
                 // OnAddConcernUIShow starts a coroutine that may first wait for the current screen
-                // to close. addConcernUI may still be null when the callback is assigned on the
-                // next line.
+                // to close, so the callback is assigned once addConcernUI exists.
                 OnAddConcernUIShow(helper);
+                while (addConcernUI == null)
+                {
+                    yield return 0;
+                }
                 addConcernUI.m_OnAddConcernUIShow = (show =>
                 {
                     bShow = show;

@@ -91,6 +91,15 @@ public sealed class GameRun : IDisposable
 		Until(() => UI.mainPageUI != null && Globals.Instance.ServerIsConnect == 2);
 	}
 
+	// Quits the program and starts it again on the same device against the same server.
+	public void Restart()
+	{
+		ProjectM.Network.Client.Instance.Close();
+		EngineLoop.Reset();
+		new GameObject("StartUpScene").AddComponent<StartUpScene>();
+		Globals.Instance.GUIListener.loginUI.url = "127.0.0.1:" + Server.HttpPort;
+	}
+
 	public void Dispose()
 	{
 		ProjectM.Network.Client.Instance.Close();
