@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -82,19 +83,29 @@ public class BattleUI : CommonUI
         }
         ShowStages(sd.m_StageType, sd.m_SectionID);
 
-        AutoBattleManager abm = Globals.Instance.AutoBattleManager;
-        if (abm.isEnableAutoBattle() && stageType == 0)
+        if (Globals.Instance.AutoBattleManager.isEnableAutoBattle() && stageType == 0)
         {
-            Transform row = m_Grid.transform.Find("stage" + abm.battleStageID);
-            if (row != null)
-            {
-                row.GetComponent<ItemBattle>().OnClick();
-                Transform helper = m_Grid.transform.Find("helper" + abm.friendID);
-                if (helper != null)
-                    helper.GetComponent<ItemSelectFriend>().OnClick();
-                else if (m_ListType == ListType.Helpers)
-                    OnNoHelperClick();
-            }
+            StartCoroutine(DoAutoEnter());
+        }
+    }
+
+    // The old battle scene goes away with a delay; the stage is entered again once it is gone.
+    IEnumerator DoAutoEnter()
+    {
+        while (Globals.Instance.GUIListener.battleSceneUI != null)
+        {
+            yield return 0;
+        }
+        AutoBattleManager abm = Globals.Instance.AutoBattleManager;
+        Transform row = m_Grid.transform.Find("stage" + abm.battleStageID);
+        if (row != null && abm.isEnableAutoBattle())
+        {
+            row.GetComponent<ItemBattle>().OnClick();
+            Transform helper = m_Grid.transform.Find("helper" + abm.friendID);
+            if (helper != null)
+                helper.GetComponent<ItemSelectFriend>().OnClick();
+            else if (m_ListType == ListType.Helpers)
+                OnNoHelperClick();
         }
     }
 
