@@ -236,6 +236,22 @@ public class BattleTests
 		}
 	}
 
+	// The server keeps the lock too: a request for a stage past the progress enters nothing.
+	[Fact]
+	public void ServerRefusesAStagePastProgress()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			NetSender.Instance.SendEnterStageCmd(2, false, 0, false);
+			GameRun.Until(() => !Globals.Instance.IsWaitingReply());
+			EngineLoop.RunFor(0.5f);
+			Assert.True(Scene == null);
+			Assert.Null(run.Server.FindPlayer("Ann").Stage);
+			Assert.Equal(51, Main.m_energy);
+		}
+	}
+
 	// The fight rules: a card of the second side changes into its transform card at half health,
 	// and a cure card heals its weakest hurt ally instead of attacking.
 	[Fact]

@@ -117,7 +117,36 @@ namespace GameServer
 			int type = p.isBigStage ? 1 : 0;
 			StageSetup s = FindStage(p.stageId, type);
 			bool open = s != null && p.stageId <= (type == 0 ? st.currentNormalStageId : st.currentBigStageId);
+			if (open && type == 1 && c.Player.Stage == null)
+			{
+				open = CountBigStageEntry(c, p.stageId);
+			}
 			StartStage(c, open ? s : null, type, 0, p.helper);
+		}
+
+		// A big stage is entered at most BigStageTimesPerDay times a day (as PlayerPropertyMain counts).
+		const int BigStageTimesPerDay = 2;
+
+		bool CountBigStageEntry(Connection c, int stageId)
+		{
+			StagesProto st = c.Player.Char.stages;
+			int today = (int)(NowMs() / 86400000L);
+			if (st.lastBigStageDay != today)
+			{
+				st.lastBigStageDay = today;
+				st.lastBigStages.Clear();
+			}
+			VariableValueProto entry = st.lastBigStages.Find(v => v.id == stageId);
+			if (entry == null)
+			{
+				entry = new VariableValueProto { id = stageId };
+				st.lastBigStages.Add(entry);
+			}
+			if (entry.value >= BigStageTimesPerDay || c.Player.Char.energy < StageSetups[stageId].Row.energy)
+				return false;
+			entry.value++;
+			c.Send(MessageTypeDefine.S2C_BIGSTAGE_STATUS_CHANGE, new BigStageStatusChangeProto { lastDate = today, stageId = stageId, enterCount = (int)entry.value });
+			return true;
 		}
 
 		// An activity row enters the activity stage its item names: the stage of that id, else the
@@ -339,6 +368,7 @@ namespace GameServer
 			c.Player.Stage = null;
 			c.Player.Char.stageState = null;
 			c.Send(MessageTypeDefine.S2C_LEAVESTAGE, LeaveProto(run));
+			SendHelpers(c);
 		}
 
 		static StageLeaveProto LeaveProto(StageRun run)
@@ -437,7 +467,7 @@ namespace GameServer
 			}
 		}
 
-		// Helpers offered for the next stage: other players, with their leader card.
+		// Helpers offered for the next stage (after each stage): other players, with their leader card.
 		void SendHelpers(Connection c)
 		{
 			BriefPlayersProto list = new BriefPlayersProto();
