@@ -127,6 +127,10 @@ public class BattleUI : CommonUI
         {
             ShowSections(m_ListType == ListType.Stages ? 0 : 1);
         }
+        else if (m_ListType == ListType.BigSections)
+        {
+            ShowSections(0);
+        }
         else
         {
             Globals.Instance.GUIListener.OnMainPageShow(UIMainPage.MainPageType.MPT_MainPage, false);
