@@ -254,7 +254,13 @@ namespace GameServer
 		{
 			Player pl = c.Player;
 			StageRun run = pl.Stage;
-			if (run == null || run.Won || run.State.needRevive)
+			if (run != null && run.Won)
+			{
+				// The fight was won before a new login: nothing is left to fight, the stage goes on.
+				c.Send(MessageTypeDefine.S2C_STAGE_FIGHT_RESULT, new BattleResultProto { winner = 0 });
+				return;
+			}
+			if (run == null || run.State.needRevive)
 			{
 				// No fight to start: the formation answers.
 				c.Send(MessageTypeDefine.S2C_SANDBOX_CHANGE, pl.Char.sandbox);
