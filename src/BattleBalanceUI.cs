@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Reward panel of a cleared stage (GUI/BattleBalanceUI): silver, exp and items of the stage box.
-/// When the stage raised the player's level (the level given is the one before the rewards), it
-/// opens LevelupUI. The confirm button (at once under auto battle) reports through
+/// When the stage's exp raised the player's level (level and exp given are those before the
+/// rewards), it opens LevelupUI. The confirm button (at once under auto battle) reports through
 /// m_BattleBalanceShow, which GUIListener.DoBattleBalance waits for.
 /// </summary>
 public class BattleBalanceUI : MonoBehaviour
@@ -31,10 +31,20 @@ public class BattleBalanceUI : MonoBehaviour
         m_ExpLabel.text = lm.GetStringWithArgs(LangExp, (info != null ? info.experience : 0).ToString());
         m_ItemLabel.text = lm.GetStringWithArgs(LangItems, (info != null ? info.items.Count : 0).ToString());
 
-        PlayerPropertyMain pm = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_mainPro;
-        if (pm.m_level > level)
+        // The stage's exp over what the level before it needed: the level rose (the level change may
+        // still be on its way, so it is counted here from the level table).
+        int newLevel = level;
+        int total = exp + (info != null ? info.experience : 0);
+        LevelData ld;
+        while ((ld = Globals.Instance.LevelManager.GetLevelData(newLevel - 1)) != null && total >= ld.needExp
+            && Globals.Instance.LevelManager.GetLevelData(newLevel) != null)
         {
-            Globals.Instance.GUIListener.OnLevelupUIShow(level, pm.m_level, energy);
+            total -= ld.needExp;
+            newLevel++;
+        }
+        if (newLevel > level)
+        {
+            Globals.Instance.GUIListener.OnLevelupUIShow(level, newLevel, energy);
         }
         if (Globals.Instance.AutoBattleManager.isEnableAutoBattle())
         {

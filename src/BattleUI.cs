@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Stage list screen (GUI/Panel-Battle): sections (ItemMu) of normal stages, or of big stages from
 /// the boss button; a section's stages (ItemBattle, locked past the player's progress); then the
-/// helpers (ItemSelectFriend, from the offered and friend players, or none) whose choice enters the
+/// helpers (ItemSelectFriend: the offered, followed and friend players, or none) whose choice enters the
 /// stage. An activity stage shows only the helpers and enters with SendNormalActEnterStageCmd.
 /// </summary>
 public class BattleUI : CommonUI
@@ -240,6 +240,7 @@ public class BattleUI : CommonUI
         m_NoHelperBtn.SetActiveRecursively(true);
         PlayerPropertyFriend pf = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_FriendPro;
         List<BriefPlayersInfo> helpers = new List<BriefPlayersInfo>(pf.m_Strangers.Values);
+        helpers.AddRange(pf.m_ConcernList.Values);
         helpers.AddRange(pf.m_FriendList.Values);
         HashSet<int> shown = new HashSet<int>();
         foreach (BriefPlayersInfo info in helpers)

@@ -77,10 +77,10 @@ public class BattleTests
 			GameRun.Until(() => GameRun.UI.battleBalanceUI != null && GameRun.UI.levelupUI != null);
 			Assert.Equal("Silver +100", GameRun.UI.battleBalanceUI.m_SilverLabel.text);
 			Assert.Equal("Items: 1", GameRun.UI.battleBalanceUI.m_ItemLabel.text);
+			GameRun.Until(() => Main.m_StageInfo.currentNormalStageID == 2);
 			Assert.Equal(2, Main.m_level);
 			Assert.Equal(10100, Main.m_silver);
 			Assert.Equal(20, Main.m_exp);
-			Assert.Equal(2, Main.m_StageInfo.currentNormalStageID);
 
 			GameRun.Click("confirmBtn");
 			GameRun.Until(() => GameRun.UI.addConcernUI != null && GameRun.UI.addConcernUI.m_OnAddConcernUIShow != null);

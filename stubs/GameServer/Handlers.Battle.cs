@@ -384,8 +384,9 @@ namespace GameServer
 			return new StageLeaveProto { stageType = run.StageType, stageId = run.StageType == 2 ? run.ActivityId : run.Setup.Row.id };
 		}
 
-		// The stage is cleared: the balance state (battle 3) while the client still holds the old
-		// level, exp and energy, then the rewards and progress, then the leave.
+		// The stage is cleared: the leave (kept by the battle scene for the end of its balance), the
+		// balance state (battle 3) while the client still holds the old level, exp and energy, then
+		// the rewards and progress.
 		void FinishStage(Connection c)
 		{
 			Player pl = c.Player;
@@ -396,6 +397,9 @@ namespace GameServer
 			box.experience = run.Setup.Exp;
 			run.State.currentBattleId = 3;
 			run.State.currentBattleEnemies.Clear();
+			pl.Stage = null;
+			ch.stageState = null;
+			c.Send(MessageTypeDefine.S2C_LEAVESTAGE, LeaveProto(run));
 			c.Send(MessageTypeDefine.S2C_ENTERSTAGE, run.State);
 
 			ch.silver += box.silver;
@@ -413,10 +417,6 @@ namespace GameServer
 			}
 			AddExp(c, box.experience);
 			Progress(c, run.Setup.Row);
-
-			pl.Stage = null;
-			ch.stageState = null;
-			c.Send(MessageTypeDefine.S2C_LEAVESTAGE, LeaveProto(run));
 			SendHelpers(c);
 		}
 
