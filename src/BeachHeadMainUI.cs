@@ -1,16 +1,25 @@
 using UnityEngine;
 
 /// <summary>
-/// Beach-head base screen (GUI/BeachHead/BeachHeadMainUI): entry to the buildings, the mine, the
-/// occupations and the conquests. Its buttons open those screens; their contents come with the
-/// beach-head work.
+/// Beach-head base screen (GUI/BeachHead/BeachHeadMainUI): who holds my base and the mine income,
+/// and the entries to the buildings, the mine, the occupations and the conquests.
 /// </summary>
 public class BeachHeadMainUI : CommonUI
 {
+    public UILabel m_StateLabel;
+
     public void Init()
     {
         Utility.DebugLog("BeachHeadMainUI.Init");
         Globals.Instance.GUIListener.BtnFuncLocked = false;
+        Show();
+    }
+
+    private void Show()
+    {
+        PlayerPropertyBeachHead bh = BeachHeadBaseUI.BeachPro();
+        m_StateLabel.text = (bh.m_Occupier == null ? BeachHeadBaseUI.Lang(730) : BeachHeadBaseUI.Lang(731, bh.m_Occupier.name))
+            + "\n" + BeachHeadBaseUI.Lang(726, bh.m_CapeCollinsons.Count.ToString());
     }
 
     public void OnTrainingClick()

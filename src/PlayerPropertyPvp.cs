@@ -193,12 +193,14 @@ public class PlayerPropertyPvp : MonoBehaviour
             int day = (int)(((pro.CurTimeMillisecond / 1000) / 3600 + 8) / 24);
             m_GetPayInfo.m_LastHegemonyPayDay = day;
         }//有时候目标进入可交战之后状态就会恢复，所以这是一个补丁
+        else if (m_TargetList.Length != proto.targets.Count)
+        {
+            Init(proto);
+        }
         else
         {
             for (int i = 0, imax = proto.targets.Count; i < imax; ++i )
             {
-                // Assumes the new list is no longer than the current one; extra targets would go
-                // past the array.
                 m_TargetList[i].SetData(proto.targets[i]);
             }
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ProtoBuf;
 
 namespace myth
@@ -5,5 +6,6 @@ namespace myth
 	[ProtoContract]
 	public class BaseTargetsProto
 	{
+		[ProtoMember(1)] public List<BaseTargetProto> targets = new List<BaseTargetProto>();
 	}
 }
