@@ -79,14 +79,13 @@ public class PvpTests
 			run.Server.AddPlayer("bob", "Bob", 102);
 			run.EnterGame();
 			PVPUI pvp = OpenPvp();
-			Assert.Equal("Tokens: 3", pvp.m_TokenLabel.text);
+			GameRun.Until(() => pvp.m_TokenLabel.text == "Tokens: 3" && pvp.m_TargetLabels[0].text.Length > 0);
 			Assert.StartsWith("Bob Lv1, rank 1, power 540: ready\nFormation: Card 1-2 Lv1", pvp.m_TargetLabels[0].text);
 			int gold = GameRun.Me.m_mainPro.m_gold1;
 
 			GameRun.Click("refreshBtn");
-			GameRun.Until(() => GameRun.Me.m_PvpPro.m_RefreshHegemonyCount == 1);
+			GameRun.Until(() => pvp.m_RefreshLabel.text == "Refreshes today: 1");
 			Assert.Equal(gold - 20, GameRun.Me.m_mainPro.m_gold1);
-			Assert.Equal("Refreshes today: 1", pvp.m_RefreshLabel.text);
 			Assert.Equal("Bob", GameRun.Me.m_PvpPro.m_TargetList[0].name);
 			Assert.Empty(EngineLoop.Errors);
 		}
@@ -130,6 +129,26 @@ public class PvpTests
 				Assert.Equal(0, me.Char.token);
 			}
 			Assert.False(Globals.Instance.BattleManager.isInPVP);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	[Fact]
+	public void RankBoardListsPlayersByPvpRank()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Ann(run, 10).Char.rankLv = 2;
+			run.Server.AddPlayer("bob", "Bob", Card).Char.rankLv = 3;
+			run.Server.AddPlayer("cid", "Cid", Card);
+			run.EnterGame();
+			OpenPvp();
+
+			GameRun.Click("rankBtn");
+			GameRun.Until(() => GameRun.UI.rankUI != null && GameRun.UI.rankUI.GetComponentsInChildren<ItemRank>().Length == 4);
+			Assert.Equal("Your rank: 2", GameRun.UI.rankUI.m_youRank.text);
+			string[] names = GameRun.UI.rankUI.CardScrollList.GetComponentsInChildren<ItemRank>().Select(r => r.m_name.text).ToArray();
+			Assert.Equal(new[] { "Bob", "Ann", "Cid" }, names);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
@@ -219,17 +238,25 @@ public class PvpTests
 			Player me = Ann(run, 15);
 			me.Char.mine.values.Add(me.Char.cards.cards[0].instId);
 			me.Pvp.MineSince = Server.NowMs() - 3600 * 1000L;	// an hour of work
+			Player bob = run.Server.AddPlayer("bob", "Bob", Card);
+			bob.Char.mine.values.Add(bob.Char.cards.cards[0].instId);
+			bob.Pvp.MineSince = Server.NowMs() - 3600 * 1000L;
+			Hold(me, bob, Server.NowMs() + 3600 * 1000L);
+			bob.Pvp.OccupiedAt = bob.Pvp.OccupierHarvestAt = bob.Pvp.MineSince;	// held for that hour
 			run.EnterGame();
 			long silver = GameRun.Me.m_mainPro.m_silver;
 			GameRun.Click("beachHeadBtn");
 			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null);
 			GameRun.Click("mineBtn");
-			GameRun.Until(() => GameRun.UI.beachHeadMineUI != null && GameRun.Me.m_BeachHeadPro.m_MineIncome == 100);
-			Assert.Equal("Silver ready: 100 (100 an hour)", GameRun.UI.beachHeadMineUI.m_IncomeLabel.text);
+			GameRun.Until(() => GameRun.UI.beachHeadMineUI != null && GameRun.UI.beachHeadMineUI.m_IncomeLabel.text == "Silver ready: 100 (100 an hour)");
 
 			GameRun.Click("harvestBtn");
-			GameRun.Until(() => GameRun.Me.m_mainPro.m_silver == silver + 100 && GameRun.Me.m_BeachHeadPro.m_MineIncome == 0);
-			Assert.Equal("Silver ready: 0 (100 an hour)", GameRun.UI.beachHeadMineUI.m_IncomeLabel.text);
+			GameRun.Until(() => GameRun.Me.m_mainPro.m_silver == silver + 100 && GameRun.UI.beachHeadMineUI.m_IncomeLabel.text == "Silver ready: 0 (100 an hour)");
+
+			// The holder's share of Bob's mine.
+			Assert.Equal("Bob's mine: 30 silver ready", GameRun.UI.beachHeadMineUI.m_CapeLabels[0].text);
+			GameRun.Click("harvestCape0Btn");
+			GameRun.Until(() => GameRun.Me.m_mainPro.m_silver == silver + 130 && GameRun.Me.m_BeachHeadPro.m_CapeCollinsons[0].income == 0);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
@@ -252,21 +279,21 @@ public class PvpTests
 
 			// My stronger formation takes Bob's base with one token.
 			GameRun.Click(row.name);
-			GameRun.Until(() => GameRun.UI.pvpUI != null);
+			GameRun.Until(() => GameRun.UI.pvpUI != null && GameRun.UI.beachHeadConquersUI == null);
 			GameRun.Click("oneTokenBtn");
-			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && GameRun.Me.m_BeachHeadPro.m_CapeCollinsons.Count == 1);
-			Assert.Equal("Bob", GameRun.Me.m_BeachHeadPro.m_CapeCollinsons[0].name);
-			Assert.StartsWith("Bob Lv1", GameRun.UI.beachHeadOccupyUI.m_ItemLabels[0].text);
+			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && GameRun.Me.m_BeachHeadPro.m_Occupier != null
+				&& GameRun.UI.beachHeadOccupyUI.m_ItemLabels[0].text.StartsWith("Bob Lv1"));
+			Assert.Equal("Bob", GameRun.Me.m_BeachHeadPro.m_CapeCollinsons.Single().name);
 			Assert.Equal(2, GameRun.Me.m_PvpPro.m_Token);
 
 			// Cid holds my base: a token of resistance frees it.
 			GameRun.Click("mineTabBtn");
 			Assert.Equal("My base is held by Cid.", GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text);
 			GameRun.Click("m_ResistBtn");
-			GameRun.Until(() => GameRun.UI.pvpUI != null);
+			GameRun.Until(() => GameRun.UI.pvpUI != null && GameRun.UI.beachHeadOccupyUI == null);
 			GameRun.Click("oneTokenBtn");
-			GameRun.Until(() => GameRun.Me.m_BeachHeadPro.m_bFree && GameRun.UI.beachHeadOccupyUI != null && GameRun.UI.pvpUI == null);
-			Assert.Equal("My base is free.", GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text);
+			GameRun.Until(() => GameRun.Me.m_BeachHeadPro.m_bFree && GameRun.UI.pvpUI == null && GameRun.UI.beachHeadOccupyUI != null
+				&& GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text == "My base is free.");
 			Assert.Equal(1, GameRun.Me.m_PvpPro.m_Token);
 			lock (run.Server.Lock)
 			{
