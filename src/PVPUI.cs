@@ -110,7 +110,6 @@ public class PVPUI : CommonUI, IObserver
         GUIListener ui = Globals.Instance.GUIListener;
         if (m_Origin == OriginConquer || m_Origin == OriginResist)
         {
-            ui.SetEnableFuncBtnUI(true);
             if (m_Origin == OriginConquer)
             {
                 ui.OnBeachHeadConquerShow();
@@ -123,6 +122,14 @@ public class PVPUI : CommonUI, IObserver
         }
         ShowView(false);
         ShowInfo();
+    }
+
+    // The sandbox view hides both bars; the screens that follow do not all turn them on again.
+    public override void OnClose()
+    {
+        Globals.Instance.GUIListener.SetEnableFuncBtnUI(true);
+        Globals.Instance.GUIListener.SetEnableMainInfoUI(true);
+        base.OnClose();
     }
 
     public void OnTarget0Click() { OnTargetClick(0); }
