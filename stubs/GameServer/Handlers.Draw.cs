@@ -32,19 +32,10 @@ namespace GameServer
 			m_handlers[(int)S2CCommandIndex.EquipEnchant] = OnEquipEnchant;
 		}
 
+		// The rows of a config table of the game (read once, shared: not to be changed).
 		List<T> Rows<T>(string table)
 		{
-			List<T> r = new List<T>();
-			string path = Path.Combine(Options.ResourcesPath, "ClientProto", table + ".protodata");
-			if (File.Exists(path))
-			{
-				ProtoData<T> rows = new ProtoData<T>(File.ReadAllBytes(path));
-				for (int i = 0; i < rows.Count; i++)
-				{
-					r.Add(rows[i]);
-				}
-			}
-			return r;
+			return Table<T>(Options, table);
 		}
 
 		// The activities: a discount on one bag and featured cards on another, open from the server start for a week.
