@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using myth;
 
@@ -7,7 +8,7 @@ using myth;
 /// fighters, round banner, each round's card changes and actions (skill start, then hits or cures
 /// through the casters' skill systems, whose runners refresh the blood bars as each hit lands), the
 /// battle over, then the caller's end step. Stage fights continue the stage at the end; the PvP,
-/// beachhead and resist fights keep their result for their own replays.
+/// beachhead and resist fights return to their screens.
 /// </summary>
 public class BattleManager : MonoBehaviour
 {
@@ -41,12 +42,31 @@ public class BattleManager : MonoBehaviour
 		StartCoroutine(Replay(ui, proto, true, winner => ui.BattleContinue()));
 	}
 
+	/// <summary>
+	/// The hegemony fight is replayed on the battle scene's PvP view (the target's formation from the
+	/// target list, the stimulate banner for three tokens); rank, tokens, the target's status and the
+	/// silver won show when it is over, then the PvP screen comes back with the result.
+	/// </summary>
 	public void StartPVPBattle(HegemonyBattleResultProto proto)
 	{
 		Utility.DebugLog("StartPVPBattle win:" + proto.win + " stimulate:" + proto.stimulate, this);
 		isInPVP = true;
 		m_PVPSilverIncomes = 0;
 		m_LastPVPResult = proto;
+		HegemonyTargetInfo[] targets = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_PvpPro.m_TargetList;
+		if (proto.battle == null || targets == null || proto.slot < 0 || proto.slot >= targets.Length)
+		{
+			// No fight (refused): the PvP screen shows the state at once.
+			PVPBattleOver(proto, false);
+			return;
+		}
+		List<TargetSandboxSlotInfo> sandbox = targets[proto.slot].sandboxInfo.sandboxInfo;
+		StartCoroutine(DoPvpReplay(proto.battle, proto.stimulate, ui => ui.OnPVPBattleShow(sandbox, proto.stimulate),
+			winner => PVPBattleOver(proto, true)));
+	}
+
+	private void PVPBattleOver(HegemonyBattleResultProto proto, bool bReplayed)
+	{
 		Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
 		PlayerPropertyPvp pvp = player.m_property.m_PvpPro;
 		pvp.m_Token = proto.token;
@@ -57,35 +77,109 @@ public class BattleManager : MonoBehaviour
 			pvp.PvpTargetStatusChange(proto.slot, proto.status);
 		}
 		player.SetNotifyInfo(true, ObserverType.OT_MainInfo);
-		// Until the replay (issue 11) lands, the PvP screen shows the outcome at once.
+		// The silver won came while the fight played (NetReceiver.SilverChange keeps it for now).
+		if (m_PVPSilverIncomes > 0)
+		{
+			Globals.Instance.PopupNumberManager.AddElement(ElementProperty.ElePos.EP_Middle,
+				Globals.Instance.LangManager.GetString(23) + "+" + m_PVPSilverIncomes);
+			m_PVPSilverIncomes = 0;
+		}
+		isInPVP = false;
+		if (bReplayed)
+		{
+			LeaveBattleScene();
+		}
 		Globals.Instance.GUIListener.OnPvpUIShow(true);
 	}
 
+	/// <summary>
+	/// The attack on a base is replayed on the beachhead view; tokens and a won base came before as
+	/// pushes. Then the list of the bases I hold shows.
+	/// </summary>
 	public void StartBeachHeadBattle(BattleResultProto proto, bool bFlag)
 	{
 		Utility.DebugLog("StartBeachHeadBattle " + bFlag, this);
 		isInPVP = false;
 		m_LastBeachHeadResult = proto;
 		m_bLastBeachHeadFlag = bFlag;
-		// Tokens and a won base came before as pushes. Until the replay (issue 11) lands, the
-		// list of the bases I hold shows at once.
-		Globals.Instance.GUIListener.OnBeachHeadOccupyUIShow(true);
+		if (proto.fighters.Count == 0)
+		{
+			Globals.Instance.GUIListener.OnBeachHeadOccupyUIShow(true);
+			return;
+		}
+		StartCoroutine(DoPvpReplay(proto, false, ui => ui.OnBeachHeadBattleShow(proto.fighters, false), winner =>
+		{
+			LeaveBattleScene();
+			Globals.Instance.GUIListener.OnBeachHeadOccupyUIShow(true);
+		}));
 	}
 
+	/// <summary>
+	/// The resistance is replayed on the beachhead view; then my base's state shows (after a won
+	/// fight the freedom pushed during the replay).
+	/// </summary>
 	public void StartResistBattle(BaseResistanceBattleResultProto proto)
 	{
 		Utility.DebugLog("StartResistBattle win:" + proto.win, this);
 		isInPVP = false;
 		m_LastResistResult = proto;
+		if (proto.battle == null)
+		{
+			ResistBattleOver(proto, false);
+			return;
+		}
+		StartCoroutine(DoPvpReplay(proto.battle, false, ui => ui.OnBeachHeadBattleShow(proto.battle.fighters, proto.stimulate),
+			winner => ResistBattleOver(proto, true)));
+	}
+
+	private void ResistBattleOver(BaseResistanceBattleResultProto proto, bool bReplayed)
+	{
 		Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
 		player.m_property.m_PvpPro.m_Token = proto.token;
 		player.SetNotifyInfo(true, ObserverType.OT_MainInfo);
-		// Until the replay (issue 11) lands, my base's state shows at once; after a won fight the
-		// freedom that follows (NetReceiver.BeachHeadFree → PVPUI.OnCancelBattleClick) shows it.
-		if (!proto.win)
+		if (bReplayed)
+		{
+			LeaveBattleScene();
+			Globals.Instance.GUIListener.OnBeachHeadOccupyUIShow(false);
+		}
+		else if (!proto.win)
 		{
 			Globals.Instance.GUIListener.OnBeachHeadOccupyUIShow(false);
 		}
+	}
+
+	/// <summary>
+	/// Opens the battle scene, lets show set up its PvP or beachhead view, waits until its
+	/// formations stand (and the stimulate banner of a PvP fight is over), then replays battle.
+	/// </summary>
+	private IEnumerator DoPvpReplay(BattleResultProto battle, bool bStimulate, System.Action<BattleSceneUI> show, OnReplayOver onOver)
+	{
+		GUIListener gl = Globals.Instance.GUIListener;
+		gl.EnterBattleScene();
+		gl.OnBattleSceneUIShow(true);
+		BattleSceneUI ui = gl.battleSceneUI;
+		bool bDone = false;
+		ui.m_OnChangeCardFinish = b => bDone = true;
+		show(ui);
+		while (!bDone && ui != null)
+			yield return 0;
+		if (bStimulate && ui != null)
+		{
+			bDone = false;
+			ui.m_OnPVPStimulateFinish = b => bDone = true;
+			ui.ShowStimulate();
+			while (!bDone && ui != null)
+				yield return 0;
+		}
+		if (ui != null)
+			yield return StartCoroutine(Replay(ui, battle, false, onOver));
+	}
+
+	// As the scene's leave button: the bars come back, the scene goes, the main music plays.
+	private void LeaveBattleScene()
+	{
+		Globals.Instance.GUIListener.EnterMainUI(false);
+		Globals.Instance.SoundManager.NotifySoundSwitch(SoundManager.SoundType.MainPageSound);
 	}
 
 	/// <summary>

@@ -97,16 +97,18 @@ public class PvpTests
 		using (GameRun run = new GameRun())
 		{
 			Player me = Ann(run, 10);
-			run.Server.AddPlayer("bob", "Bob", Card);
+			run.Server.AddPlayer("bob", "Bob", 102);
 			run.EnterGame();
 			OpenPvp();
 			long silver = GameRun.Me.m_mainPro.m_silver;
 			GameRun.Until(() => GameRun.Me.m_PvpPro.m_Token == 3);
 
-			// The same formation: one token loses (the defender keeps a tie) ...
+			// Bob's stronger card: one token loses, replayed on the battle scene ...
 			GameRun.Click("target0Btn");
 			GameRun.Click("oneTokenBtn");
+			GameRun.Until(() => GameRun.UI.battleSceneUI != null && GameRun.UI.pvpUI == null);
 			GameRun.Until(() => GameRun.UI.pvpUI != null && GameRun.UI.pvpUI.m_ResultLabel.text == "Defeat.");
+			GameRun.Until(() => GameRun.UI.battleSceneUI == null);
 			PlayerPropertyPvp pvp = GameRun.Me.m_PvpPro;
 			Assert.Equal(2, pvp.m_Token);
 			Assert.Equal(2, pvp.m_TargetList[0].status);
@@ -117,7 +119,10 @@ public class PvpTests
 			// ... three tokens stimulate the attacker and win.
 			GameRun.Click("target0Btn");
 			GameRun.Click("threeTokenBtn");
-			GameRun.Until(() => GameRun.UI.pvpUI.m_ResultLabel.text == "Victory! +100 silver" && GameRun.Me.m_mainPro.m_silver == silver + 100);
+			GameRun.Until(() => GameRun.UI.battleSceneUI != null);
+			GameRun.Until(() => GameRun.UI.pvpUI != null && GameRun.UI.pvpUI.m_ResultLabel.text == "Victory! +100 silver"
+				&& GameRun.Me.m_mainPro.m_silver == silver + 100, 40);
+			GameRun.Until(() => GameRun.UI.battleSceneUI == null);
 			Assert.Equal(0, pvp.m_Token);
 			Assert.Equal(1, pvp.m_TargetList[0].status);
 			Assert.Equal(30, pvp.m_RankExp);

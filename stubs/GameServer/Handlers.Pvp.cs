@@ -106,7 +106,8 @@ namespace GameServer
 			{
 				SpendTokens(c.Player, tokens);
 				r.stimulate = tokens == 3;
-				r.win = PvpFight(c.Player, enemy, r.stimulate);
+				r.battle = PvpFight(c.Player, enemy, r.stimulate);
+				r.win = r.battle.winner == 0;
 				if (r.win)
 				{
 					ch.rankExp += RankExpPerToken * tokens;
@@ -268,11 +269,13 @@ namespace GameServer
 			VariableValueProto v = (VariableValueProto)msg.Data;
 			int tokens = v.value == 3 ? 3 : 1;
 			Player t = FindByCid(v.id);
+			BattleResultProto battle = new BattleResultProto { winner = 1 };	// no fight: nothing to replay
 			if (t != null && t != p && t.Pvp.Occupier != p && p.Char.token >= tokens && p.Char.lv >= Other(OtherBeachLevel))
 			{
 				SpendTokens(p, tokens);
 				c.Send(MessageTypeDefine.S2C_TOKEN_CHANGE, new IntValueProto { value = p.Char.token });
-				if (PvpFight(p, t, tokens == 3))
+				battle = PvpFight(p, t, tokens == 3);
+				if (battle.winner == 0)
 				{
 					if (t.Pvp.Occupier != null)
 					{
@@ -289,8 +292,8 @@ namespace GameServer
 					Push(t, MessageTypeDefine.S2C_PVP_OCCUPY, OccupyOf(t));
 				}
 			}
-			// The replay of the fight is issue 11's BattleResultProto; state went as pushes above.
-			c.Send(MessageTypeDefine.S2C_PVP_BEACHHEAD_BATTLE_RESULT, new BattleResultProto());
+			// The fight to replay; the state went as pushes above.
+			c.Send(MessageTypeDefine.S2C_PVP_BEACHHEAD_BATTLE_RESULT, battle);
 		}
 
 		void OnResist(Connection c, int tokens)
@@ -303,7 +306,8 @@ namespace GameServer
 			{
 				SpendTokens(p, tokens);
 				r.stimulate = tokens == 3;
-				r.win = PvpFight(p, holder, r.stimulate);
+				r.battle = PvpFight(p, holder, r.stimulate);
+				r.win = r.battle.winner == 0;
 			}
 			r.token = p.Char.token;
 			c.Send(MessageTypeDefine.S2C_PVP_BEACHHEAD_RESIST_RESULT, r);
@@ -486,12 +490,34 @@ namespace GameServer
 			return r;
 		}
 
-		// ---- TEMPORARY: replace with issue 11's shared fight class when it lands. ----
-		// Compares the two formations' strength; three tokens stimulate the attacker (x1.5);
-		// the defender wins a tie.
-		bool PvpFight(Player attacker, Player defender, bool stimulate)
+		// The attacker's formation (slots 0-5) fights the defender's (6-11) with the stage fight rules;
+		// three tokens stimulate the attacker: its cards' attack and life x1.5.
+		BattleResultProto PvpFight(Player attacker, Player defender, bool stimulate)
 		{
-			return Strength(attacker) * (stimulate ? 1.5 : 1.0) > Strength(defender);
+			List<Fighter> fighters = Formation(attacker, 0);
+			if (stimulate)
+			{
+				foreach (Fighter f in fighters)
+				{
+					f.MaxHp = f.Hp = f.MaxHp * 3 / 2;
+					f.Attack = f.Attack * 3 / 2;
+				}
+			}
+			fighters.AddRange(Formation(defender, 6));
+			return Fight.Run(fighters);
+		}
+
+		List<Fighter> Formation(Player p, int sideBase)
+		{
+			List<Fighter> r = new List<Fighter>();
+			foreach (TargetSandboxSlotProto s in SandboxOf(p).slots)
+			{
+				if (s.slotId >= 0 && s.slotId < 6 && !r.Exists(f => f.Slot == sideBase + s.slotId))
+				{
+					r.Add(Fight.Make(sideBase + s.slotId, s.cardId, s.cardlevel, false));
+				}
+			}
+			return r;
 		}
 
 		// Attack plus life of the formation's cards at their levels (card table).
@@ -512,7 +538,6 @@ namespace GameServer
 			}
 			return sum;
 		}
-		// ---- end of the temporary fight ----
 
 		float Other(int row)
 		{
