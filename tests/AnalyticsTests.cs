@@ -11,6 +11,11 @@ public class AnalyticsTests
 		lock (Analytics.Events) return Analytics.Events.FindLast(e => e.Name == name);
 	}
 
+	static int Count(string name)
+	{
+		lock (Analytics.Events) return Analytics.Events.FindAll(e => e.Name == name).Count;
+	}
+
 	[Fact]
 	public void LoginRecordsUmengStartAndUserInfo()
 	{
@@ -28,9 +33,7 @@ public class AnalyticsTests
 		}
 	}
 
-	// The battle scene is not reachable from the main page yet: its calls are made as BattleSceneUI.OnShow
-	// (stage key (stageType+1)*10000+stageId) and StageRevive make them; the revive count goes out when the
-	// main page is shown again (UIMainPage.OnCallDataAnalysis).
+	// Stage 1 alone: lost, revived for gold (each defeat), won to the balance, then the main page again.
 	[Fact]
 	public void BattleRecordsLevelKeysAndReviveCountOnNextMainPage()
 	{
@@ -38,36 +41,50 @@ public class AnalyticsTests
 		{
 			run.EnterGame("Ben");
 			Analytics.Events.Clear();
-			DataAnalysisManager dam = Globals.Instance.DataAnalysisManager;
-			string key = ((0 + 1) * 10000 + 105).ToString();
-			dam.CollectData(DataAnalysisManager.DataAnalysisType.StartLevel, new string[] { key });
-			dam.CollectBattleReviveTimes();
-			dam.CollectData(DataAnalysisManager.DataAnalysisType.FinishLevel, new string[] { key });
-			Assert.Equal("10105", Last("GA.StartLevel").Attributes["level"]);
-			Assert.Equal("10105", Last("GA.FinishLevel").Attributes["level"]);
+			GameRun.Click("battleBtn");
+			GameRun.Until(() => GameRun.Find("section1") != null);
+			GameRun.Click("section1");
+			GameRun.Click("stage1");
+			GameRun.Until(() => GameRun.Find("noHelperBtn") != null);
+			GameRun.Click("noHelperBtn");
+			GameRun.Until(() => GameRun.Find("reviveBtn") != null, 200);
+			Assert.Equal("10001", Last("GA.StartLevel").Attributes["level"]);
+			GameRun.Click("reviveBtn");
+			GameRun.Until(() => GameRun.UI.battleResultUI != null && GameRun.Find("confirmBtn") != null, 200);
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.UI.battleBalanceUI != null && GameRun.UI.levelupUI != null);
+			Assert.Equal("10001", Last("GA.FinishLevel").Attributes["level"]);
+			Assert.Equal(1, Count("GA.StartLevel"));	// not again when the revive replays the scene
 			Assert.Null(Last("BattleRevive"));
 
-			GameRun.Until(() => !GameRun.UI.BtnFuncLocked);
-			UIMainPage before = GameRun.UI.mainPageUI;
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.Find("stage2") != null);
 			GameRun.Click("mainPageBtn");
-			GameRun.Until(() => GameRun.UI.mainPageUI != null && GameRun.UI.mainPageUI != before && Last("BattleRevive") != null);
+			GameRun.Until(() => GameRun.UI.mainPageUI != null && Last("BattleRevive") != null);
 			Assert.Equal("1", Last("BattleRevive").Attributes["label"]);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
 
-	// The draw scene is not reachable yet: the GACHACard call is made with the payload DrawCardScene builds
-	// (card ids each followed by "_", "2" for a multi-draw).
+	// A six draw from the Silver Pack row of the draw list: the drawn card ids each followed by "_", "2" for a multi-draw.
 	[Fact]
 	public void DrawRecordsGachaCardWithCardsAndDrawType()
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.EnterGame("Cid");
+			GameServer.Player p = run.Server.AddPlayer("000000_player1", "Cid", 101);	// the account the anysdk stand-in signs in
+			lock (run.Server.Lock) p.Char.silver = 100000;
+			run.EnterGame();
 			Analytics.Events.Clear();
-			Globals.Instance.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.GACHACard, new string[] { "101_102_", "2" });
+			GameRun.Click("drawCardBtn");
+			GameRun.Until(() => GameRun.UI.drawCardUI != null && GameRun.UI.drawCardUI.GetComponentsInChildren<ItemDrawCard>().Length == 4 && !GameRun.UI.BtnFuncLocked);
+			ItemDrawCard row = System.Array.Find(GameRun.UI.drawCardUI.GetComponentsInChildren<ItemDrawCard>(), r => r.NameLabel.text.EndsWith("Silver Pack"));
+			row.transform.Find("drawCardContBtn").gameObject.SendMessage("OnClick");
+			GameRun.Until(() => Last("GACHACard") != null);
+			string cards = "";
+			lock (run.Server.Lock) p.Char.cards.cards.GetRange(1, 6).ForEach(c => cards += c.id + "_");
 			UmengEvent e = Last("GACHACard");
-			Assert.Equal("101_102_", e.Attributes["cardBagID"]);
+			Assert.Equal(cards, e.Attributes["cardBagID"]);
 			Assert.Equal("2", e.Attributes["type"]);
 			Assert.Empty(EngineLoop.Errors);
 		}
