@@ -4,7 +4,6 @@
 // the timed activities from the small config below. Reward gold is gold2 (gold1 is bought gold only).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using m;
 using m_client_proto;
 using myth;
@@ -77,25 +76,19 @@ namespace GameServer
 			m_vipLevels = Table<vipConfig, vipConfig>("vipConfig", null);
 		}
 
+		// The rows of a config table of the game as the client's own data classes.
 		List<D> Table<R, D>(string name, Action<R, D> set) where D : new()
 		{
 			List<D> list = new List<D>();
-			string path = Path.Combine(Options.ResourcesPath, "ClientProto", name + ".protodata");
-			if (!File.Exists(path))
-			{
-				Log("GameServer: no " + path);
-				return list;
-			}
-			ProtoData<R> rows = new ProtoData<R>(File.ReadAllBytes(path));
-			for (int i = 0; i < rows.Count; i++)
+			foreach (R r in Table<R>(Options, name))
 			{
 				if (set == null)
 				{
-					list.Add((D)(object)rows[i]);
+					list.Add((D)(object)r);
 					continue;
 				}
 				D d = new D();
-				set(rows[i], d);
+				set(r, d);
 				list.Add(d);
 			}
 			return list;

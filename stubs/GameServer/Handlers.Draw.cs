@@ -4,7 +4,6 @@
 // answered with the unchanged silver, so the client's reply wait ends and nothing changes.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using myth;
 using m_client_proto;
 using ProjectM.Network;

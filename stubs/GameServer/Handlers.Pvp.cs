@@ -3,7 +3,6 @@
 // occupation, conquest, resistance, freedom). Replies are computed from the stored players.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using m_client_proto;
 using myth;
