@@ -94,17 +94,7 @@ namespace GameServer
 			}
 			else
 			{
-				int fromGold2 = Math.Min(ch.gold2, price);
-				if (fromGold2 > 0)
-				{
-					ch.gold2 -= fromGold2;
-					c.Send(MessageTypeDefine.S2C_ACCOUNT_GOLD2_CHANGE, new IntValueProto { value = ch.gold2 });
-				}
-				if (price > fromGold2)
-				{
-					ch.gold1 -= price - fromGold2;
-					c.Send(MessageTypeDefine.S2C_ACCOUNT_GOLD1_CHANGE, new IntValueProto { value = ch.gold1 });
-				}
+				TakeGold(c, price);
 			}
 			int count = type < 2 ? 1 : 6;
 			CardDrawedProto drawn = new CardDrawedProto();

@@ -67,7 +67,7 @@ namespace GameServer
 			List<HegemonyTargetProto> targets = ch.hegemonyTargets.targets;
 			// An empty list, or one whose targets are all beaten, is renewed for free.
 			bool free = targets.TrueForAll(t => t.status == 1);
-			if (ch.lv >= Other(OtherPvpLevel) && (free || SpendGold(c, (int)Other(OtherRefreshGold))))
+			if (ch.lv >= Other(OtherPvpLevel) && (free || TakeGold(c, (int)Other(OtherRefreshGold))))
 			{
 				int today = Day(NowMs());
 				if (ch.lastRefreshHegemonyDay != today)
@@ -165,7 +165,7 @@ namespace GameServer
 			for (int i = Math.Max(1, ((IntValueProto)msg.Data).value); i > 0; i--)
 			{
 				m.pvpcostsConfig row = m_tokenCosts.Find(r => r.buyTimes == p.Pvp.TokenBuys + 1);
-				if (row == null || p.Char.token >= (int)Other(OtherTokensMax) || p.Char.vip.level < row.vipLevel || !SpendGold(c, row.buyPrice))
+				if (row == null || p.Char.token >= (int)Other(OtherTokensMax) || p.Char.vip.level < row.vipLevel || !TakeGold(c, row.buyPrice))
 				{
 					break;
 				}
@@ -438,22 +438,6 @@ namespace GameServer
 				p.Pvp.TokenAt = NowMs();
 			}
 			p.Char.token -= n;
-		}
-
-		// Gold comes off the free balance (gold2) first, then the bought one (gold1).
-		bool SpendGold(Connection c, int cost)
-		{
-			EnterGameCharProto ch = c.Player.Char;
-			if (ch.gold1 + ch.gold2 < cost)
-			{
-				return false;
-			}
-			int from2 = Math.Min(cost, ch.gold2);
-			ch.gold2 -= from2;
-			ch.gold1 -= cost - from2;
-			if (from2 > 0) c.Send(MessageTypeDefine.S2C_ACCOUNT_GOLD2_CHANGE, new IntValueProto { value = ch.gold2 });
-			if (cost > from2) c.Send(MessageTypeDefine.S2C_ACCOUNT_GOLD1_CHANGE, new IntValueProto { value = ch.gold1 });
-			return true;
 		}
 
 		void Push(Player p, int type, object data)
