@@ -33,6 +33,7 @@ public class CardBagUI : CommonUI, IObserver
     private int m_Page = 0;
     private int m_TotalPage = 1;
     private bool m_bWaitSandbox = false;
+    private bool m_bNewGuide = false;
     private List<CardInfo> m_Cards = new List<CardInfo>();
     private List<int> m_Selected = new List<int>();
     // explode gains: item id -> count (0 = silver)
@@ -43,6 +44,7 @@ public class CardBagUI : CommonUI, IObserver
         Utility.DebugLog("CardBagUI.Init type:" + type + " page:" + page + " newGuide:" + bNewGuide);
         m_BagType = type;
         m_Page = page;
+        m_bNewGuide = bNewGuide;
         TipLabel.text = string.Empty;
         m_Selected.Clear();
         m_Gains.Clear();
@@ -66,12 +68,18 @@ public class CardBagUI : CommonUI, IObserver
         return ObserverType.OT_CardBagUI;
     }
 
-    // A formation change this bag asked for brings the main page back; other notices redraw the list.
+    // A formation change this bag asked for brings the main page back (in the tutorial, its next
+    // step); other notices redraw the list.
     public void Refresh(IObservable obs, int refreshEvent)
     {
         if (m_bWaitSandbox)
         {
             m_bWaitSandbox = false;
+            if (m_bNewGuide && Globals.Instance.GUIListener.newGuideUI != null)
+            {
+                Globals.Instance.GUIListener.newGuideUI.OnStep();
+                return;
+            }
             Globals.Instance.GUIListener.OnMainPageShow(UIMainPage.MainPageType.MPT_MainPage, false);
             return;
         }

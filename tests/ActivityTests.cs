@@ -207,6 +207,13 @@ public class ActivityTests
 		}
 	}
 
+	// The tutorial step the client shows has come and its control exists (the overlay hooks it on its next frame).
+	static void UntilStep(int step, string control)
+	{
+		GameRun.Until(() => Main.m_NewGuideStep == step && GameRun.Find(control) != null);
+		EngineLoop.RunFor(0.1f);
+	}
+
 	[Fact]
 	public void TutorialStepsAdvanceAndEnd()
 	{
@@ -217,18 +224,38 @@ public class ActivityTests
 			GameRun.Until(() => GameRun.UI.newGuideUI != null);
 			Assert.StartsWith("Welcome", GameRun.UI.newGuideUI.m_StepLabel.text);
 			GameRun.Click("nextBtn");
-			GameRun.Until(() => Main.m_NewGuideStep == 2);
+			// The draw step comes with the gold of one draw from the first pack; that draw is left to the draw scene (88).
+			UntilStep(NewGuideUI.DrawStep, "ItemDrawCard(Clone)");
 			Assert.Null(GameRun.Find("nextBtn"));
-			// Step 2 goes on from the main page's member slot, the only one taking clicks now.
-			GameRun.Until(() => GameRun.UI.mainPageUI.m_Slots[1].GetComponent<MainPageSlot>() != null
-				&& GameRun.UI.mainPageUI.m_Slots[1].GetComponent<MainPageSlot>().m_OnNewGuideClick != null);
+			Assert.Equal(398, Main.m_gold1 + Main.m_gold2);
+			GameRun.Click("ItemDrawCard(Clone)/drawCardBtn");
+			GameRun.Until(() => Main.m_NewGuideStep == NewGuideUI.DrawnStep && GameRun.Find("CardIcon") != null);
+			EngineLoop.RunFor(2f);	// the reveal ends before the card takes clicks
+			GameRun.Click("CardIcon");
+			GameRun.Click("ReturnBtn");
+			UntilStep(NewGuideUI.SlotStep, "m_Slots1");
 			GameRun.Click("m_Slots1");
-			GameRun.Until(() => Main.m_NewGuideStep == 3 && GameRun.Find("nextBtn") != null);
-			GameRun.Click("nextBtn");
-			GameRun.Until(() => Main.m_NewGuideStep == 4);
-			GameRun.Click("nextBtn");
+			UntilStep(NewGuideUI.BagStep, "card2");
+
+			// A new login goes on at the saved step: the tutorial opens the bag again.
+			run.Restart();
+			GameRun.Until(() => GameRun.UI.loginUI != null && GameRun.UI.loginUI.serviceBtnLabel.text.Contains("Server 1"));
+			GameRun.Click("enterGameBtn");
+			UntilStep(NewGuideUI.BagStep, "card2");
+			Assert.Equal(Globals.Instance.LangManager.GetString(NewGuideUI.HintBase + NewGuideUI.BagStep), GameRun.UI.newGuideUI.m_StepLabel.text);
+			GameRun.Click("card2");
+			UntilStep(NewGuideUI.LevelupStep, "ItemCardLevelup(Clone)");
+			Assert.Equal(2, Main.m_SandboxInfo.slots.Count);
+			GameRun.Click("ItemCardLevelup(Clone)");
+			UntilStep(NewGuideUI.QuestStep, "Quest1");
+			GameRun.Click("Quest1");
+			UntilStep(NewGuideUI.StageStep, "section1");
+			GameRun.Click("section1");
 			GameRun.Until(() => Main.m_NewGuideStep == 0 && GameRun.UI.newGuideUI == null);
 			Assert.Equal(0, run.Server.FindPlayer("Ann").Char.guideStep);
+			// The tutorial's hook is gone: the section opens its stages.
+			GameRun.Click("section1");
+			Assert.NotNull(GameRun.Find("stage1"));
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}

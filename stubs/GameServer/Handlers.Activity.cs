@@ -4,6 +4,7 @@
 // the timed activities from the small config below. Reward gold is gold2 (gold1 is bought gold only).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using m;
 using m_client_proto;
 using myth;
@@ -236,14 +237,20 @@ namespace GameServer
 			c.Send(MessageTypeDefine.S2C_NORMAL_ACT_ACTIVITY_GOTTEN, new VariableValueProto { id = a.Id, value = it.Id });
 		}
 
-		/// <summary>Only the step after the current one is taken; past the last step the tutorial ends (0).</summary>
+		/// <summary>A running tutorial moves to the step the client asks for; past the last step it ends (0). The
+		/// draw step comes with the price of one draw from the first pack of the draw list (the highest priority).</summary>
 		void OnGuideNext(Connection c, ProtoMessage msg)
 		{
 			int next = ((IntValueProto)msg.Data).value;
 			EnterGameCharProto ch = c.Player.Char;
-			if (ch.guideStep != 0 && next == ch.guideStep + 1)
+			if (ch.guideStep != 0)
 			{
 				ch.guideStep = next > NewGuideUI.StepCount ? 0 : next;
+				if (ch.guideStep == NewGuideUI.DrawStep)
+				{
+					CardbagConfig bag = Rows<CardbagConfig>("CardbagConfig").FindAll(b => b.show == 0).OrderByDescending(b => b.priority).First();
+					Grant(c, bag.silver, bag.silver > 0 ? 0 : bag.gold, 0, 0, null);
+				}
 			}
 			c.Send(MessageTypeDefine.S2C_NEW_GUIDE_STEP_CHANGE, new IntValueProto { value = ch.guideStep });
 		}

@@ -109,6 +109,12 @@ namespace GameServer
 				c.Send(MessageTypeDefine.S2C_ITEM_DRAWED, drawn);
 				return;
 			}
+			if (ch.guideStep == NewGuideUI.DrawStep)
+			{
+				// The tutorial's draw: the client leaves this step to the draw scene, whose drawn card goes on.
+				ch.guideStep = NewGuideUI.DrawnStep;
+				c.Send(MessageTypeDefine.S2C_NEW_GUIDE_STEP_CHANGE, new IntValueProto { value = ch.guideStep });
+			}
 			int[] stars = DrawBagStars[bagId];
 			// Plain cards of the bag's stars (no transformed or enemy cards; the draw scene shows each card's type icon).
 			List<m.CardDataConfig> pool = Rows<m.CardDataConfig>("CardDataConfig").FindAll(d => d.id < 100000 && d.zhuanVal == 0 && d.cardTypeName != "0" && d.starLvl >= stars[0] && d.starLvl <= stars[1]);
