@@ -53,12 +53,12 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	// No input device: nothing is pressed or touched.
+	// No input device: nothing is pressed, and nothing touched but what the Player host's drag sets in touches.
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { return new Touch(); }
+		public static int touchCount { get { return touches.Length; } }
+		public static Touch[] touches { get; set; } = new Touch[0];
+		public static Touch GetTouch(int index) { return index < touches.Length ? touches[index] : new Touch(); }
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static bool simulateMouseWithTouches { get; set; } = true;
 		public static Vector3 mousePosition { get; set; }
