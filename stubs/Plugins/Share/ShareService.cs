@@ -1,6 +1,7 @@
 // Stands in for the platform share SDK (screenshot capture and social share). Nothing is captured
-// or posted: every call is recorded in the public lists below.
+// or posted: every call is recorded in the public lists below, and each share is logged with Debug.Log.
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class ShareService
 {
@@ -14,6 +15,8 @@ public static class ShareService
 
 	public static void Share(string text, string imageFile)
 	{
-		Shares.Add(text + " [" + imageFile + "]");
+		string share = text + " [" + imageFile + "]";
+		Shares.Add(share);
+		Debug.Log("[Share] " + share);
 	}
 }
