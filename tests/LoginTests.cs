@@ -16,8 +16,6 @@ public class LoginTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Server.Services.Add(new object[] { 2, "Server 2", "open", 2 });
-			run.Server.Services.Add(new object[] { 3, "Server 3", "open", 2 });
 			GameRun.Until(() => ServerLabel().Contains("Server 1"));
 			ArrayList services = (ArrayList)GameRun.UI.loginUI.getServices()["services"];
 			// New servers (flag 1) first, then the higher id first.
@@ -25,7 +23,10 @@ public class LoginTests
 
 			GameRun.Click("serviceBtnLabel");
 			GameRun.Until(() => GameRun.Find("Service3") != null);
-			GameRun.Click("Service3/selectBtn");
+			// Server 2 is shut down: its row refuses the click.
+			GameRun.Click("Service2");
+			Assert.Contains("Server 1", ServerLabel());
+			GameRun.Click("Service3");
 			GameRun.Until(() => ServerLabel().Contains("Server 3"));
 			Assert.Null(GameRun.Find("ServiceChoiceUI"));
 			Assert.Empty(EngineLoop.Errors);

@@ -30,8 +30,14 @@ namespace GameServer
 		}
 
 		public const long SessionLifeMs = 24L * 3600 * 1000;
-		/// <summary>The service list: id, name, status ("shutdown" disables it), stateflag (1 new, 2 full).</summary>
-		public readonly List<object[]> Services = new List<object[]> { new object[] { 1, "Server 1", "open", 1 } };
+		/// <summary>The service list: id, name, status ("shutdown" disables it), stateflag (1 new, 2 full); every
+		/// server is this one game server.</summary>
+		public readonly List<object[]> Services = new List<object[]>
+		{
+			new object[] { 1, "Server 1", "open", 1 },
+			new object[] { 2, "Server 2", "shutdown", 0 },
+			new object[] { 3, "Server 3", "open", 2 },
+		};
 
 		readonly Dictionary<string, Account> m_deviceAccounts = new Dictionary<string, Account>();
 		readonly Dictionary<string, Account> m_namedAccounts = new Dictionary<string, Account>();
