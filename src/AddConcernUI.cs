@@ -45,6 +45,7 @@ public class AddConcernUI : CommonUI
         if (m_PlayerInfo != null)
         {
             NetSender.Instance.SendAddConcernCmd(m_PlayerInfo.id);
+            Globals.Instance.DataAnalysisManager.CollectInviteFriendAfterBattle(m_PlayerInfo.id);
         }
         Report();
     }

@@ -30,6 +30,7 @@ public class BattleBalanceUI : MonoBehaviour
         m_SilverLabel.text = lm.GetStringWithArgs(LangSilver, (info != null ? info.silver : 0).ToString());
         m_ExpLabel.text = lm.GetStringWithArgs(LangExp, (info != null ? info.experience : 0).ToString());
         m_ItemLabel.text = lm.GetStringWithArgs(LangItems, (info != null ? info.items.Count : 0).ToString());
+        Globals.Instance.DataAnalysisManager.CollectData_BattleData(RewardData(info));
 
         // The stage's exp over what the level before it needed: the level rose (the level change may
         // still be on its way, so it is counted here from the level table).
@@ -50,6 +51,20 @@ public class BattleBalanceUI : MonoBehaviour
         {
             StartCoroutine(DoAutoConfirm());
         }
+    }
+
+    // The stage's rewards as the battle analytics sends them: silver, gold, items and cards ("id:1_" each, as MailUI).
+    public static string[] RewardData(myth.RewardProto info)
+    {
+        string[] data = { "0", "0", "", "" };
+        if (info != null)
+        {
+            data[0] = info.silver.ToString();
+            data[1] = info.gold.ToString();
+            foreach (myth.RewardItemProto item in info.items)
+                data[item.type == (int)myth.RewardItemType.RIT_Card ? 3 : 2] += item.id + ":1_";
+        }
+        return data;
     }
 
     IEnumerator DoAutoConfirm()

@@ -38,6 +38,7 @@ public class BattleManager : MonoBehaviour
 		{
 			return;
 		}
+		Globals.Instance.DataAnalysisManager.CollectBattleID(ui.getStageStateProto().stageId);
 		// Won or lost, the server says what follows: the next battle, the balance or the revive prompt.
 		StartCoroutine(Replay(ui, proto, true, winner => ui.BattleContinue()));
 	}
@@ -87,6 +88,7 @@ public class BattleManager : MonoBehaviour
 		isInPVP = false;
 		if (bReplayed)
 		{
+			Globals.Instance.DataAnalysisManager.CollectData_NormalPVP(proto.win ? "1" : "0");
 			LeaveBattleScene();
 		}
 		Globals.Instance.GUIListener.OnPvpUIShow(true);
@@ -109,6 +111,7 @@ public class BattleManager : MonoBehaviour
 		}
 		StartCoroutine(DoPvpReplay(proto, false, ui => ui.OnBeachHeadBattleShow(proto.fighters, false), winner =>
 		{
+			Globals.Instance.DataAnalysisManager.CollectData_ConquerBattle(new string[] { winner == 0 ? "1" : "0" });
 			LeaveBattleScene();
 			Globals.Instance.GUIListener.OnBeachHeadOccupyUIShow(true);
 		}));
@@ -139,6 +142,7 @@ public class BattleManager : MonoBehaviour
 		player.SetNotifyInfo(true, ObserverType.OT_MainInfo);
 		if (bReplayed)
 		{
+			Globals.Instance.DataAnalysisManager.CollectData_FreedomBattle(new string[] { proto.win ? "1" : "0" });
 			LeaveBattleScene();
 			Globals.Instance.GUIListener.OnBeachHeadOccupyUIShow(false);
 		}

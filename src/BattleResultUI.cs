@@ -46,6 +46,7 @@ public class BattleResultUI : MonoBehaviour
 
     private void Show(bool bConfirm, string info)
     {
+        Globals.Instance.DataAnalysisManager.CollectBattleResult(m_bWin ? 1 : 0);
         m_ResultLabel.text = Globals.Instance.LangManager.GetString(m_bWin ? LangWin : LangLose);
         m_InfoLabel.text = info;
         m_ConfirmBtn.SetActiveRecursively(bConfirm);
@@ -86,6 +87,7 @@ public class BattleResultUI : MonoBehaviour
 
     public void OnLeaveClick()
     {
+        Globals.Instance.DataAnalysisManager.CollectData_BattleData(BattleBalanceUI.RewardData(null));
         NetSender.Instance.SendLeaveStageCmd();
     }
 }

@@ -227,6 +227,7 @@ public class BattleUI : CommonUI
             Globals.Instance.PopupNumberManager.AddElement(ElementProperty.ElePos.EP_Middle, Globals.Instance.LangManager.GetString(lang));
             return;
         }
+        Globals.Instance.DataAnalysisManager.CollectBattleType(item.m_bBig ? DataAnalysisManager.BattleType.Elite : DataAnalysisManager.BattleType.Normal);
         ShowHelpers(item.m_StageID, item.m_bBig);
     }
 

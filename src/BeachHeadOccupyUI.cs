@@ -70,6 +70,7 @@ public class BeachHeadOccupyUI : BeachHeadBaseUI
         OccupyItemProto occupier = BeachPro().m_Occupier;
         if (occupier != null)
         {
+            Globals.Instance.DataAnalysisManager.CollectFreedomBattleBoss(occupier.id);
             Globals.Instance.GUIListener.OnPvpUIShow(occupier.leaderCardId, occupier.leaderCardLevel, occupier.name,
                 1, -1, occupier.id, PVPUI.OriginResist);
         }

@@ -46,6 +46,7 @@ public class CardBagUI : CommonUI, IObserver
         TipLabel.text = string.Empty;
         m_Selected.Clear();
         m_Gains.Clear();
+        Globals.Instance.DataAnalysisManager.ClearSellCardList();
         Globals.Instance.PlayerManager.GetMainPlayer().Register(this);
         ExplodeWnd.SetActiveRecursively(type == BagType.BT_ExplodeCard);
         TitleLabel.text = Globals.Instance.LangManager.GetString(500 + (int)type);
@@ -258,6 +259,7 @@ public class CardBagUI : CommonUI, IObserver
             m_Selected.Remove(instID);
         else
             return;
+        Globals.Instance.DataAnalysisManager.CollectSellCardID(card.id, bAdd);
         int old = m_Gains.ContainsKey(itemid) ? m_Gains[itemid] : 0;
         m_Gains[itemid] = old + (bAdd ? num : -num);
         if (m_Gains[itemid] == 0)
@@ -286,6 +288,7 @@ public class CardBagUI : CommonUI, IObserver
             return;
         }
         NetSender.Instance.SendExplodeCardCmd(new List<int>(m_Selected));
+        Globals.Instance.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.SellCard);
         m_Selected.Clear();
         m_Gains.Clear();
     }

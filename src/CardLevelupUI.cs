@@ -118,6 +118,7 @@ public class CardLevelupUI : CommonUI
         Utility.DebugLog("CardLevelupUI.NotifyLevelExpChange inst:" + cardInstId + " level:" + level + " exp:" + exp);
         if (cardInstId != m_InstID)
             return;
+        Globals.Instance.DataAnalysisManager.CollectData_CardLevelup();
         m_CardList.Clear();
         CardInfo card = CardPro().GetCard(m_InstID);
         if (card != null)
@@ -167,6 +168,12 @@ public class CardLevelupUI : CommonUI
         PlayerPropertyMain mainPro = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_mainPro;
         if (!mainPro.CheckSilver(GainExp() * SilverPerExp))
             return;
+        DataAnalysisManager dam = Globals.Instance.DataAnalysisManager;
+        dam.CollectCardLevelupMain(card.id);
+        dam.ClearCardLevelupMaterialList();
+        foreach (int inst in m_CardList)
+            dam.CollectCardLevelupMaterial(CardPro().GetCard(inst).id);
+        dam.CollectCardLevelupPrice_UpLevel(GainExp() * SilverPerExp, NewLevel(card, cd, GainExp()) - card.level);
         NetSender.Instance.SendCardStrengthCmd(m_InstID, new List<int>(m_CardList));
     }
 

@@ -154,6 +154,13 @@ public class CardZhuanUI : CommonUI, IObserver
         }
         else
         {
+            DataAnalysisManager dam = Globals.Instance.DataAnalysisManager;
+            dam.CollectCardTransfromMain(card.id);
+            dam.ClearCardTransfromMaterialList();
+            foreach (int inst in m_Sacrifices)
+                dam.CollectCardTransfromMaterial(Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_CardPro.GetCard(inst).id);
+            foreach (KeyValuePair<int, int> need in cd.m_NeedItems)
+                dam.CollectCardTransfromItem(need.Key);
             NetSender.Instance.SendCardTransformCmd(m_InstID, new List<int>(m_Sacrifices));
         }
     }

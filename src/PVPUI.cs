@@ -173,6 +173,8 @@ public class PVPUI : CommonUI, IObserver
                 {
                     return;
                 }
+                Globals.Instance.DataAnalysisManager.CollectPVPTarget(m_TargetID);
+                Globals.Instance.DataAnalysisManager.CollectPVPFlag(tokens == 3);
                 if (tokens == 1)
                     NetSender.Instance.SendHegemonyOneTokenFight(m_TargetID, false);
                 else
@@ -200,6 +202,7 @@ public class PVPUI : CommonUI, IObserver
             }
         }
         NetSender.Instance.SendHegemonyRefresh(pvp.m_RefreshHegemonyCount);
+        Globals.Instance.DataAnalysisManager.CollectPVPRefreshTimes(AllBeaten(pvp));
     }
 
     public void OnGetPayClick()
@@ -220,6 +223,7 @@ public class PVPUI : CommonUI, IObserver
             return;
         }
         NetSender.Instance.SendBuyToken(1);
+        Globals.Instance.DataAnalysisManager.CollectPVPBuyToken();
     }
 
     public void OnRankClick()

@@ -205,6 +205,9 @@ public class PlayerPropertyFriend : MonoBehaviour {
             Globals.Instance.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.InviteFriendAfterBattle, info);
             Globals.Instance.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.InviteFriendByID, info);
             Globals.Instance.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.InviteFriendByList, info);
+            Globals.Instance.DataAnalysisManager.CollectData_InviteFriendAfterBattle(info[0]);
+            Globals.Instance.DataAnalysisManager.CollectData_InviteFriendByID(info[0]);
+            Globals.Instance.DataAnalysisManager.CollectData_InviteFriendByList(info[0]);
         }
     }
     //移除信任

@@ -144,6 +144,7 @@ public class SocialUI : CommonUI, IObserver
             return;
         }
         NetSender.Instance.SendAddConcernCmd(id);
+        Globals.Instance.DataAnalysisManager.CollectInviteFriendByID(id);
         m_IdInput.text = string.Empty;
     }
 

@@ -35,7 +35,7 @@ public class AnalyticsTests
 
 	// Stage 1 alone: lost, revived for gold (each defeat), won to the balance, then the main page again.
 	[Fact]
-	public void BattleRecordsLevelKeysAndReviveCountOnNextMainPage()
+	public void BattleRecordsLevelKeysStageResultAndReviveCountOnNextMainPage()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -54,6 +54,9 @@ public class AnalyticsTests
 			GameRun.Click("confirmBtn");
 			GameRun.Until(() => GameRun.UI.battleBalanceUI != null && GameRun.UI.levelupUI != null);
 			Assert.Equal("10001", Last("GA.FinishLevel").Attributes["level"]);
+			UmengEvent stage = Last("NormalBattle");	// stage id 1 -> won (1), with the balance's rewards
+			Assert.Equal(new[] { "1", "100", "0", "1011:1_", "" }, new[] { stage.Attributes["1"], stage.Attributes["rewardSilver"],
+				stage.Attributes["rewardGold"], stage.Attributes["rewardItem"], stage.Attributes["rewardCardID"] });
 			Assert.Equal(1, Count("GA.StartLevel"));	// not again when the revive replays the scene
 			Assert.Null(Last("BattleRevive"));
 
@@ -62,6 +65,173 @@ public class AnalyticsTests
 			GameRun.Click("mainPageBtn");
 			GameRun.Until(() => GameRun.UI.mainPageUI != null && Last("BattleRevive") != null);
 			Assert.Equal("1", Last("BattleRevive").Attributes["label"]);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// Energy bought for gold is counted and reported, with its cost, when the main page shows next.
+	[Fact]
+	public void BuyEnergyReportedOnNextMainPage()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Server.AddPlayer("000000_player1", "Ann", 101).Char.energy = 10;
+			run.EnterGame();
+			Analytics.Events.Clear();
+			GameRun.Click("m_BtnAddEnergy");
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.Me.m_mainPro.m_EnergyInfo.count == 1);
+			Assert.Null(Last("BuyEnergy"));
+			GameRun.Click("socialBtn");
+			GameRun.Until(() => GameRun.UI.friendUI != null);
+			GameRun.Click("mainPageBtn");
+			GameRun.Until(() => Last("BuyEnergy") != null);
+			Assert.Equal("1", Last("BuyEnergy").Attributes["times"]);
+			Assert.Equal("20", Last("BuyEnergy").Attributes["coatGold"]);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// A paid list refresh, a one-token fight lost to Bob and a token bought; the counts go out with the next main page.
+	[Fact]
+	public void PvpRecordsFightTargetAndResultThenTokenAndRefreshCounts()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PvpTests.Ann(run, 10);
+			GameServer.Player bob = run.Server.AddPlayer("bob", "Bob", 102);
+			run.EnterGame();
+			Analytics.Events.Clear();
+			PVPUI pvp = PvpTests.OpenPvp();
+			GameRun.Until(() => GameRun.Me.m_PvpPro.m_Token == 3);
+			GameRun.Click("refreshBtn");
+			GameRun.Until(() => pvp.m_RefreshLabel.text == "Refreshes today: 1");
+			GameRun.Click("target0Btn");
+			GameRun.Click("oneTokenBtn");
+			GameRun.Until(() => Last("NormalPVP") != null, 40);
+			Assert.Equal(bob.Char.cid.ToString(), Last("NormalPVP").Attributes["cid"]);
+			Assert.Equal("0", Last("NormalPVP").Attributes["result"]);
+			GameRun.Until(() => GameRun.UI.pvpUI != null && GameRun.UI.battleSceneUI == null);
+			GameRun.Click("buyTokenBtn");
+			GameRun.Until(() => GameRun.Me.m_PvpPro.m_Token == 3);
+			GameRun.Click("returnBtn");
+			GameRun.Until(() => Last("BuyPVPCoin") != null);
+			Assert.Equal("1", Last("BuyPVPCoin").Attributes["label"]);
+			Assert.Equal("1", Last("RefreshPVPList_NoneAllwin").Attributes["label"]);
+			Assert.Null(Last("StrengthenPVP"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// Bob's base conquered with a token, then my base freed from its holder Cid.
+	[Fact]
+	public void BeachHeadRecordsConquestAndResistanceWithTargetAndResult()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameServer.Player me = PvpTests.Ann(run, 15, 3, 102);
+			GameServer.Player bob = run.Server.AddPlayer("bob", "Bob", 101);
+			GameServer.Player cid = run.Server.AddPlayer("cid", "Cid", 101);
+			PvpTests.Hold(cid, me, GameServer.Server.NowMs() + 3600 * 1000L);
+			run.EnterGame();
+			Analytics.Events.Clear();
+			GameRun.Click("beachHeadBtn");
+			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null);
+			GameRun.Click("conquerBtn");
+			GameRun.Until(() => GameRun.UI.beachHeadConquersUI != null && GameRun.Me.m_BeachHeadPro.m_Targets.Count == 2);
+			ItemConquer row = System.Array.Find(GameRun.UI.beachHeadConquersUI.GetComponentsInChildren<ItemConquer>(), r => r.NameLabel.text == "Bob");
+			GameRun.Click(row.name);
+			GameRun.Until(() => GameRun.UI.pvpUI != null);
+			GameRun.Click("oneTokenBtn");
+			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && Last("BeachHeadConquer") != null);
+			Assert.Equal(bob.Char.cid.ToString(), Last("BeachHeadConquer").Attributes["cid"]);
+			Assert.Equal("1", Last("BeachHeadConquer").Attributes["result"]);
+
+			GameRun.Click("mineTabBtn");
+			GameRun.Click("m_ResistBtn");
+			GameRun.Until(() => GameRun.UI.pvpUI != null);
+			GameRun.Click("oneTokenBtn");
+			GameRun.Until(() => Last("BeachHeadFreedom") != null);
+			Assert.Equal(cid.Char.cid.ToString(), Last("BeachHeadFreedom").Attributes["cid"]);
+			Assert.Equal("1", Last("BeachHeadFreedom").Attributes["result"]);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// The leader fed two cards, a max-level card 301 transformed with its copy, two cards exploded.
+	[Fact]
+	public void CardsRecordLevelupTransformAndExplode()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			int food1 = CardTests.Give(run, 102), food2 = CardTests.Give(run, 103);
+			int card = CardTests.Give(run, 301, 40);
+			CardTests.Give(run, 301, 2);
+			int stoneCard = CardTests.Give(run, 401), plain = CardTests.Give(run, 102, 3);
+			Analytics.Events.Clear();
+
+			CardTests.LevelUpLeaderWith(food1, food2);	// the leader is card 101
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => Last("LevelupCard") != null);
+			UmengEvent up = Last("LevelupCard");
+			Assert.Equal(new[] { "101", "102:1:103:1:", "200", "2" },
+				new[] { up.Attributes["main"], up.Attributes["costCard"], up.Attributes["costSilver"], up.Attributes["upLevel"] });
+
+			GameRun.Click("mainPageBtn");
+			GameRun.Until(() => GameRun.UI.mainPageUI != null && !GameRun.UI.BtnFuncLocked);
+			GameRun.Click("heroBtn");
+			GameRun.Until(() => GameRun.Find("card" + card) != null);
+			GameRun.Click("card" + card);
+			GameRun.Until(() => GameRun.UI.singleCardUI != null);
+			GameRun.Click("BtnCardZhuan");
+			GameRun.Until(() => GameRun.UI.cardZhuanUI != null);
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => Last("TransCard") != null);
+			Assert.Equal("301", Last("TransCard").Attributes["main"]);
+			Assert.Equal("301:", Last("TransCard").Attributes["costCard"]);
+
+			GameRun.UI.OnCardBagUIShow(CardBagUI.BagType.BT_ExplodeCard, false);
+			GameRun.Until(() => GameRun.Find("card" + plain) != null);
+			GameRun.Click("card" + stoneCard);
+			GameRun.Click("card" + plain);
+			GameRun.Click("card" + plain);	// unselected ...
+			GameRun.Click("card" + plain);	// ... and selected again
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => Last("SellCard") != null);
+			Assert.Equal("401:1:102:1:", Last("SellCard").Attributes["label"]);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// A follow from the after-battle prompt and one by id: each path's pending id is reported and cleared when the follow comes back.
+	[Fact]
+	public void FollowsFromThePromptAndByIdAreReportedOnTheServersReply()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameServer.Player alice = run.Server.AddPlayer("p-alice", "Alice", 102);
+			GameServer.Player cid = run.Server.AddPlayer("p-cid", "Cid", 102);
+			run.EnterGame("Bob");
+			Analytics.Events.Clear();
+			GameRun.UI.OnAddConcernUIShow(new BriefPlayersInfo { id = alice.Char.cid, name = "Alice", level = 1, leaderCardID = 102, leaderCardLevel = 1 });
+			GameRun.Until(() => GameRun.UI.addConcernUI != null);
+			GameRun.Click("confirmBtn");
+			GameRun.Until(() => GameRun.Me.m_FriendPro.IsConcern(alice.Char.cid));
+			Assert.Equal(alice.Char.cid.ToString(), Last("InviteFriendAfterBattle").Attributes["label"]);
+			Assert.True(PlayerPrefs.HasKey("KD_INVITE_FRIEND_AFTER_BATTLE"));
+			Assert.Equal(0, PlayerPrefs.GetInt("KD_INVITE_FRIEND_AFTER_BATTLE"));
+
+			GameRun.Click("socialBtn");
+			GameRun.Until(() => GameRun.UI.friendUI != null);
+			GameRun.Click("addConcernBtn");
+			GameRun.UI.friendUI.m_IdInput.text = cid.Char.cid.ToString();
+			GameRun.Click("followIdBtn");
+			GameRun.Until(() => GameRun.Me.m_FriendPro.IsConcern(cid.Char.cid));
+			Assert.Equal(cid.Char.cid.ToString(), Last("InviteFriendByID").Attributes["label"]);
+			Assert.True(PlayerPrefs.HasKey("KD_INVITE_FRIEND_BY_ID"));
+			Assert.Equal(0, PlayerPrefs.GetInt("KD_INVITE_FRIEND_BY_ID"));
+			Assert.False(PlayerPrefs.HasKey("KD_INVITE_FRIEND_BY_LIST"));
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}

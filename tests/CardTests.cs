@@ -17,7 +17,7 @@ public class CardTests
 	}
 
 	// The server gives the player a card and pushes it, as it does for a won card.
-	static int Give(GameRun run, int cardId, int level = 1)
+	internal static int Give(GameRun run, int cardId, int level = 1)
 	{
 		CardProto card;
 		lock (run.Server.Lock)
@@ -35,6 +35,23 @@ public class CardTests
 	{
 		EngineLoop.RunFor(1.1f);	// rows ignore clicks for a second after they are made
 		GameRun.Click(name);
+	}
+
+	// Main page → level-up screen: the leader chosen, then the two foods picked.
+	internal static void LevelUpLeaderWith(int food1, int food2)
+	{
+		GameRun.Click("levelupBtn");
+		GameRun.Until(() => GameRun.UI.cardLvlup != null);
+		GameRun.Click("selectCardBtn");
+		GameRun.Until(() => GameRun.Find("ItemCardLevelup(Clone)") != null);
+		ClickRow("ItemCardLevelup(Clone)");	// the formation's cards come first: the leader
+		GameRun.Until(() => GameRun.UI.cardLvlup != null);
+		GameRun.Click("addFoodBtn");
+		GameRun.Until(() => GameRun.Find("card" + food2) != null);
+		GameRun.Click("card" + food1);
+		GameRun.Click("card" + food2);
+		GameRun.Click("confirmBtn");
+		GameRun.Until(() => GameRun.UI.cardLvlup != null && GameRun.UI.selectSacrificeUI == null);
 	}
 
 	static UILabel Label(Component screen, string field)
@@ -102,18 +119,7 @@ public class CardTests
 			int card = Leader();
 			int food1 = Give(run, 102), food2 = Give(run, 103);
 
-			GameRun.Click("levelupBtn");
-			GameRun.Until(() => GameRun.UI.cardLvlup != null);
-			GameRun.Click("selectCardBtn");
-			GameRun.Until(() => GameRun.Find("ItemCardLevelup(Clone)") != null);
-			ClickRow("ItemCardLevelup(Clone)");	// the formation's cards come first: the leader
-			GameRun.Until(() => GameRun.UI.cardLvlup != null);
-			GameRun.Click("addFoodBtn");
-			GameRun.Until(() => GameRun.Find("card" + food2) != null);
-			GameRun.Click("card" + food1);
-			GameRun.Click("card" + food2);
-			GameRun.Click("confirmBtn");
-			GameRun.Until(() => GameRun.UI.cardLvlup != null && GameRun.UI.selectSacrificeUI == null);
+			LevelUpLeaderWith(food1, food2);
 			CardLevelupUI ui = GameRun.UI.cardLvlup;
 			Assert.Equal("1/20 -> 3", ui.LevelLabel.text);
 			Assert.Equal("Silver 200", ui.SilverLabel.text);

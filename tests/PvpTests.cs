@@ -11,7 +11,7 @@ public class PvpTests
 	const int Card = 101;
 
 	// The stored player of the test account ("Ann", card 101), set up before the login.
-	static Player Ann(GameRun run, int level, int token = 0, int card = Card)
+	internal static Player Ann(GameRun run, int level, int token = 0, int card = Card)
 	{
 		string passport = Setting("ANYSDK_CHANNEL", "000000") + "_" + Setting("ANYSDK_UID", "player1");
 		Player me = run.Server.AddPlayer(passport, "Ann", card);
@@ -30,7 +30,7 @@ public class PvpTests
 		return string.IsNullOrEmpty(v) ? def : v;
 	}
 
-	static void Hold(Player holder, Player t, long untilMs)
+	internal static void Hold(Player holder, Player t, long untilMs)
 	{
 		t.Pvp.Occupier = holder;
 		t.Pvp.OccupiedAt = t.Pvp.OccupierHarvestAt = Server.NowMs();
@@ -43,7 +43,7 @@ public class PvpTests
 		return GameRun.Find(name).GetComponent<UILabel>().text;
 	}
 
-	static PVPUI OpenPvp()
+	internal static PVPUI OpenPvp()
 	{
 		GameRun.Click("pvpBtn");
 		GameRun.Until(() => GameRun.UI.pvpUI != null && GameRun.Me.m_PvpPro.m_TargetList != null && GameRun.Me.m_PvpPro.m_TargetList.Length > 0);
