@@ -72,15 +72,6 @@ public class ItemEqupIcon : MonoBehaviour
 		CardInfo card = propCard.GetCard(cardInstID);
 		
 		ItemData equipItem = Globals.Instance.ItemManager.GetItemData(equipID);
-		// A slot the card's tier does not have (-1 in the slot table) stays empty and does not hold
-		// back a diamond upgrade.
-		if (equipItem == null)
-		{
-			labelTouchToDo.text = labellv.text = labelOwnNum.text = string.Empty;
-			LvSprite.active = false;
-			isStrengthMAX = true;
-			return;
-		}
 		
 		//	计算合成所需数值
 		int		ussueNum = 0;	//	合成需要数量

@@ -136,12 +136,6 @@ public class UIMainInfo : MonoBehaviour, IObserver
 			else
 			{
 				data = Globals.Instance.OtherDataManager.GetEnergyCostDataByTimes(p.m_EnergyInfo.count + 1);
-				// Past the last row of the price table there is no price: no buys are left.
-				if (data == null)
-				{
-					Globals.Instance.GUIListener.OnTipsUIShow(TipsUI.TipType.BuyEnergyNoTimes, null);
-					return;
-				}
 				Globals.Instance.GUIListener.OnTipsUIShow(TipsUI.TipType.BuyEnergyCost, null);
 				Globals.Instance.GUIListener.tipsUI.m_OnConfirmClick = () =>
 				{

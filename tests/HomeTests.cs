@@ -141,7 +141,7 @@ public class HomeTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			// tpcostsConfig gives its last row's buy count free to VIP level = row count (10), as the client reads it
+			// tpcostsConfig gives VIP level v the buy count of the row before the first row above v (10), as the client reads it
 			EnterAs(run, p => { p.Char.energy = 10; p.Char.vip.level = 10; });
 			GameRun.Click("m_BtnAddEnergy");
 			Assert.True(Tip(TipsUI.TipType.BuyEnergyFree));
@@ -158,8 +158,8 @@ public class HomeTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			// 10 buys done: the price table (tpcostsConfig) has no 11th price, so none are left
-			EnterAs(run, p => { p.Char.energy = 10; p.Char.buyEnergyCount = 10; p.Char.lastBuyEnergyDay = Server.Today(); });
+			// 20 buys done: the day's buys (a price row each in tpcostsConfig) are used up
+			EnterAs(run, p => { p.Char.energy = 10; p.Char.buyEnergyCount = 20; p.Char.lastBuyEnergyDay = Server.Today(); });
 			GameRun.Click("m_BtnAddEnergy");
 			Assert.True(Tip(TipsUI.TipType.BuyEnergyNoTimes), GameRun.UI.tipsUI == null ? "no tip" : GameRun.UI.tipsUI.m_TipLabel.text);
 			Assert.Empty(EngineLoop.Errors);

@@ -93,6 +93,7 @@ public class SocialTests
 			ClickIn(Row(GameRun.UI.friendUI.m_ScrollList, "Alice"), "checkBtn");
 			GameRun.Until(() => GameRun.UI.friendDetailUI != null);
 			Assert.Equal("Alice", GameRun.UI.friendDetailUI.m_NameVal.text);
+			Assert.Equal("0/0", GameRun.UI.friendDetailUI.m_MaxZhuan.text);	// a 1-star card has no rebirth
 			GameRun.Click("removeBtn");
 			GameRun.Until(() => GameRun.UI.friendDetailUI == null && GameRun.UI.friendUI != null);
 			Assert.False(Friends.IsConcern(alice.Char.cid));

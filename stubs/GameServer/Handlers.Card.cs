@@ -315,10 +315,6 @@ namespace GameServer
 			{
 				foreach (int equipId in SlotEquips(m_cardSlots[card.id], card.diamondLevel))
 				{
-					if (equipId == -1)
-					{
-						continue;
-					}
 					EquipProto e = pl.Char.equips.equips.Find(q => q.id == equipId && card.equipsInstId.Contains(q.instId));
 					equipsDataConfig ed;
 					ok &= e != null && m_equipData.TryGetValue(equipId, out ed) && e.level >= ed.maxLvl;

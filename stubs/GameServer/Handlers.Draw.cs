@@ -110,8 +110,8 @@ namespace GameServer
 				return;
 			}
 			int[] stars = DrawBagStars[bagId];
-			// Plain cards of the bag's stars (no transformed or enemy cards; the draw scene shows each card's type icon).
-			List<m.CardDataConfig> pool = Rows<m.CardDataConfig>("CardDataConfig").FindAll(d => d.id < 100000 && d.zhuanVal == 0 && d.cardTypeName != "0" && d.starLvl >= stars[0] && d.starLvl <= stars[1]);
+			// Plain cards of the bag's stars (no transformed or enemy cards).
+			List<m.CardDataConfig> pool = Rows<m.CardDataConfig>("CardDataConfig").FindAll(d => d.id < 100000 && d.zhuanVal == 0 && d.starLvl >= stars[0] && d.starLvl <= stars[1]);
 			for (int i = 0; i < count; i++)
 			{
 				CardProto card = c.Player.AddCard(pool[m_drawRandom.Next(pool.Count)].id, 1);
