@@ -4,7 +4,7 @@ using UnityEngine;
 /// Beach-head base screen (GUI/BeachHead/BeachHeadMainUI): who holds my base and the mine income,
 /// and the entries to the buildings, the mine, the occupations and the conquests.
 /// </summary>
-public class BeachHeadMainUI : CommonUI
+public class BeachHeadMainUI : BeachHeadBaseUI
 {
     public UILabel m_StateLabel;
 
@@ -12,10 +12,16 @@ public class BeachHeadMainUI : CommonUI
     {
         Utility.DebugLog("BeachHeadMainUI.Init");
         Globals.Instance.GUIListener.BtnFuncLocked = false;
+        NetSender.Instance.SendGetOccupyInfo();
         Show();
     }
 
-    private void Show()
+    public override ObserverType GetType()
+    {
+        return ObserverType.OT_BeachHeadMain;
+    }
+
+    protected override void Show()
     {
         PlayerPropertyBeachHead bh = BeachHeadBaseUI.BeachPro();
         m_StateLabel.text = (bh.m_Occupier == null ? BeachHeadBaseUI.Lang(730) : BeachHeadBaseUI.Lang(731, bh.m_Occupier.name))

@@ -22,6 +22,7 @@ public enum ObserverType
     OT_GetGiftUI,
     OT_TalkUI,
     OT_EquipMaterialUI,
+    OT_BeachHeadMain,
 
     /// <summary>
     /// OT_None follows the last real screen, so its value equals the count of observable screens;

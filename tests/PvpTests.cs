@@ -97,7 +97,7 @@ public class PvpTests
 		using (GameRun run = new GameRun())
 		{
 			Player me = Ann(run, 10);
-			run.Server.AddPlayer("bob", "Bob", 102);
+			run.Server.AddPlayer("bob", "Bob", 104);
 			run.EnterGame();
 			OpenPvp();
 			long silver = GameRun.Me.m_mainPro.m_silver;
@@ -320,16 +320,16 @@ public class PvpTests
 			Hold(bob, me, Server.NowMs() + 3600 * 1000L);
 			run.EnterGame();
 			GameRun.Click("beachHeadBtn");
-			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null);
+			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null && GameRun.UI.beachHeadMainUI.m_StateLabel.text.StartsWith("My base is held by Bob."));
 			GameRun.Click("occupyBtn");
-			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text == "My base is held by Bob.");
+			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && GameRun.UI.beachHeadMainUI == null && GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text == "My base is held by Bob.");
 
 			lock (run.Server.Lock)
 			{
 				me.Pvp.OccupiedUntil = Server.NowMs() - 1;
 			}
 			GameRun.Click("returnBtn");
-			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null && GameRun.UI.beachHeadOccupyUI == null);
+			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null && GameRun.UI.beachHeadOccupyUI == null && GameRun.UI.beachHeadMainUI.m_StateLabel.text.StartsWith("My base is free."));
 			GameRun.Click("occupyBtn");
 			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && GameRun.Me.m_BeachHeadPro.m_bFree
 				&& GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text == "My base is free.");

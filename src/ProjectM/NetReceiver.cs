@@ -1203,6 +1203,7 @@ namespace ProjectM
             PlayerPropertyBeachHead beachPro = player.m_property.m_BeachHeadPro;
             beachPro.SetOccupyInfo(proto);
             player.SetNotifyInfo(true, ObserverType.OT_BeachHeadOccupy);
+            player.SetNotifyInfo(true, ObserverType.OT_BeachHeadMain);
         }
 
         //推送角色目标信息
