@@ -57,6 +57,8 @@ public class ActivityTests
 			Assert.False(Enabled("sign2"));
 			Assert.True(Enabled("sign3"));
 			Assert.False(Enabled("sign4"));
+			GameRun.Click("sign3");	// 200 exp lifts level 1 (100 exp) to level 2
+			GameRun.Until(() => Main.m_level == 2 && Main.m_exp == 100);
 
 			p.LastLoginDay = Server.Today() - 2;
 			p.Char.contSign.cumulativeNum = 0;

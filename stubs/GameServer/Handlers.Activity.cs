@@ -301,8 +301,7 @@ namespace GameServer
 			}
 			if (exp > 0)
 			{
-				ch.exp += exp;
-				c.Send(MessageTypeDefine.S2C_ACCOUNT_EXPERIENCE_CHANGE, new IntValueProto { value = ch.exp });
+				AddExp(c, exp);
 			}
 			foreach (VipGiftData.RewardData rd in cards ?? new VipGiftData.RewardData[0])
 			{

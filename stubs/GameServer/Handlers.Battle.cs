@@ -130,7 +130,7 @@ namespace GameServer
 		bool CountBigStageEntry(Connection c, int stageId)
 		{
 			StagesProto st = c.Player.Char.stages;
-			int today = (int)(NowMs() / 86400000L);
+			int today = Today();
 			if (st.lastBigStageDay != today)
 			{
 				st.lastBigStageDay = today;
