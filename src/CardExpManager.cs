@@ -76,10 +76,10 @@ public class CardExpManager
         {
             expBalance = expBalance - (levelupExp - exp);
             int next = lvl + 1;
-            // Stops once the remaining balance is zero or negative, so a balance that lands
+            // Stops once the remaining balance is negative, so a balance that lands
             // exactly on a level cost counts that level. Reading past the last level throws
             // KeyNotFoundException.
-            while (expBalance > 0)
+            while (expBalance >= 0)
             {
                 expBalance = expBalance - m_CardExpData[next].m_LevelupExp;
                 newLvl++;

@@ -100,7 +100,7 @@ public class CardTests
 		{
 			run.EnterGame("Ann");
 			int card = Leader();
-			int food1 = Give(run, 102), food2 = Give(run, 103);
+			int food1 = Give(run, 102), food2 = Give(run, 203);	// 100 + 200 exp: exactly levels 1 to 4 (50 + 100 + 150)
 
 			GameRun.Click("levelupBtn");
 			GameRun.Until(() => GameRun.UI.cardLvlup != null);
@@ -115,15 +115,15 @@ public class CardTests
 			GameRun.Click("confirmBtn");
 			GameRun.Until(() => GameRun.UI.cardLvlup != null && GameRun.UI.selectSacrificeUI == null);
 			CardLevelupUI ui = GameRun.UI.cardLvlup;
-			Assert.Equal("1/20 -> 3", ui.LevelLabel.text);
-			Assert.Equal("Silver 200", ui.SilverLabel.text);
+			Assert.Equal("1/20 -> 4", ui.LevelLabel.text);
+			Assert.Equal("Silver 300", ui.SilverLabel.text);
 
 			GameRun.Click("confirmBtn");
-			GameRun.Until(() => GameRun.Me.m_CardPro.GetCard(food2) == null && GameRun.Me.m_mainPro.m_silver == 9800);
-			Assert.Equal(3, GameRun.Me.m_CardPro.GetCard(card).level);
-			Assert.Equal(50, GameRun.Me.m_CardPro.GetCard(card).exp);
+			GameRun.Until(() => GameRun.Me.m_CardPro.GetCard(food2) == null && GameRun.Me.m_mainPro.m_silver == 9700);
+			Assert.Equal(4, GameRun.Me.m_CardPro.GetCard(card).level);
+			Assert.Equal(0, GameRun.Me.m_CardPro.GetCard(card).exp);
 			Assert.Null(GameRun.Me.m_CardPro.GetCard(food1));
-			Assert.Equal("3/20", ui.LevelLabel.text);
+			Assert.Equal("4/20", ui.LevelLabel.text);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}
