@@ -230,6 +230,7 @@ namespace UnityEngine
 				else if (ft.IsArray) f.SetValue(comp, Array.CreateInstance(ft.GetElementType(), 0));
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(comp, Activator.CreateInstance(ft));
 				else if (ft == typeof(string)) f.SetValue(comp, "");
+				else if (ft.IsClass && ft != typeof(object) && !ft.IsGenericType && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(comp, Activator.CreateInstance(ft));
 			}
 		}
 
