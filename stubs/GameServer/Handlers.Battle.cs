@@ -22,8 +22,7 @@ namespace GameServer
 	public partial class Server
 	{
 		// Stage id; battle 0; battle 1; battle 2 (the boss); exp; silver. An enemy is slot:card:level,
-		// then b for the boss and dN for a drop of item N when it falls. (No card of type "0" here:
-		// the battle scene needs an enemy's type icon.)
+		// then b for the boss and dN for a drop of item N when it falls.
 		static readonly string[] StageTable =
 		{
 			"1; 6:101:1; 6:102:1; 7:101:1:b:d1011; 120; 100",
