@@ -48,6 +48,7 @@ public class CardBagUI : CommonUI, IObserver
         TipLabel.text = string.Empty;
         m_Selected.Clear();
         m_Gains.Clear();
+        Globals.Instance.DataAnalysisManager.ClearSellCardList();
         Globals.Instance.PlayerManager.GetMainPlayer().Register(this);
         ExplodeWnd.SetActiveRecursively(type == BagType.BT_ExplodeCard);
         TitleLabel.text = Globals.Instance.LangManager.GetString(500 + (int)type);
@@ -266,6 +267,7 @@ public class CardBagUI : CommonUI, IObserver
             m_Selected.Remove(instID);
         else
             return;
+        Globals.Instance.DataAnalysisManager.CollectSellCardID(card.id, bAdd);
         int old = m_Gains.ContainsKey(itemid) ? m_Gains[itemid] : 0;
         m_Gains[itemid] = old + (bAdd ? num : -num);
         if (m_Gains[itemid] == 0)
@@ -294,6 +296,7 @@ public class CardBagUI : CommonUI, IObserver
             return;
         }
         NetSender.Instance.SendExplodeCardCmd(new List<int>(m_Selected));
+        Globals.Instance.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.SellCard);
         m_Selected.Clear();
         m_Gains.Clear();
     }

@@ -17,7 +17,7 @@ public class CardTests
 	}
 
 	// The server gives the player a card and pushes it, as it does for a won card.
-	static int Give(GameRun run, int cardId, int level = 1)
+	internal static int Give(GameRun run, int cardId, int level = 1)
 	{
 		CardProto card;
 		lock (run.Server.Lock)
@@ -35,6 +35,23 @@ public class CardTests
 	{
 		EngineLoop.RunFor(1.1f);	// rows ignore clicks for a second after they are made
 		GameRun.Click(name);
+	}
+
+	// Main page → level-up screen: the leader chosen, then the two foods picked.
+	internal static void LevelUpLeaderWith(int food1, int food2)
+	{
+		GameRun.Click("levelupBtn");
+		GameRun.Until(() => GameRun.UI.cardLvlup != null);
+		GameRun.Click("selectCardBtn");
+		GameRun.Until(() => GameRun.Find("ItemCardLevelup(Clone)") != null);
+		ClickRow("ItemCardLevelup(Clone)");	// the formation's cards come first: the leader
+		GameRun.Until(() => GameRun.UI.cardLvlup != null);
+		GameRun.Click("addFoodBtn");
+		GameRun.Until(() => GameRun.Find("card" + food2) != null);
+		GameRun.Click("card" + food1);
+		GameRun.Click("card" + food2);
+		GameRun.Click("confirmBtn");
+		GameRun.Until(() => GameRun.UI.cardLvlup != null && GameRun.UI.selectSacrificeUI == null);
 	}
 
 	static UILabel Label(Component screen, string field)
@@ -100,30 +117,19 @@ public class CardTests
 		{
 			run.EnterGame("Ann");
 			int card = Leader();
-			int food1 = Give(run, 102), food2 = Give(run, 103);
+			int food1 = Give(run, 102), food2 = Give(run, 203);	// 100 + 200 exp: exactly levels 1 to 4 (50 + 100 + 150)
 
-			GameRun.Click("levelupBtn");
-			GameRun.Until(() => GameRun.UI.cardLvlup != null);
-			GameRun.Click("selectCardBtn");
-			GameRun.Until(() => GameRun.Find("ItemCardLevelup(Clone)") != null);
-			ClickRow("ItemCardLevelup(Clone)");	// the formation's cards come first: the leader
-			GameRun.Until(() => GameRun.UI.cardLvlup != null);
-			GameRun.Click("addFoodBtn");
-			GameRun.Until(() => GameRun.Find("card" + food2) != null);
-			GameRun.Click("card" + food1);
-			GameRun.Click("card" + food2);
-			GameRun.Click("confirmBtn");
-			GameRun.Until(() => GameRun.UI.cardLvlup != null && GameRun.UI.selectSacrificeUI == null);
+			LevelUpLeaderWith(food1, food2);
 			CardLevelupUI ui = GameRun.UI.cardLvlup;
-			Assert.Equal("1/20 -> 3", ui.LevelLabel.text);
-			Assert.Equal("Silver 200", ui.SilverLabel.text);
+			Assert.Equal("1/20 -> 4", ui.LevelLabel.text);
+			Assert.Equal("Silver 300", ui.SilverLabel.text);
 
 			GameRun.Click("confirmBtn");
-			GameRun.Until(() => GameRun.Me.m_CardPro.GetCard(food2) == null && GameRun.Me.m_mainPro.m_silver == 9800);
-			Assert.Equal(3, GameRun.Me.m_CardPro.GetCard(card).level);
-			Assert.Equal(50, GameRun.Me.m_CardPro.GetCard(card).exp);
+			GameRun.Until(() => GameRun.Me.m_CardPro.GetCard(food2) == null && GameRun.Me.m_mainPro.m_silver == 9700);
+			Assert.Equal(4, GameRun.Me.m_CardPro.GetCard(card).level);
+			Assert.Equal(0, GameRun.Me.m_CardPro.GetCard(card).exp);
 			Assert.Null(GameRun.Me.m_CardPro.GetCard(food1));
-			Assert.Equal("3/20", ui.LevelLabel.text);
+			Assert.Equal("4/20", ui.LevelLabel.text);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}

@@ -11,7 +11,7 @@ public class PvpTests
 	const int Card = 101;
 
 	// The stored player of the test account ("Ann", card 101), set up before the login.
-	static Player Ann(GameRun run, int level, int token = 0, int card = Card)
+	internal static Player Ann(GameRun run, int level, int token = 0, int card = Card)
 	{
 		string passport = Setting("ANYSDK_CHANNEL", "000000") + "_" + Setting("ANYSDK_UID", "player1");
 		Player me = run.Server.AddPlayer(passport, "Ann", card);
@@ -30,7 +30,7 @@ public class PvpTests
 		return string.IsNullOrEmpty(v) ? def : v;
 	}
 
-	static void Hold(Player holder, Player t, long untilMs)
+	internal static void Hold(Player holder, Player t, long untilMs)
 	{
 		t.Pvp.Occupier = holder;
 		t.Pvp.OccupiedAt = t.Pvp.OccupierHarvestAt = Server.NowMs();
@@ -43,7 +43,7 @@ public class PvpTests
 		return GameRun.Find(name).GetComponent<UILabel>().text;
 	}
 
-	static PVPUI OpenPvp()
+	internal static PVPUI OpenPvp()
 	{
 		GameRun.Click("pvpBtn");
 		GameRun.Until(() => GameRun.UI.pvpUI != null && GameRun.Me.m_PvpPro.m_TargetList != null && GameRun.Me.m_PvpPro.m_TargetList.Length > 0);
@@ -97,7 +97,7 @@ public class PvpTests
 		using (GameRun run = new GameRun())
 		{
 			Player me = Ann(run, 10);
-			run.Server.AddPlayer("bob", "Bob", 102);
+			run.Server.AddPlayer("bob", "Bob", 104);
 			run.EnterGame();
 			OpenPvp();
 			long silver = GameRun.Me.m_mainPro.m_silver;
@@ -320,16 +320,16 @@ public class PvpTests
 			Hold(bob, me, Server.NowMs() + 3600 * 1000L);
 			run.EnterGame();
 			GameRun.Click("beachHeadBtn");
-			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null);
+			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null && GameRun.UI.beachHeadMainUI.m_StateLabel.text.StartsWith("My base is held by Bob."));
 			GameRun.Click("occupyBtn");
-			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text == "My base is held by Bob.");
+			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && GameRun.UI.beachHeadMainUI == null && GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text == "My base is held by Bob.");
 
 			lock (run.Server.Lock)
 			{
 				me.Pvp.OccupiedUntil = Server.NowMs() - 1;
 			}
 			GameRun.Click("returnBtn");
-			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null && GameRun.UI.beachHeadOccupyUI == null);
+			GameRun.Until(() => GameRun.UI.beachHeadMainUI != null && GameRun.UI.beachHeadOccupyUI == null && GameRun.UI.beachHeadMainUI.m_StateLabel.text.StartsWith("My base is free."));
 			GameRun.Click("occupyBtn");
 			GameRun.Until(() => GameRun.UI.beachHeadOccupyUI != null && GameRun.Me.m_BeachHeadPro.m_bFree
 				&& GameRun.UI.beachHeadOccupyUI.m_TitleLabel.text == "My base is free.");
