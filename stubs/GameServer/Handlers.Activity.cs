@@ -249,7 +249,8 @@ namespace GameServer
 				if (ch.guideStep == NewGuideUI.DrawStep)
 				{
 					CardbagConfig bag = Rows<CardbagConfig>("CardbagConfig").FindAll(b => b.show == 0).OrderByDescending(b => b.priority).First();
-					Grant(c, bag.silver, bag.silver > 0 ? 0 : bag.gold, 0, 0, null);
+					int silver = DrawPrice(bag.id, 0);
+					Grant(c, silver, silver > 0 ? 0 : DrawPrice(bag.id, 1), 0, 0, null);
 				}
 			}
 			c.Send(MessageTypeDefine.S2C_NEW_GUIDE_STEP_CHANGE, new IntValueProto { value = ch.guideStep });
