@@ -166,14 +166,15 @@ public class CardLevelupUI : CommonUI
             return;
         }
         PlayerPropertyMain mainPro = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_mainPro;
-        if (!mainPro.CheckSilver(GainExp() * SilverPerExp))
+        int gain = GainExp();
+        if (!mainPro.CheckSilver(gain * SilverPerExp))
             return;
         DataAnalysisManager dam = Globals.Instance.DataAnalysisManager;
         dam.CollectCardLevelupMain(card.id);
         dam.ClearCardLevelupMaterialList();
         foreach (int inst in m_CardList)
             dam.CollectCardLevelupMaterial(CardPro().GetCard(inst).id);
-        dam.CollectCardLevelupPrice_UpLevel(GainExp() * SilverPerExp, NewLevel(card, cd, GainExp()) - card.level);
+        dam.CollectCardLevelupPrice_UpLevel(gain * SilverPerExp, NewLevel(card, cd, gain) - card.level);
         NetSender.Instance.SendCardStrengthCmd(m_InstID, new List<int>(m_CardList));
     }
 
