@@ -268,6 +268,7 @@ public class CardBagUI : CommonUI, IObserver
         else
             return;
         Globals.Instance.DataAnalysisManager.CollectSellCardID(card.id, bAdd);
+        TipLabel.text = string.Empty;
         int old = m_Gains.ContainsKey(itemid) ? m_Gains[itemid] : 0;
         m_Gains[itemid] = old + (bAdd ? num : -num);
         if (m_Gains[itemid] == 0)

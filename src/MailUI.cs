@@ -192,13 +192,8 @@ public class MailUI : CommonUI
 		{
 			pm.m_MailList.Remove(mail);
 		}
-		// Each insert goes to index 0, so the status 0 mails end up at the front in reverse of
-		// their previous order.
-		foreach(MailBriefInfo mail in newMailList)
-		{
-			// insert to front
-			pm.m_MailList.Insert(0, mail);
-		}
+		// The status 0 mails go to the front as one block, in their previous order.
+		pm.m_MailList.InsertRange(0, newMailList);
 		int count = pm.m_MailList.Count;
 
 		ShowPage(page, count);

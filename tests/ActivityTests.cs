@@ -32,8 +32,7 @@ public class ActivityTests
 			GameRun.Until(() => GameRun.Find("sign0") != null);
 			Assert.False(Enabled("sign1"));
 			GameRun.Click("sign0");
-			GameRun.Until(() => Main.m_silver == 11000 && Main.m_energy == 61);
-			Assert.False(Enabled("sign0"));
+			GameRun.Until(() => Main.m_silver == 11000 && Main.m_energy == 61 && !Enabled("sign0"));
 
 			NetSender.Instance.SendContSignReceiveCmd(0);
 			Settle();

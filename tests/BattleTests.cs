@@ -64,11 +64,7 @@ public class BattleTests
 		{
 			GameServer.Player helper = run.Server.AddPlayer("helper", "Hal", 101);
 			run.EnterGame("Ann");
-			// The helpers the server offers (its S2C_RANDOM_FRIENDS list).
-			BriefPlayersProto offered = new BriefPlayersProto();
-			offered.concerns.Add(new BriefPlayerProto { id = helper.Char.cid, name = "Hal", level = 1, leaderCardId = 101, leaderCardLevel = 1 });
-			ProjectM.NetReceiver.Instance.InitStrangers(offered);
-
+			// The server offers its helpers on entering the game.
 			OpenStage(1);
 			GameRun.Click("helper" + helper.Char.cid);
 			GameRun.Until(() => GameRun.UI.battleResultUI != null && GameRun.Find("confirmBtn") != null, 200);
@@ -232,6 +228,30 @@ public class BattleTests
 			Assert.Equal(201, Scene.getStageStateProto().stageId);
 			Assert.Equal(43, Main.m_energy);
 			Assert.Equal(7, run.Server.FindPlayer("Ann").Stage.ActivityId);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// An elite stage entered twice yesterday opens again today: entering the game clears the counts.
+	[Fact]
+	public void EliteStageEnteredTwiceYesterdayOpensToday()
+	{
+		using (GameRun run = new GameRun())
+		{
+			StagesProto st = run.Server.AddPlayer("000000_player1", "Ann", 101).Char.stages;
+			st.currentBigStageId = 101;
+			st.lastBigStageDay = Server.Today() - 1;
+			st.lastBigStages.Add(new VariableValueProto { id = 101, value = 2 });
+			run.EnterGame();
+			GameRun.Click("battleBtn");
+			GameRun.Until(() => GameRun.Find("bossBtn") != null);
+			GameRun.Click("bossBtn");
+			GameRun.Click("section1");
+			GameRun.Click("stage101");
+			GameRun.Until(() => GameRun.Find("noHelperBtn") != null);
+			GameRun.Click("noHelperBtn");
+			GameRun.Until(() => Scene != null && Main.GetBigStageLeftTimes(101) == 1);
+			Assert.Equal(1, st.lastBigStages[0].value);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}

@@ -241,7 +241,16 @@ public class SocialTests
 		}
 	}
 
-	// Ten mails a page; a drag past the clip edge (NGUI's OnDragFinish) turns the page.
+	static List<string> MailTitles()
+	{
+		List<string> titles = new List<string>();
+		foreach (ItemActive row in GameRun.UI.mailUI.PanelScroll.GetComponentsInChildren<ItemActive>())
+			if (!string.IsNullOrEmpty(row.m_TitleLabel.text))
+				titles.Add(row.m_TitleLabel.text);
+		return titles;
+	}
+
+	// Ten mails a page, together each mail once; a drag past the clip edge (NGUI's OnDragFinish) turns the page.
 	[Fact]
 	public void GrantedMailsArePagedByTen()
 	{
@@ -253,15 +262,18 @@ public class SocialTests
 				run.Server.GrantMail(bob, "Grant " + i, "A gift.", null);
 			GameRun.Until(() => GameRun.UI.mainInfoUI.m_MailNum.text == "13");
 			GameRun.Click("mailBtn");
-			GameRun.Until(() => GameRun.UI.mailUI != null && GameRun.UI.mailUI.PanelScroll.transform.childCount == 10);
+			GameRun.Until(() => GameRun.UI.mailUI != null && MailTitles().Count == 10);
 			MailUI mail = GameRun.UI.mailUI;
+			List<string> titles = MailTitles();
 			Assert.Equal("1/2", mail.PageLabel.text);
 			Assert.True(mail.RightArrow.activeSelf);
 			UIPanel panel = mail.DragPanel.GetComponent<UIPanel>();
 			panel.clipRange = new Vector4(200, 0, panel.clipRange.z, panel.clipRange.w);
 			mail.gameObject.SendMessage("OnDragFinish");
-			GameRun.Until(() => mail.PageLabel.text == "2/2" && mail.PanelScroll.transform.childCount == 3);
+			GameRun.Until(() => mail.PageLabel.text == "2/2" && mail.PanelScroll.transform.childCount == 3 && MailTitles().Count == 3);
 			Assert.False(mail.RightArrow.activeSelf);
+			titles.AddRange(MailTitles());
+			Assert.Equal(13, new HashSet<string>(titles).Count);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}

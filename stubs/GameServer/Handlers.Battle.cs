@@ -130,11 +130,7 @@ namespace GameServer
 		{
 			StagesProto st = c.Player.Char.stages;
 			int today = Today();
-			if (st.lastBigStageDay != today)
-			{
-				st.lastBigStageDay = today;
-				st.lastBigStages.Clear();
-			}
+			ClearBigStageDay(st);
 			VariableValueProto entry = st.lastBigStages.Find(v => v.id == stageId);
 			if (entry == null)
 			{
@@ -146,6 +142,16 @@ namespace GameServer
 			entry.value++;
 			c.Send(MessageTypeDefine.S2C_BIGSTAGE_STATUS_CHANGE, new BigStageStatusChangeProto { lastDate = today, stageId = stageId, enterCount = (int)entry.value });
 			return true;
+		}
+
+		// Yesterday's big stage entries are cleared (on entering the game and on each entry).
+		void ClearBigStageDay(StagesProto st)
+		{
+			if (st.lastBigStageDay != Today())
+			{
+				st.lastBigStageDay = Today();
+				st.lastBigStages.Clear();
+			}
 		}
 
 		// An activity row enters the activity stage its item names: the stage of that id, else the
@@ -472,7 +478,7 @@ namespace GameServer
 			}
 		}
 
-		// Helpers offered for the next stage (after each stage): other players, with their leader card.
+		// Helpers offered for the next stage (on entering the game and after each stage): other players, with their leader card.
 		void SendHelpers(Connection c)
 		{
 			BriefPlayersProto list = new BriefPlayersProto();

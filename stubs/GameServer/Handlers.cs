@@ -34,8 +34,10 @@ namespace GameServer
 		{
 			c.Player.Char.currentTime = NowMs();
 			EnterGameActivity(c.Player);
+			ClearBigStageDay(c.Player.Char.stages);
 			c.Send(MessageTypeDefine.S2C_ENTERGAME_RETURN, new EnterGameRetProto { enterGameChar = c.Player.Char });
 			SendSocialOnEnter(c);
+			SendHelpers(c);
 		}
 
 		// What the Social area pushes after entering the game (Handlers.Social.cs).

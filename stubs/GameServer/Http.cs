@@ -156,7 +156,7 @@ namespace GameServer
 		object HttpSessionGet(string passport, string serverId)
 		{
 			int id;
-			if (passport.Length == 0 || !int.TryParse(serverId, out id) || !Services.Exists(s => (int)s[0] == id))
+			if (passport.Length == 0 || !int.TryParse(serverId, out id) || !Services.Exists(s => (int)s[0] == id && (string)s[2] != "shutdown"))
 			{
 				return new { result = -1 };
 			}

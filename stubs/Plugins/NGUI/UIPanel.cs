@@ -94,11 +94,17 @@ public class UIDraggablePanel : MonoBehaviour
 		mMomentum = Vector3.zero;
 	}
 
+	Vector3 mPressPosition;
+
+	/// <summary>On release the finished-drag notice sees where the drag left the contents; then, unless it moved
+	/// them itself, restrictWithinPanel brings them back to where the press found them (nothing here has a size).</summary>
 	public void Press (bool pressed)
 	{
 		if (!enabled || !gameObject.activeSelf) return;
-		if (pressed) mMomentum = Vector3.zero;
-		else if (onDragFinished != null) onDragFinished();
+		if (pressed) { mMomentum = Vector3.zero; mPressPosition = transform.localPosition; return; }
+		Vector3 left = transform.localPosition;
+		if (onDragFinished != null) onDragFinished();
+		if (restrictWithinPanel && transform.localPosition == left) MoveRelative(mPressPosition - left);
 	}
 
 	public void Drag (Vector2 delta)
