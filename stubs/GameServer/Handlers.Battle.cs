@@ -129,7 +129,6 @@ namespace GameServer
 		bool CountBigStageEntry(Connection c, int stageId)
 		{
 			StagesProto st = c.Player.Char.stages;
-			int today = Today();
 			ClearBigStageDay(st);
 			VariableValueProto entry = st.lastBigStages.Find(v => v.id == stageId);
 			if (entry == null)
@@ -140,16 +139,17 @@ namespace GameServer
 			if (entry.value >= BigStageTimesPerDay || c.Player.Char.energy < StageSetups[stageId].Row.energy)
 				return false;
 			entry.value++;
-			c.Send(MessageTypeDefine.S2C_BIGSTAGE_STATUS_CHANGE, new BigStageStatusChangeProto { lastDate = today, stageId = stageId, enterCount = (int)entry.value });
+			c.Send(MessageTypeDefine.S2C_BIGSTAGE_STATUS_CHANGE, new BigStageStatusChangeProto { lastDate = st.lastBigStageDay, stageId = stageId, enterCount = (int)entry.value });
 			return true;
 		}
 
 		// Yesterday's big stage entries are cleared (on entering the game and on each entry).
 		void ClearBigStageDay(StagesProto st)
 		{
-			if (st.lastBigStageDay != Today())
+			int today = Today();
+			if (st.lastBigStageDay != today)
 			{
-				st.lastBigStageDay = Today();
+				st.lastBigStageDay = today;
 				st.lastBigStages.Clear();
 			}
 		}
