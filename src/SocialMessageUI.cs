@@ -37,7 +37,7 @@ public class SocialMessageUI : CommonUI
         }
         foreach (BriefPlayersInfo info in friendPro.m_Strangers.Values)
         {
-            if (!friendPro.IsConcern(info.id) && !friendPro.IsFriend(info.id))
+            if (!friendPro.IsConcern(info.id) && !friendPro.IsFriend(info.id) && !friendPro.m_MsgList.Exists(note => note.playerId == info.id))
             {
                 AddRow(row++, info.name, lang.GetStringWithArgs(605, new string[] { info.level.ToString() }), info.id, friendPro.m_MsgList.Count + row, info.leaderCardID, info.leaderCardLevel);
             }

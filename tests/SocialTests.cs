@@ -118,6 +118,7 @@ public class SocialTests
 			GameRun.Click("messageBtn");
 			GameRun.Until(() => GameRun.UI.socialMsgUI != null && Row(GameRun.UI.socialMsgUI.m_ScrollList, "Alice") != null);
 			GameObject row = Row(GameRun.UI.socialMsgUI.m_ScrollList, "Alice");
+			Assert.Single(GameRun.UI.socialMsgUI.m_ScrollList.GetComponentsInChildren<ItemSocialMessage>(), item => item.name == "Alice");
 			Assert.Equal("Alice followed you. Follow back?", row.GetComponent<ItemSocialMessage>().DescLabel.text);
 			ClickIn(row, "concernBtn");
 			GameRun.Until(() => Friends.IsFriend(alice.Char.cid) && Row(GameRun.UI.socialMsgUI.m_ScrollList, "Alice") == null);
