@@ -636,7 +636,7 @@ public class LoginUI : MonoBehaviour, anysdk.ILoginCallbackInterface {
             }
             else if (result == -1)
             {
-
+                showOffPanelLoading();
                 Globals.Instance.GUIListener.OnReconnectUIShow(false);
                 Globals.Instance.PopupNumberManager.AddElement(ElementProperty.ElePos.EP_Middle, Globals.Instance.LangManager.GetString(132));
             }

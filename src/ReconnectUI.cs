@@ -36,14 +36,14 @@ public class ReconnectUI : MonoBehaviour
     public void Init()
     {
         OnLayoutShow(false, true);
-        StartCoroutine(DoLoading());
+        StartCoroutine("DoLoading");
         TipLabel.text = Globals.Instance.LangManager.GetString(135);
     }
 
     IEnumerator DoLoading()
     {
-        // Spins until stopped by name; it must be started with the method reference, as here, for
-        // StopCoroutine with a string to find it.
+        // Spins until stopped by name; it must be started by name, as here, for StopCoroutine with
+        // a string to find it.
         while (true)
         {
             LoadingSprite.transform.Rotate(-Vector3.forward * Time.deltaTime * 100.0f);
@@ -75,7 +75,8 @@ public class ReconnectUI : MonoBehaviour
         // waits instead of retrying.
         ReconnectBtn.gameObject.SetActiveRecursively(false);
         LoadingSprite.gameObject.active = true;
-        StartCoroutine(DoLoading());
+        StopCoroutine("DoLoading");
+        StartCoroutine("DoLoading");
         if (Globals.Instance.GUIListener.isInBattle())
         {
             TipLabel.text = Globals.Instance.LangManager.GetString(190);

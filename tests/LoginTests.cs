@@ -141,6 +141,43 @@ public class LoginTests
 		}
 	}
 
+	// The server went down: a retry spins the loading icon until its connect fails, then it stops.
+	[Fact]
+	public void RetryWhileTheServerIsDownStopsTheSpinner()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Gus");
+			run.Server.Stop();
+			GameRun.Until(() => GameRun.UI.reconnectUI != null && Globals.Instance.ServerIsConnect != 2);
+			GameRun.Click("ReconnectBtn");
+			Transform icon = GameRun.UI.reconnectUI.LoadingSprite.transform;
+			Quaternion turned = icon.rotation;
+			EngineLoop.RunFor(1f);
+			Assert.Equal(turned, icon.rotation);
+			Assert.NotNull(GameRun.Find("ReconnectBtn"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
+	// Server 1 shut down after the list came: no session, and the loading panel goes.
+	[Fact]
+	public void EnterGameOnAServerShutDownSinceTheListRemovesTheLoading()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameRun.Until(() => ServerLabel().Contains("Server 1"));
+			lock (run.Server.Lock)
+				run.Server.Services[0][2] = "shutdown";
+			GameRun.Click("enterGameBtn");
+			GameRun.Until(() => GameRun.UI.loginUI.m_iLoginStep == 1);
+			EngineLoop.Frame();
+			Assert.Null(GameRun.Find("panelLoading"));
+			Assert.NotNull(GameRun.Find("enterGameBtn"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	[Fact]
 	public void LogoutSwitchesAccountBackToTheLoginScreen()
 	{
