@@ -92,7 +92,7 @@ public class PlayerPropertyCard : MonoBehaviour
         PlayerPropertyMain mainPro = player.m_property.m_mainPro;
 
         int cardNum = 0;
-        int MaxLevel = 0, maxExp = 0;
+        int[] MaxLevel = new int[2], maxExp = new int[2]; // per bucket: [0] free copies, [1] copies in use
         cardInstID = 0;
 
         int haveCompressBackup = 0; //处于滩头阵中
@@ -106,14 +106,16 @@ public class PlayerPropertyCard : MonoBehaviour
             if (pai.Value.id == cardID)
             {
                 cardNum += 1;
+                // Each copy is weighed only against its own bucket: in the beach head or main
+                // lineup (1), or free (0), so a lower copy in use never hides a free one.
+                int used = beachHeadpro.HasCardInBuild(pai.Value.instId) || mainPro.HasCard(pai.Value.instId) ? 1 : 0;
                 // Level 0 also counts as "unset", so a level-0 card never locks in as the minimum
                 // and later cards can replace it.
-                if (MaxLevel == 0 || MaxLevel > (int)pai.Value.level)
+                if (MaxLevel[used] == 0 || MaxLevel[used] > (int)pai.Value.level)
                 {
-                    MaxLevel = (int)pai.Value.level;
-                    // This check is on cardID, not the instance, so every same-id copy lands in
-                    // the same bucket during one call.
-                    if (beachHeadpro.HasCardInBuild(cardID)||mainPro.HasCard(cardID))
+                    MaxLevel[used] = (int)pai.Value.level;
+                    maxExp[used] = (int)pai.Value.diamondLevel;
+                    if (used == 1)
                     {
                         haveCompressBackup = pai.Value.instId;
                     }
@@ -122,14 +124,14 @@ public class PlayerPropertyCard : MonoBehaviour
                         haveNotCompressBackup = pai.Value.instId;
                     }
                 }
-                else if (MaxLevel == (int)pai.Value.level)
+                else if (MaxLevel[used] == (int)pai.Value.level)
                 {
-                    // maxExp holds the lowest diamond level seen at the current minimum level; it
-                    // is not reset when a lower level is found.
-                    if (maxExp == 0 || maxExp > (int)pai.Value.diamondLevel)
+                    // maxExp holds the lowest diamond level seen at the bucket's minimum level; it
+                    // is set anew whenever a lower level is found.
+                    if (maxExp[used] > (int)pai.Value.diamondLevel)
                     {
-                        maxExp = (int)pai.Value.diamondLevel;
-                        if (beachHeadpro.HasCardInBuild(cardID) || mainPro.HasCard(cardID))
+                        maxExp[used] = (int)pai.Value.diamondLevel;
+                        if (used == 1)
                         {
                             haveCompressBackup = pai.Value.instId;
                         }

@@ -17,13 +17,14 @@ public class CardTests
 	}
 
 	// The server gives the player a card and pushes it, as it does for a won card.
-	internal static int Give(GameRun run, int cardId, int level = 1)
+	internal static int Give(GameRun run, int cardId, int level = 1, int diamondLevel = 0)
 	{
 		CardProto card;
 		lock (run.Server.Lock)
 		{
 			Player p = run.Server.Players[0];
 			card = p.AddCard(cardId, level);
+			card.diamondLevel = diamondLevel;
 			foreach (Connection c in run.Server.Online)
 				c.Send(MessageTypeDefine.S2C_CARD_ADD, card);
 		}
@@ -179,7 +180,13 @@ public class CardTests
 		{
 			run.EnterGame("Ann");
 			int card = Give(run, 301, 40);	// max level; its row needs one more card 301
-			int copy = Give(run, 301, 2);
+			int used = Give(run, 301);	// the lowest copy, but in the formation: not offered
+			int copy = Give(run, 301, 2);	// the lowest free copy
+			int shiny = Give(run, 301, 2, 1);	// as low, but of a higher diamond level
+			GameRun.Click("m_Slots1");
+			GameRun.Until(() => GameRun.Find("card" + used) != null);
+			GameRun.Click("card" + used);
+			GameRun.Until(() => GameRun.UI.mainPageUI != null && GameRun.UI.cardBagUI == null);
 
 			GameRun.Click("heroBtn");
 			GameRun.Until(() => GameRun.Find("card" + card) != null);
@@ -188,12 +195,14 @@ public class CardTests
 			GameRun.Click("BtnCardZhuan");
 			GameRun.Until(() => GameRun.UI.cardZhuanUI != null && GameRun.UI.singleCardUI == null);
 			Assert.Equal("Card 3-1 T1", GameRun.UI.cardZhuanUI.TargetLabel.text);
-			Assert.Equal("Card 3-1 1/1 ", GameRun.UI.cardZhuanUI.NeedLabel.text);
+			Assert.Equal("Card 3-1 3/1 ", GameRun.UI.cardZhuanUI.NeedLabel.text);
 
 			GameRun.Click("confirmBtn");
 			GameRun.Until(() => GameRun.Me.m_CardPro.GetCard(card).id == 311);
 			EngineLoop.Frame();
 			Assert.Null(GameRun.Me.m_CardPro.GetCard(copy));
+			Assert.NotNull(GameRun.Me.m_CardPro.GetCard(used));
+			Assert.NotNull(GameRun.Me.m_CardPro.GetCard(shiny));
 			Assert.Equal("Card 3-1 T1", GameRun.UI.cardZhuanUI.NameLabel.text);
 			Assert.Equal(Globals.Instance.LangManager.GetString(56), GameRun.UI.cardZhuanUI.TargetLabel.text);
 			lock (run.Server.Lock)
