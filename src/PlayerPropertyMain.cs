@@ -228,9 +228,9 @@ public class PlayerPropertyMain : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-        // Dividing by timeScale keeps the clock running in real time when the game is sped up; a
-        // timeScale of 0 would make this infinite or NaN.
-        curTimeMillisecond += Time.deltaTime / Time.timeScale * 1000f;
+        // The unscaled frame time keeps the clock running in real time when the game is sped up
+        // or paused.
+        curTimeMillisecond += Time.unscaledDeltaTime * 1000f;
         TickEnergy();
 	}
     private void TickEnergy()

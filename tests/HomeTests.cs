@@ -119,6 +119,23 @@ public class HomeTests
 		}
 	}
 
+	// A frame paused at time scale 0 leaves the game clock (days, energy countdown) running.
+	[Fact]
+	public void ClockRunsOnThroughAPausedFrame()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.EnterGame("Ann");
+			double start = Main.CurTimeMillisecond;
+			Time.timeScale = 0;
+			EngineLoop.Frame();
+			Time.timeScale = 1;
+			EngineLoop.RunFor(1f);
+			Assert.InRange(Main.CurTimeMillisecond - start, 1000d, 1100d);
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	[Fact]
 	public void BuyEnergyWithoutEnoughGoldShowsTheTipAndSendsNothing()
 	{
