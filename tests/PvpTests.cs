@@ -170,9 +170,12 @@ public class PvpTests
 			long silver = GameRun.Me.m_mainPro.m_silver;
 			int gold2 = GameRun.Me.m_mainPro.m_gold2;
 
+			Umeng.Analytics.Events.Clear();
 			GameRun.Click("getPayBtn");
 			GameRun.Until(() => GameRun.Me.m_mainPro.m_silver == silver + 500);
 			Assert.Equal(gold2 + 1, GameRun.Me.m_mainPro.m_gold2);
+			lock (Umeng.Analytics.Events)
+				Assert.Equal("500", Umeng.Analytics.Events.FindLast(e => e.Name == "GetPVPIncome").Attributes["silver"]);
 			Assert.Null(GameRun.Find("getPayBtn"));
 
 			// A second claim the same day changes nothing.

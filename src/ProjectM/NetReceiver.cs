@@ -1106,9 +1106,9 @@ namespace ProjectM
             Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
             PlayerPropertyPvp pvppro = player.m_property.m_PvpPro;
 
-            // This goes through SilverChange, so the PVP-silver rule there applies and the main
-            // info is refreshed.
-            SilverChange(info.silver);
+            // The payout is added to the balance through SilverChange, so the PVP-silver rule there
+            // applies and the main info is refreshed.
+            SilverChange((int)player.m_property.m_mainPro.m_silver + info.silver);
             string[] content = { "1", "" + info.gold, "" + info.silver };
             Globals.Instance.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.GetPVPIncome, content);
             // The payout day and amounts are stored after the silver update and analytics, and

@@ -131,17 +131,18 @@ namespace GameServer
 			Touch(c);
 			EnterGameCharProto ch = c.Player.Char;
 			int today = Day(NowMs());
+			// The reply's silver and gold are the payout (none on a second claim); the client adds the
+			// silver to its balance (NetReceiver.PvpGetpay).
 			HegemonyGetPayProto r = new HegemonyGetPayProto();
 			if (ch.lastHegemonyPayDay < today && ch.lv >= Other(OtherPvpLevel))
 			{
 				ch.lastHegemonyPayDay = today;
-				ch.silver += PaySilverPerRank * ch.rankLv;
+				r.silver = PaySilverPerRank * ch.rankLv;
+				ch.silver += r.silver;
 				r.gold = PayGoldPerRank * ch.rankLv;
 				ch.gold2 += r.gold;
 				c.Send(MessageTypeDefine.S2C_ACCOUNT_GOLD2_CHANGE, new IntValueProto { value = ch.gold2 });
 			}
-			// The client stores silver as the new balance (NetReceiver.PvpGetpay → SilverChange).
-			r.silver = ch.silver;
 			r.lastHegemonyPayDay = ch.lastHegemonyPayDay;
 			c.Send(MessageTypeDefine.S2C_HEGEMONY_PAY_INFO, r);
 		}
