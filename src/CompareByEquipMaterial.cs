@@ -33,6 +33,10 @@ public class CompareByEquipMaterial : IComparer<ItemInfo>
 			{
 				return -1;
 			}
+			else if(info1.m_num != 0 && info2.m_num == 0)
+			{
+				return 1;
+			}
 			else
 			{
 				return 0;

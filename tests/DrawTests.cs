@@ -299,6 +299,24 @@ public class DrawTests
 		}
 	}
 
+	// A shard kept at count 0 is listed after the shards the player holds.
+	[Fact]
+	public void MaterialBagListsAnEmptyShardAfterTheHeldOnes()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Enter(run, pl => { Items(pl, 3001, 12); pl.Char.items.items.Add(new ItemProto { id = 3002 }); });
+			GameRun.Click("equipBtn");
+			GameRun.Until(() => GameRun.UI.selectCardLvlup != null);
+			GameRun.Click("materialTabBtn");
+			GameRun.Until(() => GameRun.UI.equipMaterialUI != null && GameRun.UI.equipMaterialUI.GetComponentsInChildren<ItemEquipDebris>().Length == 2);
+			ItemEquipDebris[] rows = GameRun.UI.equipMaterialUI.GetComponentsInChildren<ItemEquipDebris>();
+			GameRun.Until(() => rows[1].labelName.text.Length > 0);	// the rows are filled one by one
+			Assert.Equal(new[] { "White Sword shard", "White Armor shard" }, new[] { rows[0].labelName.text, rows[1].labelName.text });
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	[Fact]
 	public void DressAnEquipmentFromItsSlotOnTheCard()
 	{
