@@ -117,10 +117,12 @@ public class DataAnalysisManager : MonoBehaviour
                 break;
             case DataAnalysisType.BattleRevive:
                 {
-                    // The revive count is never reset here, so each later BattleRevive event
-                    // reports the running total, not the count since the last event.
+                    // Resetting after sending makes each event report only the revives since the last.
                     if (m_BattleReviveTimes > 0)
+                    {
                         Analytics.Event("BattleRevive", m_BattleReviveTimes.ToString());
+                        m_BattleReviveTimes = 0;
+                    }
                 }
                 break;
             case DataAnalysisType.NormalPVP:
@@ -141,10 +143,12 @@ public class DataAnalysisManager : MonoBehaviour
                 break;
             case DataAnalysisType.BuyPVPCoin:
                 {
-                    // Like the revive count, this purchase counter keeps growing across events
-                    // because nothing shown resets it.
+                    // Like the revive count, this purchase counter is reset once it is sent.
                     if (m_pvpBuyToken != 0)
+                    {
                         Analytics.Event("BuyPVPCoin", m_pvpBuyToken.ToString());
+                        m_pvpBuyToken = 0;
+                    }
                 }
                 break;
             case DataAnalysisType.RefreshPVPList_Allwin:
@@ -152,13 +156,19 @@ public class DataAnalysisManager : MonoBehaviour
                     // Index 0 counts refreshes made with isTotalWin true, index 1 those made with
                     // it false; see CollectPVPRefreshTimes.
                     if (m_pvpRefreshTimes[0] != 0)
+                    {
                         Analytics.Event("RefreshPVPList_Allwin", m_pvpRefreshTimes[0].ToString());
+                        m_pvpRefreshTimes[0] = 0;
+                    }
                 }
                 break;
             case DataAnalysisType.RefreshPVPList_NoneAllwin:
                 {
                     if (m_pvpRefreshTimes[1] != 0)
+                    {
                         Analytics.Event("RefreshPVPList_NoneAllwin", m_pvpRefreshTimes[1].ToString());
+                        m_pvpRefreshTimes[1] = 0;
+                    }
                 }
                 break;
             case DataAnalysisType.GetPVPIncome:

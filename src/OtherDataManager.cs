@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using m;
 using UnityEngine;
 
@@ -27,26 +28,26 @@ public class ArmsData
         m_armID = info.id;
         // Any "%" is stripped before parsing, so "25%" becomes 25f rather than 0.25f. A cell that
         // still is not a number throws FormatException.
-        m_armType[0] = float.Parse(info.armType0.Replace("%", string.Empty));
-        m_armType[1] = float.Parse(info.armType1.Replace("%", string.Empty));
-        m_armType[2] = float.Parse(info.armType2.Replace("%", string.Empty));
-        m_armType[3] = float.Parse(info.armType3.Replace("%", string.Empty));
-        m_armType[4] = float.Parse(info.armType4.Replace("%", string.Empty));
-        m_armType[5] = float.Parse(info.armType5.Replace("%", string.Empty));
-        m_armType[6] = float.Parse(info.armType6.Replace("%", string.Empty));
-        m_armType[7] = float.Parse(info.armType7.Replace("%", string.Empty));
-        m_armType[8] = float.Parse(info.armType8.Replace("%", string.Empty));
-        m_armType[9] = float.Parse(info.armType9.Replace("%", string.Empty));
-        m_armType[10] = float.Parse(info.armType10.Replace("%", string.Empty));
-        m_armType[11] = float.Parse(info.armType11.Replace("%", string.Empty));
-        m_armType[12] = float.Parse(info.armType12.Replace("%", string.Empty));
-        m_armType[13] = float.Parse(info.armType13.Replace("%", string.Empty));
-        m_armType[14] = float.Parse(info.armType14.Replace("%", string.Empty));
-        m_armType[15] = float.Parse(info.armType15.Replace("%", string.Empty));
-        m_armType[16] = float.Parse(info.armType16.Replace("%", string.Empty));
-        m_armType[17] = float.Parse(info.armType17.Replace("%", string.Empty));
-        m_armType[18] = float.Parse(info.armType18.Replace("%", string.Empty));
-        m_armType[19] = float.Parse(info.armType19.Replace("%", string.Empty));
+        m_armType[0] = float.Parse(info.armType0.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[1] = float.Parse(info.armType1.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[2] = float.Parse(info.armType2.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[3] = float.Parse(info.armType3.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[4] = float.Parse(info.armType4.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[5] = float.Parse(info.armType5.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[6] = float.Parse(info.armType6.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[7] = float.Parse(info.armType7.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[8] = float.Parse(info.armType8.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[9] = float.Parse(info.armType9.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[10] = float.Parse(info.armType10.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[11] = float.Parse(info.armType11.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[12] = float.Parse(info.armType12.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[13] = float.Parse(info.armType13.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[14] = float.Parse(info.armType14.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[15] = float.Parse(info.armType15.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[16] = float.Parse(info.armType16.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[17] = float.Parse(info.armType17.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[18] = float.Parse(info.armType18.Replace("%", string.Empty), CultureInfo.InvariantCulture);
+        m_armType[19] = float.Parse(info.armType19.Replace("%", string.Empty), CultureInfo.InvariantCulture);
     }
 }
 
@@ -310,7 +311,7 @@ public class OtherDataManager
                 }
                 break;
             }
-            if (vipLevel == count)
+            if (i == count - 1)
             {
                 rs = m_EnergyCostDatas[count - 1];
             }
