@@ -29,6 +29,7 @@ public class EquipAndMaterialUI : CommonUI, IObserver
 	private int m_InstID = -1;
 	private int m_Page = 0;
 	private int m_TotalPage = 1;
+	private Coroutine m_InitRoutine;	// the page rebuild under way, stopped before the next starts
 	public EquipMaterialType m_type;
 	List<ItemInfo> SortItemList = new List<ItemInfo>();
 	/// <summary>
@@ -282,7 +283,8 @@ public class EquipAndMaterialUI : CommonUI, IObserver
 		// show page
 		ShowPage(page, SortItemList.Count);
 		
-		StartCoroutine(DoInit(page));
+		StopCoroutine(m_InitRoutine);
+		m_InitRoutine = StartCoroutine(DoInit(page));
 	}
 
 	/// <summary>
@@ -337,7 +339,8 @@ public class EquipAndMaterialUI : CommonUI, IObserver
 	{
 		if(m_Page > 0)
 		{
-			StartCoroutine(DoInit(m_Page - 1));			
+			StopCoroutine(m_InitRoutine);
+			m_InitRoutine = StartCoroutine(DoInit(m_Page - 1));
 		}
 	}
 	
@@ -345,7 +348,8 @@ public class EquipAndMaterialUI : CommonUI, IObserver
 	{
 		if(m_Page + 1 < m_TotalPage)
 		{
-			StartCoroutine(DoInit(m_Page + 1));
+			StopCoroutine(m_InitRoutine);
+			m_InitRoutine = StartCoroutine(DoInit(m_Page + 1));
 		}
 	}
     /// <summary>

@@ -1724,14 +1724,12 @@ public class GUIListener : MonoBehaviour
     }
     
     /// <summary>
-    /// The close coroutine only starts here. EnterBattleScene then destroys GlobalObj at once,
-    /// while that coroutine is still waiting for the close callback.
+    /// The current UI is closed first; EnterBattleScene runs once its close callback has come, so
+    /// it does not destroy the UI while the close still waits.
     /// </summary>
     public void ClearCurrentUIObject()
     {
         StartCoroutine(DoClearCurrentUIObject());
-        EnterBattleScene();
-        LeaveBattleScene();
     }
 
     IEnumerator DoClearCurrentUIObject()
@@ -1741,6 +1739,8 @@ public class GUIListener : MonoBehaviour
         {
             yield return StartCoroutine(GlobalObjClose());
         }
+        EnterBattleScene();
+        LeaveBattleScene();
     }
 
     public void OnSettingsShow()

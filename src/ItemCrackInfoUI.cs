@@ -48,9 +48,12 @@ public class ItemCrackInfoUI : MonoBehaviour
 
     public void OnReturnBtnClick()
     {
-        // Assumes an icon was spawned; if none exists, child is null and the call fails.
+        // An item whose icon could not be made has none to remove.
         Transform child = m_CrackIconTrans.FindChild( "item" );
-        Destroy( child.gameObject );
+        if( child )
+        {
+            Destroy( child.gameObject );
+        }
         StartCoroutine(CloseWnd());
     }
 

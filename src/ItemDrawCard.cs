@@ -133,6 +133,7 @@ public class ItemDrawCard : MonoBehaviour
 					GameObject cardicon = Instantiate(Resources.Load(path + cardD.m_CardIcon)) as GameObject;;
                     if (cardicon != null)
                     {
+                        m_bTwinke = true;
                         cardicon.name = "card" + i;
                         // Item i goes into slot i + 1 because slot 0 is taken by the pack art.
                         cardicon.transform.parent = IconSlots[i + 1].transform;
@@ -166,11 +167,10 @@ public class ItemDrawCard : MonoBehaviour
                 }
             }
 #endregion
-            // icount counts items even when they were skipped as out of window, so the coroutine
-            // can still start with empty card slots.
-            if (icount > 0)
+            // The cross-fade starts only when a card slot was filled; with every item skipped the
+            // pack art stays shown.
+            if (m_bTwinke)
             {
-                m_bTwinke = true;
                 StartCoroutine(DoTwinkle());
             }
         }

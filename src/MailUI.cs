@@ -51,6 +51,12 @@ public class MailUI : CommonUI
 
 	private bool m_bLeftArrowTwinkle = false;
 	private bool m_bRightArrowTwinkle = false;
+	// The page load (and the clear it waits for) and the arrow blinks under way; each is stopped
+	// before the next one starts.
+	private Coroutine m_InitRoutine;
+	private Coroutine m_InitClearRoutine;
+	private Coroutine m_LeftTwinkleRoutine;
+	private Coroutine m_RightTwinkleRoutine;
 	private Vector2 vecBegin;
 	private Vector2 vecEnd;
 
@@ -163,7 +169,9 @@ public class MailUI : CommonUI
 		UpdateLayout(MailUIType.MUT_MailList);
 		m_MailID = 0;
 		m_Status = -1;
-		StartCoroutine(DoInit(page));
+		StopCoroutine(m_InitRoutine);
+		StopCoroutine(m_InitClearRoutine);
+		m_InitRoutine = StartCoroutine(DoInit(page));
 	}
 
 	/// <summary>
@@ -172,7 +180,8 @@ public class MailUI : CommonUI
 	/// </summary>
 	IEnumerator DoInit(int page)
 	{
-		yield return StartCoroutine(DoClearMailList());
+		m_InitClearRoutine = StartCoroutine(DoClearMailList());
+		yield return m_InitClearRoutine;
 		yield return new WaitForSeconds(0.1f);
 
 		Actor mainPlayer = Globals.Instance.PlayerManager.GetMainPlayer();
@@ -332,7 +341,8 @@ public class MailUI : CommonUI
 		{
 			RightArrow.active = true;
 			m_bRightArrowTwinkle = true;
-			StartCoroutine(DoRightArrowTwinkle());
+			StopCoroutine(m_RightTwinkleRoutine);
+			m_RightTwinkleRoutine = StartCoroutine(DoRightArrowTwinkle());
 		}
 		else
 		{
@@ -345,7 +355,8 @@ public class MailUI : CommonUI
 		{
 			LeftArrow.active = true;
 			m_bLeftArrowTwinkle = true;
-			StartCoroutine(DoLeftArrowTwinkle());
+			StopCoroutine(m_LeftTwinkleRoutine);
+			m_LeftTwinkleRoutine = StartCoroutine(DoLeftArrowTwinkle());
 		}
 		else
 		{
@@ -632,7 +643,7 @@ public class MailUI : CommonUI
 				btn.isEnabled = false;
 			}
 		}
-		else if (info.status == 1)
+		else
 		{
 			BtnSprite.spriteName = MailAtlas.spriteList[9].name;
 			

@@ -40,6 +40,7 @@ public class SelectCardLevelupUI : CommonUI
     private UIDraggablePanel m_DragPanel;
 	private int m_Page = 0;
 	private int m_TotalPage = 1;
+    private Coroutine m_InitRoutine;	// the page rebuild under way, stopped before the next starts
     private SelectCardFromType m_type;
 
     private Vector2 vecBegin;
@@ -359,7 +360,8 @@ public class SelectCardLevelupUI : CommonUI
 
 		// Shows the page counts right away, before DoInit rebuilds the rows.
 		ShowPage(page, SortCardList.Count);		
-		StartCoroutine(DoInit(quality, instID, type, page, bNewGuide));
+		StopCoroutine(m_InitRoutine);
+		m_InitRoutine = StartCoroutine(DoInit(quality, instID, type, page, bNewGuide));
 	}
 	
 	private void ShowPage(int page, int count)
@@ -471,7 +473,8 @@ public class SelectCardLevelupUI : CommonUI
 	{
         if (m_Page > 0)
         {
-            StartCoroutine(DoInit(m_CardQuality, m_InstID, m_type, m_Page - 1, false));
+            StopCoroutine(m_InitRoutine);
+            m_InitRoutine = StartCoroutine(DoInit(m_CardQuality, m_InstID, m_type, m_Page - 1, false));
         }
 	}
 	
@@ -479,7 +482,8 @@ public class SelectCardLevelupUI : CommonUI
 	{
         if (m_Page + 1 < m_TotalPage)
         {
-            StartCoroutine(DoInit(m_CardQuality, m_InstID, m_type, m_Page + 1, false));
+            StopCoroutine(m_InitRoutine);
+            m_InitRoutine = StartCoroutine(DoInit(m_CardQuality, m_InstID, m_type, m_Page + 1, false));
         }
 	}
 	

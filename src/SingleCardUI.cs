@@ -505,6 +505,10 @@ public class SingleCardUI : MonoBehaviour
                 m_Title4.text = string.Empty;
                 m_point[3].gameObject.SetActiveRecursively(false);
             }
+            else
+            {
+                m_point[3].gameObject.SetActiveRecursively(true);
+            }
 
             m_StrAttack.text = LM.GetString(146);
             m_StrGradup.text = LM.GetString(142);
@@ -785,7 +789,9 @@ public class SingleCardUI : MonoBehaviour
             {
                 return;
             }
-            if (cardPro.m_CardType == 1 && !mpro.CheckGold(248, true))
+            // Bags 1 to 4 cost more gold, as GachaAgainBtnMoneyCheck counts them.
+            bool dearBag = cardPro.m_CardBagID >= 1 && cardPro.m_CardBagID <= 4;
+            if (cardPro.m_CardType == 1 && !mpro.CheckGold(dearBag ? 298 : 248, true))
             {
                 return;
             }
@@ -793,7 +799,7 @@ public class SingleCardUI : MonoBehaviour
             {
                 return;
             }
-            if (cardPro.m_CardType == 3 && !mpro.CheckGold(1288, true))
+            if (cardPro.m_CardType == 3 && !mpro.CheckGold(dearBag ? 1488 : 1288, true))
             {
                 return;
             }

@@ -31,6 +31,10 @@ public class TalkUI : CommonUI,IObserver
     public UIButton worldSendBtn;
     public UIButton privateSendBtn;
 
+    // The list rebuilds under way; each is stopped before the next rebuild of its list starts.
+    private Coroutine m_WorldRoutine;
+    private Coroutine m_PrivateRoutine;
+
     void Start()
     {
         Actor mainPlayer = Globals.Instance.PlayerManager.GetMainPlayer();
@@ -101,7 +105,7 @@ public class TalkUI : CommonUI,IObserver
 		{
 				if(m_UIType == UIType.PrivateTalk)
 				{
-					Init(UIType.PrivateTalk);
+					Init(UIType.PrivateTalk, privateTalkID, privateTalkNameStr);
 				}
                 break;
 		}
@@ -195,7 +199,8 @@ public class TalkUI : CommonUI,IObserver
 
     public void SetWorldTalkData()
     {
-        StartCoroutine(DoSetWorldTalkData());
+        StopCoroutine(m_WorldRoutine);
+        m_WorldRoutine = StartCoroutine(DoSetWorldTalkData());
     }
 
 
@@ -252,7 +257,8 @@ public class TalkUI : CommonUI,IObserver
     /// <param name="talkID">对话的ID</param>
     public void SetPrivateTalkData(int talkID)
     {
-        StartCoroutine(DoSetPrivateTalkData(talkID));
+        StopCoroutine(m_PrivateRoutine);
+        m_PrivateRoutine = StartCoroutine(DoSetPrivateTalkData(talkID));
     }
 
     private IEnumerator DoSetPrivateTalkData(int talkID)
@@ -283,8 +289,7 @@ public class TalkUI : CommonUI,IObserver
                 talkCell.setData(info.sendPlayerId, info.msg, info.sendPlayerName, ItemTalkMsg.ItemTalkType.PrivateTalkItem);
 
                 // Private cells appear one every 0.03 s, so a conversation of 40 messages takes
-                // about 1.2 s to fill; a second rebuild started meanwhile runs alongside this one
-                // in the same list.
+                // about 1.2 s to fill; a second rebuild started meanwhile stops this one.
                 yield return new WaitForSeconds(.03f);
             }
 

@@ -308,6 +308,7 @@ public class UIMainInfo : MonoBehaviour, IObserver
 		}
 		else
 		{
+			StopCoroutine("DoEnergyAndCoolDownTwinkle");
 			CooldownLabel.alpha = 0;
 			m_EnergyLabel.alpha = 1;
 		}

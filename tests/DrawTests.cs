@@ -299,6 +299,31 @@ public class DrawTests
 		}
 	}
 
+	// A page turned or a tab switched while the rows of the last one still slide in shows the new one alone.
+	[Fact]
+	public void EquipmentListsTurnedWhileRowsSlideInShowOnlyTheNewPage()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Enter(run, pl => { Items(pl, 3001, 12, 4001, 3, 2001, 1); for (int i = 0; i < 20; i++) pl.AddCard(101, 1); });
+			GameRun.Click("equipBtn");
+			GameRun.Until(() => GameRun.UI.selectCardLvlup != null && GameRun.UI.selectCardLvlup.GetComponentInChildren<ItemCardLevelup>() != null);
+			SelectCardLevelupUI cards = GameRun.UI.selectCardLvlup;
+			GameRun.Click("RightArrowBtn");
+			EngineLoop.RunFor(1f);
+			Assert.Equal("2/2", cards.PageLabel.text);
+			Assert.Single(cards.PanelScrollList.GetComponentsInChildren<ItemCardLevelup>());
+
+			GameRun.Click("materialTabBtn");
+			GameRun.Until(() => GameRun.UI.equipMaterialUI != null);
+			ClickIn(GameRun.UI.equipMaterialUI, "equipTabBtn");
+			EngineLoop.RunFor(1f);
+			Assert.Single(GameRun.UI.equipMaterialUI.GetComponentsInChildren<ItemEquip>());
+			Assert.Empty(GameRun.UI.equipMaterialUI.GetComponentsInChildren<ItemEquipDebris>());
+			Assert.Empty(EngineLoop.Errors);
+		}
+	}
+
 	[Fact]
 	public void DressAnEquipmentFromItsSlotOnTheCard()
 	{

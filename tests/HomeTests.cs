@@ -103,18 +103,24 @@ public class HomeTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			EnterAs(run, p => p.Char.energy = 10);
-			Assert.True(GameRun.UI.mainInfoUI.m_BtnAddEnergy.isEnabled);
+			EnterAs(run, p => { p.Char.lv = 10; p.Char.energy = 0; });	// level 10 holds 60 energy
+			UIMainInfo info = GameRun.UI.mainInfoUI;
+			Assert.True(info.m_BtnAddEnergy.isEnabled);
 			GameRun.Click("m_BtnAddEnergy");
 			Assert.True(Tip(TipsUI.TipType.BuyEnergyCost));
 			GameRun.Click("confirmBtn");
 			GameRun.Until(() => Main.m_EnergyInfo.count == 1);
-			Assert.Equal(70, Main.m_energy);
+			Assert.Equal(60, Main.m_energy);
 			Assert.Equal(80, Main.m_gold1 + Main.m_gold2);
-			Assert.StartsWith("70/", GameRun.UI.mainInfoUI.m_EnergyLabel.text);
-			Assert.Equal("80", GameRun.UI.mainInfoUI.m_Gold.text);
+			Assert.Equal("60/60", info.m_EnergyLabel.text);
+			Assert.Equal("80", info.m_Gold.text);
 			lock (run.Server.Lock)
-				Assert.Equal(70, run.Server.FindPlayer("Ann").Char.energy);
+				Assert.Equal(60, run.Server.FindPlayer("Ann").Char.energy);
+			// Full energy: the countdown blink has stopped, the energy shows and the countdown does not.
+			EngineLoop.RunFor(3f);
+			Assert.False(info.m_BtnAddEnergy.isEnabled);
+			Assert.Equal(1f, info.m_EnergyLabel.alpha);
+			Assert.Equal(0f, info.CooldownLabel.alpha);
 			Assert.Empty(EngineLoop.Errors);
 		}
 	}

@@ -251,7 +251,8 @@ public class SocialTests
 		return titles;
 	}
 
-	// Ten mails a page, together each mail once; a drag past the clip edge (NGUI's OnDragFinish) turns the page.
+	// Ten mails a page, together each mail once; a drag past the clip edge (NGUI's OnDragFinish) turns the page,
+	// and a second drag while the page still loads loads it once.
 	[Fact]
 	public void GrantedMailsArePagedByTen()
 	{
@@ -269,8 +270,12 @@ public class SocialTests
 			Assert.Equal("1/2", mail.PageLabel.text);
 			Assert.True(mail.RightArrow.activeSelf);
 			UIPanel panel = mail.DragPanel.GetComponent<UIPanel>();
-			panel.clipRange = new Vector4(200, 0, panel.clipRange.z, panel.clipRange.w);
-			mail.gameObject.SendMessage("OnDragFinish");
+			for (int i = 0; i < 2; i++)
+			{
+				panel.clipRange = new Vector4(200, 0, panel.clipRange.z, panel.clipRange.w);
+				mail.gameObject.SendMessage("OnDragFinish");
+				EngineLoop.RunFor(0.1f);
+			}
 			GameRun.Until(() => mail.PageLabel.text == "2/2" && mail.PanelScroll.transform.childCount == 3 && MailTitles().Count == 3);
 			Assert.False(mail.RightArrow.activeSelf);
 			titles.AddRange(MailTitles());
