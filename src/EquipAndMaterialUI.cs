@@ -283,7 +283,7 @@ public class EquipAndMaterialUI : CommonUI, IObserver
 		// show page
 		ShowPage(page, SortItemList.Count);
 		
-		StopCoroutine(m_InitRoutine);
+		if (m_InitRoutine != null) StopCoroutine(m_InitRoutine);
 		m_InitRoutine = StartCoroutine(DoInit(page));
 	}
 
@@ -339,7 +339,7 @@ public class EquipAndMaterialUI : CommonUI, IObserver
 	{
 		if(m_Page > 0)
 		{
-			StopCoroutine(m_InitRoutine);
+			if (m_InitRoutine != null) StopCoroutine(m_InitRoutine);
 			m_InitRoutine = StartCoroutine(DoInit(m_Page - 1));
 		}
 	}
@@ -348,7 +348,7 @@ public class EquipAndMaterialUI : CommonUI, IObserver
 	{
 		if(m_Page + 1 < m_TotalPage)
 		{
-			StopCoroutine(m_InitRoutine);
+			if (m_InitRoutine != null) StopCoroutine(m_InitRoutine);
 			m_InitRoutine = StartCoroutine(DoInit(m_Page + 1));
 		}
 	}

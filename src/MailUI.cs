@@ -169,8 +169,8 @@ public class MailUI : CommonUI
 		UpdateLayout(MailUIType.MUT_MailList);
 		m_MailID = 0;
 		m_Status = -1;
-		StopCoroutine(m_InitRoutine);
-		StopCoroutine(m_InitClearRoutine);
+		if (m_InitRoutine != null) StopCoroutine(m_InitRoutine);
+		if (m_InitClearRoutine != null) StopCoroutine(m_InitClearRoutine);
 		m_InitRoutine = StartCoroutine(DoInit(page));
 	}
 
@@ -341,7 +341,7 @@ public class MailUI : CommonUI
 		{
 			RightArrow.active = true;
 			m_bRightArrowTwinkle = true;
-			StopCoroutine(m_RightTwinkleRoutine);
+			if (m_RightTwinkleRoutine != null) StopCoroutine(m_RightTwinkleRoutine);
 			m_RightTwinkleRoutine = StartCoroutine(DoRightArrowTwinkle());
 		}
 		else
@@ -355,7 +355,7 @@ public class MailUI : CommonUI
 		{
 			LeftArrow.active = true;
 			m_bLeftArrowTwinkle = true;
-			StopCoroutine(m_LeftTwinkleRoutine);
+			if (m_LeftTwinkleRoutine != null) StopCoroutine(m_LeftTwinkleRoutine);
 			m_LeftTwinkleRoutine = StartCoroutine(DoLeftArrowTwinkle());
 		}
 		else

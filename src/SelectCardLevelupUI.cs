@@ -360,7 +360,7 @@ public class SelectCardLevelupUI : CommonUI
 
 		// Shows the page counts right away, before DoInit rebuilds the rows.
 		ShowPage(page, SortCardList.Count);		
-		StopCoroutine(m_InitRoutine);
+		if (m_InitRoutine != null) StopCoroutine(m_InitRoutine);
 		m_InitRoutine = StartCoroutine(DoInit(quality, instID, type, page, bNewGuide));
 	}
 	
@@ -473,7 +473,7 @@ public class SelectCardLevelupUI : CommonUI
 	{
         if (m_Page > 0)
         {
-            StopCoroutine(m_InitRoutine);
+            if (m_InitRoutine != null) StopCoroutine(m_InitRoutine);
             m_InitRoutine = StartCoroutine(DoInit(m_CardQuality, m_InstID, m_type, m_Page - 1, false));
         }
 	}
@@ -482,7 +482,7 @@ public class SelectCardLevelupUI : CommonUI
 	{
         if (m_Page + 1 < m_TotalPage)
         {
-            StopCoroutine(m_InitRoutine);
+            if (m_InitRoutine != null) StopCoroutine(m_InitRoutine);
             m_InitRoutine = StartCoroutine(DoInit(m_CardQuality, m_InstID, m_type, m_Page + 1, false));
         }
 	}

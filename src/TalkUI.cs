@@ -199,7 +199,7 @@ public class TalkUI : CommonUI,IObserver
 
     public void SetWorldTalkData()
     {
-        StopCoroutine(m_WorldRoutine);
+        if (m_WorldRoutine != null) StopCoroutine(m_WorldRoutine);
         m_WorldRoutine = StartCoroutine(DoSetWorldTalkData());
     }
 
@@ -257,7 +257,7 @@ public class TalkUI : CommonUI,IObserver
     /// <param name="talkID">对话的ID</param>
     public void SetPrivateTalkData(int talkID)
     {
-        StopCoroutine(m_PrivateRoutine);
+        if (m_PrivateRoutine != null) StopCoroutine(m_PrivateRoutine);
         m_PrivateRoutine = StartCoroutine(DoSetPrivateTalkData(talkID));
     }
 

@@ -39,8 +39,8 @@ namespace UnityEngine
 			return c;
 		}
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in EngineLoop.s_routines.ToArray()) if (c.m_owner == this && c.m_name == methodName) EngineLoop.Stop(c); }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in EngineLoop.s_routines.ToArray()) if (c.m_owner == this && c.m_routine == routine) EngineLoop.Stop(c); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_owner == this) EngineLoop.Stop(routine); }
+		public void StopCoroutine(IEnumerator routine) { if (routine == null) throw new NullReferenceException("routine is null"); foreach (Coroutine c in EngineLoop.s_routines.ToArray()) if (c.m_owner == this && c.m_routine == routine) EngineLoop.Stop(c); }
+		public void StopCoroutine(Coroutine routine) { if (routine == null) throw new NullReferenceException("routine is null"); if (routine.m_owner == this) EngineLoop.Stop(routine); }
 		public void StopAllCoroutines() { EngineLoop.StopAll(this, false); }
 
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
