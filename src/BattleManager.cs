@@ -188,7 +188,7 @@ public class BattleManager : MonoBehaviour
 
 	/// <summary>
 	/// Plays proto on ui and then calls onOver with the winner (0 the bottom side, 1 the top side).
-	/// bShowRound shows the stage's "n / 3" banner first (it needs the stage state, so not in PvP).
+	/// bShowRound shows the stage's "n / 3" banner first (its battle of three, so not in PvP).
 	/// Stops quietly when the scene goes away.
 	/// </summary>
 	public IEnumerator Replay(BattleSceneUI ui, BattleResultProto proto, bool bShowRound, OnReplayOver onOver)

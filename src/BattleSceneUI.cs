@@ -1079,13 +1079,13 @@ public class BattleSceneUI : MonoBehaviour
 					num1 = 15;
 				}
 			}
-			
-			sp2 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[num1].name);
-			if(sp2) {
-				sp2.name = "num1";
-				sp2.MakePixelPerfect();
-				sp2.transform.localPosition = new Vector3(-50, 20, -1);
-			}
+		}
+		
+		sp2 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[num1].name);
+		if(sp2) {
+			sp2.name = "num1";
+			sp2.MakePixelPerfect();
+			sp2.transform.localPosition = new Vector3(-50, 20, -1);
 		}
 		
 		sp1 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[14].name);
@@ -1646,7 +1646,7 @@ public class BattleSceneUI : MonoBehaviour
 	{
 		// DoBattleOver waits while this is set; DoEnemyDie clears it after the fade and reward
 		// box.
-		if (hp <= 0) {
+		if (hp <= 0 && slot > 5) {
 			bEnemyDie = true;
 		}
 		int maxhp = 0;
