@@ -44,7 +44,7 @@ public class EffectSystem : MonoBehaviour
         ParticleSystem[] ps = this.GetComponentsInChildren<ParticleSystem>();
         foreach(ParticleSystem p in ps)
         {
-            p.particleEmitter.emit = false;
+            p.enableEmission = false;
         }
     }
 
@@ -57,13 +57,13 @@ public class EffectSystem : MonoBehaviour
             p.m_timer = 0;
             if (p.m_particleSystem)
             {
-                p.m_particleSystem.particleEmitter.ClearParticles();
-                p.m_particleSystem.particleEmitter.emit = false;
+                p.m_particleSystem.Clear();
+                p.m_particleSystem.enableEmission = false;
 
                 ParticleSystem[] ps = p.m_particleObject.GetComponentsInChildren<ParticleSystem>();
                 foreach (ParticleSystem item in ps)
                 {
-                    item.particleEmitter.emit = false;
+                    item.enableEmission = false;
                 }
             }
         }
@@ -161,7 +161,7 @@ public class EffectSystem : MonoBehaviour
                     {
                         delList.Add(p);
                     }
-                    else if (p.m_particleSystem)
+                    else
                     {
                         p.m_timer -= Time.deltaTime;
                         // Destroy takes effect at the end of the frame; the entry is removed on a

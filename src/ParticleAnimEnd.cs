@@ -30,8 +30,8 @@ public class ParticleAnimEnd : MonoBehaviour
         {
             nextClone = (GameObject)Instantiate(nextParticle,transform.position,Quaternion.identity);
             nextClone.transform.parent = transform.parent;
-            particleEmitter.minSize = 10;
-            particleEmitter.maxSize = 15;
+            nextClone.particleEmitter.minSize = 10;
+            nextClone.particleEmitter.maxSize = 15;
 			if(nextParticalCallback != null)
 			{
 				nextParticalCallback();

@@ -306,6 +306,15 @@ public class AnalyticsTests
 	}
 
 	[Fact]
+	public void EffectWithoutParticleSystemGoesWhenItsTimeRunsOut()
+	{
+		EffectSystem.ParticleEffect flash = Play(Caster(), "Effect/Lightning");
+		EngineLoop.RunFor(5.1f);
+		Assert.True(flash.m_particleObject == null);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void EffectPrefabsRunTheirTimingWithoutErrors()
 	{
 		EffectSystem es = Caster();
@@ -320,6 +329,8 @@ public class AnalyticsTests
 		Assert.False(fx[3].m_particleObject.GetComponent<ParticleEmitter>().emit);
 		EngineLoop.RunFor(0.7f);
 		Assert.NotNull(GameObject.Find("Burst(Clone)"));
+		// The chain sizes the effect it spawned.
+		Assert.Equal(10f, GameObject.Find("Burst(Clone)").GetComponent<ParticleEmitter>().minSize);
 		Assert.True(fx[3].m_particleObject.GetComponent<ParticleEmitter>().emit);
 		EngineLoop.RunFor(1.3f);
 		bool[] alive = fx.ConvertAll(f => f.m_particleObject != null).ToArray();
