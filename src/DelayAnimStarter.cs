@@ -24,6 +24,8 @@ public class DelayAnimStarter : MonoBehaviour {
                 parentGo.transform.parent = transform;
                 parentGo.transform.position = transform.GetChild(index).position;
                 transform.GetChild(index).parent = parentGo.transform;
+                // The next child has moved down to this index, so the loop looks at it next.
+                index--;
 
                 childAnim.playAutomatically = false;//重要
                 childAnim.Stop();
