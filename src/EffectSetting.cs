@@ -159,8 +159,8 @@ public class SkillDataManager : MonoBehaviour
             go = Globals.Instance.BundleManager.LoadResource("Skill", skillID.ToString()) as GameObject;
             if (go == null){
                 Utility.DebugLogError("Skill resource["+skillID+"] not exist.", this);
+                return null;
             }
-            // If the load returned null, this line throws after the error has been logged.
             retSkillDataBase = go.GetComponent<SkillDataBase>();
             if (retSkillDataBase != null)
             {

@@ -46,7 +46,7 @@ public class SkillSystem : MonoBehaviour
         if (m_actor == null)
             m_actor = GetComponent<Actor>();
         SkillDataManager sdm = GetSkillDataManager();
-        // GetSkillData throws on a skill the bundle lacks, so that case is checked here first.
+        // A skill the bundle lacks is only warned of here; GetSkillData would log it as an error.
         if (!sdm.m_SkillDict.ContainsKey(skillId)
             && Globals.Instance.BundleManager.LoadResource("Skill", skillId.ToString()) == null)
         {
