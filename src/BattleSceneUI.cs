@@ -1055,7 +1055,7 @@ public class BattleSceneUI : MonoBehaviour
 
 	/// <summary>
 	/// num 1-3 picks the round sprite directly. The default -1 picks it from the current battle id.
-	/// Without a stored stage state only the separator and total are shown.
+	/// Without a stored stage state the first round's number is shown.
 	/// </summary>
 	public void ShowRound(int num = -1)
 	{
