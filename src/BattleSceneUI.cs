@@ -289,7 +289,7 @@ public class BattleSceneUI : MonoBehaviour
 		Actor actor = Globals.Instance.PlayerManager.GetMainPlayer ();
 		PlayerPropertyMain pm = actor.m_property.m_mainPro;
 		PlayerPropertyCard pc = actor.m_property.m_CardPro;
-		PlayerPropertyFriend pf = (PlayerPropertyFriend)actor.m_property.m_FriendPro;
+		PlayerPropertyFriend pf = actor.m_property.m_FriendPro;
 		
 		int friendSlot = pm.m_SandboxInfo.friend;
 		for (int i = 0; i < 6; i++) {
@@ -366,13 +366,13 @@ public class BattleSceneUI : MonoBehaviour
 						childGO.transform.localPosition = new Vector3(0, 0, -1);
 						Transform tchild = childGO.transform.Find("Sprite");
 						if(tchild) {
-							tchild.transform.localScale *= SCALE_FACTOR;
+							tchild.localScale *= SCALE_FACTOR;
 							if (bCheckCard) {
 								BoxCollider bc = childGO.GetComponent<BoxCollider>();
 								if(bc == null) {
 									bc = childGO.AddComponent<BoxCollider>();
 								}
-								bc.size = tchild.transform.localScale;
+								bc.size = tchild.localScale;
 								CardHeadInfo chi = childGO.GetComponent<CardHeadInfo>();
 								if(chi == null) {
 									chi = childGO.AddComponent<CardHeadInfo>();
@@ -437,7 +437,7 @@ public class BattleSceneUI : MonoBehaviour
 						childGO.transform.localPosition = new Vector3(0, 0, -1);
 						Transform tchild = childGO.transform.Find("Sprite");
 						if(tchild) {
-							tchild.transform.localScale *= SCALE_FACTOR;
+							tchild.localScale *= SCALE_FACTOR;
 						}
 
 						GameObject bloodbarGo = Instantiate(BloodProgressBarPrefab) as GameObject;
@@ -673,13 +673,13 @@ public class BattleSceneUI : MonoBehaviour
 
 					if(!isBoss) {
 						if(tchild) {
-							tchild.transform.localScale *= SCALE_FACTOR;
+							tchild.localScale *= SCALE_FACTOR;
 							if (bCheckCard) {
 								BoxCollider bc = childGO.GetComponent<BoxCollider>();
 								if(bc == null) {
 									bc = childGO.AddComponent<BoxCollider>();
 								}
-								bc.size = tchild.transform.localScale;
+								bc.size = tchild.localScale;
 								CardHeadInfo chi = childGO.GetComponent<CardHeadInfo>();
 								if(chi == null) {
 									chi = childGO.AddComponent<CardHeadInfo>();
@@ -897,7 +897,7 @@ public class BattleSceneUI : MonoBehaviour
 			
 			if (atlasindex != -1) {
 				UISprite sp = NGUITools.AddSprite (go, BattleAtlas, BattleAtlas.spriteList[atlasindex].name);
-				StartCoroutine(DoSpriteFadeInOut(go.gameObject, 0.5f, true));
+				StartCoroutine(DoSpriteFadeInOut(go, 0.5f, true));
 			}
 		}
 	}
@@ -1031,16 +1031,16 @@ public class BattleSceneUI : MonoBehaviour
 		// swap.
 		Transform blood = fromCard.transform.Find("BloodBar");
 		if (blood) {
-			blood.transform.parent = tocard.transform;
+			blood.parent = tocard.transform;
 			if(!isBoss) {
-				blood.transform.localPosition = new Vector3(-52, -96, 0);
+				blood.localPosition = new Vector3(-52, -96, 0);
 			} else {
-				blood.transform.localPosition = new Vector3(-95, -125, 0);
+				blood.localPosition = new Vector3(-95, -125, 0);
 			}
 		}
 		// Immediate destruction leaves only the new "CardIcon" under the slot for later Find calls
 		// in this frame.
-		DestroyImmediate (fromCard.gameObject);
+		DestroyImmediate (fromCard);
 
 		UISprite sp = tocard.GetComponentInChildren<UISprite>();
 		Vector3 fromVec3 = new Vector3 (2, 2, 0);
@@ -1115,17 +1115,17 @@ public class BattleSceneUI : MonoBehaviour
 		iTween.MoveFrom (sp3, iTween.Hash ("position", new Vector3 (600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
 
 		yield return new WaitForSeconds (0.2f);
-		StartCoroutine (DoSpriteFadeInOut (sp2.gameObject, 4.0f, true));
+		StartCoroutine (DoSpriteFadeInOut (sp2, 4.0f, true));
 
 		yield return new WaitForSeconds (1.0f);
-		StartCoroutine (DoSpriteFadeInOut(sp1.gameObject, 4.0f, false));
-		StartCoroutine (DoSpriteFadeInOut (sp2.gameObject, 4.0f, false));
-		StartCoroutine (DoSpriteFadeInOut (sp3.gameObject, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut(sp1, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut (sp2, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut (sp3, 4.0f, false));
 
 		yield return new WaitForSeconds (0.4f);
-		Destroy(sp1.gameObject);
-		Destroy (sp2.gameObject);
-		Destroy (sp3.gameObject);
+		Destroy(sp1);
+		Destroy (sp2);
+		Destroy (sp3);
 		if (m_OnChangeCardFinish != null) {
 			m_OnChangeCardFinish(true);
 		}
@@ -1347,8 +1347,8 @@ public class BattleSceneUI : MonoBehaviour
 		StartCoroutine(DoSpriteFadeInOut(sp1.gameObject, 1.0f, false));
 		yield return new WaitForSeconds(1.0f);
 		
-		Destroy (sp.gameObject.gameObject);
-		Destroy (sp1.gameObject.gameObject);
+		Destroy (sp.gameObject);
+		Destroy (sp1.gameObject);
 
 		Actor actor = Globals.Instance.PlayerManager.GetMainPlayer ();
 		PlayerPropertyMain pm = actor.m_property.m_mainPro;
@@ -1904,7 +1904,7 @@ public class BattleSceneUI : MonoBehaviour
 					num ++;
 					// The boxes fly for 1.5 s but the wait is 1.2 s, so the callback can run
 					// before they finish shrinking.
-					iTween.MoveTo(t.gameObject, m_num1.gameObject.transform.position, 1.5f);
+					iTween.MoveTo(t.gameObject, m_num1.transform.position, 1.5f);
 					iTween.ScaleTo(t.gameObject, new Vector3(0, 0, 0), 1.5f);
 				}
 			}
@@ -2033,19 +2033,19 @@ public class BattleSceneUI : MonoBehaviour
 	{
 		Transform src = bottleSlots[srcSlot].transform.Find("ActorProto");
 		Transform dst = bottleSlots[dstSlot].transform.Find("ActorProto");
-		src.transform.parent = bottleSlots[dstSlot].transform;
-		dst.transform.parent = bottleSlots[srcSlot].transform;
-		src.transform.localPosition = new Vector3(0f, 0f, 0f);
-		dst.transform.localPosition = new Vector3(0f, 0f, 0f);
+		src.parent = bottleSlots[dstSlot].transform;
+		dst.parent = bottleSlots[srcSlot].transform;
+		src.localPosition = new Vector3(0f, 0f, 0f);
+		dst.localPosition = new Vector3(0f, 0f, 0f);
 		
-		Transform t = src.transform.Find("CardIcon");
+		Transform t = src.Find("CardIcon");
 		if (t) {
 			UISprite[] ls = t.GetComponentsInChildren<UISprite>();
 			for (int i=0; i<ls.Length; i++) {
 				ls[i].MarkAsChanged();
 			}
 		}
-		t = dst.transform.Find("CardIcon");
+		t = dst.Find("CardIcon");
 		if (t) {
 			UISprite us = t.GetComponentInChildren<UISprite>();
 			us.MarkAsChanged();

@@ -21,7 +21,7 @@ public class CircleParticle : MonoBehaviour {
         myTransform = transform;
         // With 50 particles each step is 2π/50, about 0.126 radians; emitNum of zero divides by
         // zero.
-        angleInterval = 2 * Mathf.PI / (float)emitNum;
+        angleInterval = 2 * Mathf.PI / emitNum;
     }
 
 	// Use this for initialization
