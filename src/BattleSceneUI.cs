@@ -61,8 +61,8 @@ public class BattleSceneUI : MonoBehaviour
 	public OnPVPStimulateFinish m_OnPVPStimulateFinish = null;
 
 	public bool isNewGuide = true;
-	public bool autoStarBattle = true;
-	private bool m_bqWait2StartBattle = false;
+	public bool autoStartBattle = true;
+	private bool m_bWait2StartBattle = false;
 	
 	private void Awake()
 	{
@@ -740,14 +740,14 @@ public class BattleSceneUI : MonoBehaviour
 	private IEnumerator DoEnemyComing(bool bChangeCard)
 	{
 		yield return new WaitForSeconds(0.2f);
-		int index = 2;
-		int index1 = 1;
+		int bannerIndex = 2;
+		int titleIndex = 1;
 		if (bChangeCard) {
-			index = 2;
-			index1 = 0;
+			bannerIndex = 2;
+			titleIndex = 0;
 		}
-		UISprite sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index].name);
-		UISprite sp1 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index1].name);
+		UISprite sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[bannerIndex].name);
+		UISprite sp1 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[titleIndex].name);
 		
 		if (sp != null) {
 			sp.MakePixelPerfect ();
@@ -1025,7 +1025,7 @@ public class BattleSceneUI : MonoBehaviour
 		}
 	}
 
-	private IEnumerator DoChangeCardAnim(GameObject tocard, GameObject fromCard, Actor m_Acor, bool isBoss)
+	private IEnumerator DoChangeCardAnim(GameObject tocard, GameObject fromCard, Actor actor, bool isBoss)
 	{
 		// The existing blood bar is carried over to the new icon so its current fill survives the
 		// swap.
@@ -1050,7 +1050,7 @@ public class BattleSceneUI : MonoBehaviour
 		yield return new WaitForSeconds (0.1f);
 		// The actor is re-initialised after the icon swap, with a short delay so the new icon is
 		// already in place.
-		m_Acor.Init ();
+		actor.Init ();
 	}
 
 	/// <summary>
@@ -1059,73 +1059,73 @@ public class BattleSceneUI : MonoBehaviour
 	/// </summary>
 	public void ShowRound(int num = -1)
 	{
-		UISprite sp = null;
-		UISprite sp1 = null;
-		UISprite sp2 = null;
-		int num1 = 12;
+		UISprite totalSprite = null;
+		UISprite sepSprite = null;
+		UISprite roundSprite = null;
+		int roundIndex = 12;
 		if (m_StageStateProto != null) {
 			if (num == -1) {
 				if (m_StageStateProto.currentBattleId == 1) {
-					num1 = 13;
+					roundIndex = 13;
 				} else if (m_StageStateProto.currentBattleId == 2) {
-					num1 = 15;
+					roundIndex = 15;
 				}
 			} else {
 				if(num == 1) {
-					num1 = 12;
+					roundIndex = 12;
 				} else if(num == 2) {
-					num1 = 13;
+					roundIndex = 13;
 				} else if(num == 3) {
-					num1 = 15;
+					roundIndex = 15;
 				}
 			}
 		}
 		
-		sp2 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[num1].name);
-		if(sp2) {
-			sp2.name = "num1";
-			sp2.MakePixelPerfect();
-			sp2.transform.localPosition = new Vector3(-50, 20, -1);
+		roundSprite = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[roundIndex].name);
+		if(roundSprite) {
+			roundSprite.name = "num1";
+			roundSprite.MakePixelPerfect();
+			roundSprite.transform.localPosition = new Vector3(-50, 20, -1);
 		}
 		
-		sp1 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[14].name);
-		if(sp1) {
-			sp1.name = "sep";
-			sp1.MakePixelPerfect();
-			sp1.transform.localPosition = new Vector3(0, 0, -1);
+		sepSprite = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[14].name);
+		if(sepSprite) {
+			sepSprite.name = "sep";
+			sepSprite.MakePixelPerfect();
+			sepSprite.transform.localPosition = new Vector3(0, 0, -1);
 		}
 		
-		sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[15].name);
-		if(sp) {
-			sp.name = "num2";
-			sp.MakePixelPerfect();
-			sp.transform.localPosition = new Vector3(30, -20, -1);
+		totalSprite = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[15].name);
+		if(totalSprite) {
+			totalSprite.name = "num2";
+			totalSprite.MakePixelPerfect();
+			totalSprite.transform.localPosition = new Vector3(30, -20, -1);
 		}
 
-		StartCoroutine (DoRoundShow(sp2.gameObject, sp1.gameObject, sp.gameObject));
+		StartCoroutine (DoRoundShow(roundSprite.gameObject, sepSprite.gameObject, totalSprite.gameObject));
 	}
 
 	/// <summary>
 	/// Parameters are in the order round number, separator, total; only the outer two slide in. The
 	/// shared change-card callback fires when the sprites are gone.
 	/// </summary>
-	private IEnumerator DoRoundShow(GameObject sp1, GameObject sp2, GameObject sp3)
+	private IEnumerator DoRoundShow(GameObject roundNum, GameObject separator, GameObject total)
 	{
-		iTween.MoveFrom (sp1, iTween.Hash ("position", new Vector3 (-600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
-		iTween.MoveFrom (sp3, iTween.Hash ("position", new Vector3 (600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
+		iTween.MoveFrom (roundNum, iTween.Hash ("position", new Vector3 (-600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
+		iTween.MoveFrom (total, iTween.Hash ("position", new Vector3 (600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
 
 		yield return new WaitForSeconds (0.2f);
-		StartCoroutine (DoSpriteFadeInOut (sp2, 4.0f, true));
+		StartCoroutine (DoSpriteFadeInOut (separator, 4.0f, true));
 
 		yield return new WaitForSeconds (1.0f);
-		StartCoroutine (DoSpriteFadeInOut(sp1, 4.0f, false));
-		StartCoroutine (DoSpriteFadeInOut (sp2, 4.0f, false));
-		StartCoroutine (DoSpriteFadeInOut (sp3, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut(roundNum, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut (separator, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut (total, 4.0f, false));
 
 		yield return new WaitForSeconds (0.4f);
-		Destroy(sp1);
-		Destroy (sp2);
-		Destroy (sp3);
+		Destroy(roundNum);
+		Destroy (separator);
+		Destroy (total);
 		if (m_OnChangeCardFinish != null) {
 			m_OnChangeCardFinish(true);
 		}
@@ -1310,9 +1310,9 @@ public class BattleSceneUI : MonoBehaviour
 	/// </summary>
 	private IEnumerator DoShowStimulate()
 	{
-		int index = 2;
-		int index1 = 13;
-		UISprite sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index].name);
+		int bannerIndex = 2;
+		int titleIndex = 13;
+		UISprite sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[bannerIndex].name);
 		
 		if (sp) {
 			sp.depth = 0;
@@ -1320,7 +1320,7 @@ public class BattleSceneUI : MonoBehaviour
 			sp.MakePixelPerfect ();
 		}
 		
-		UISprite sp1 = NGUITools.AddSprite (gameObject, PVPAtlas, PVPAtlas.spriteList[index1].name);
+		UISprite sp1 = NGUITools.AddSprite (gameObject, PVPAtlas, PVPAtlas.spriteList[titleIndex].name);
 		
 		if (sp1) {
 			sp1.depth = 1;
@@ -1539,10 +1539,10 @@ public class BattleSceneUI : MonoBehaviour
 	{
 		AjustLayout (true, false, true);
 		Utility.DebugLog (">>>>>>>> start battle!!", this);
-		if (Globals.Instance.AutoBattleManager.isEnableAutoBattle () || autoStarBattle) {
+		if (Globals.Instance.AutoBattleManager.isEnableAutoBattle () || autoStartBattle) {
 			OnStartBattleClick ();
 		} else {
-			m_bqWait2StartBattle = true;
+			m_bWait2StartBattle = true;
 		}
 	}
 
@@ -1596,23 +1596,23 @@ public class BattleSceneUI : MonoBehaviour
 		int slot = info.actorId;
 		int casterslot = info.casterId;
 		
-		Actor ator = null;
+		Actor target = null;
 		
 		if (slot <= 5) {
-			ator = bottleSlots [slot].GetComponentInChildren<Actor> ();
+			target = bottleSlots [slot].GetComponentInChildren<Actor> ();
 		} else if (slot > 5 && slot < 12) {
-			ator = topSlots [slot - 6].GetComponentInChildren<Actor> ();
+			target = topSlots [slot - 6].GetComponentInChildren<Actor> ();
 		}
 		
-		Actor atork = null;
+		Actor caster = null;
 		
 		if (casterslot <= 5) {
-			atork = bottleSlots [casterslot].GetComponentInChildren<Actor> ();
+			caster = bottleSlots [casterslot].GetComponentInChildren<Actor> ();
 		} else if (casterslot > 5 && casterslot < 12) {
-			atork = topSlots [casterslot - 6].GetComponentInChildren<Actor> ();
+			caster = topSlots [casterslot - 6].GetComponentInChildren<Actor> ();
 		}
 		
-		if (atork == null || ator == null) {
+		if (caster == null || target == null) {
 			return;
 		}
 		
@@ -1627,7 +1627,7 @@ public class BattleSceneUI : MonoBehaviour
 		ba.bCure = bCure;
 		ba.hitPoint = info.hitPoint;
 		Utility.DebugLog ("SkilliD:" + info.skillId, this);
-		atork.m_SkillSystem.SkillStart (info.skillId, ator, ba);
+		caster.m_SkillSystem.SkillStart (info.skillId, target, ba);
 	}
 
 	private bool IsBoss(int slot)
@@ -1664,23 +1664,23 @@ public class BattleSceneUI : MonoBehaviour
 			}
 		}
 
-		GameObject fatheru = null;
+		GameObject slotGo = null;
 		if (slot <= 5) {
-			fatheru = bottleSlots[slot];
+			slotGo = bottleSlots[slot];
 		} else if (slot > 5 && slot < 12) {
-			fatheru = topSlots[slot-6];
+			slotGo = topSlots[slot-6];
 		}
-		UISlider yourSlider = fatheru.GetComponentInChildren<UISlider> ();
+		UISlider slider = slotGo.GetComponentInChildren<UISlider> ();
 
-		if (yourSlider != null) {
+		if (slider != null) {
 			// Fill is the fraction of the max hp stored by SetFighterInfo. For example, 300 of
 			// 1200 shows 0.25.
-			yourSlider.sliderValue = (float)hp / (float)maxhp;
+			slider.sliderValue = (float)hp / (float)maxhp;
 		}
 
 		if (hp <= 0) {
 			if (slot > 5 && slot < 12) {//enemy
-				Transform t = fatheru.transform.Find ("ActorProto");
+				Transform t = slotGo.transform.Find ("ActorProto");
 				if (t) {
 					StartCoroutine (DoEnemyDie (t, reward, bgold));
 				}
@@ -1688,7 +1688,7 @@ public class BattleSceneUI : MonoBehaviour
 				// DoBattleOver after the boxes fly in.
 				SetRewardItem (reward);
 			} else if (slot <= 5) {//own
-				Transform t = fatheru.transform.Find ("ActorProto");
+				Transform t = slotGo.transform.Find ("ActorProto");
 				if (t) {
 					Transform t1 = t.Find ("CardIcon");
 					if(t1) {
@@ -1698,7 +1698,7 @@ public class BattleSceneUI : MonoBehaviour
 					// battle.
 					StartCoroutine (DoOwnDie (t));
 				} 
-				t = fatheru.transform.Find ("BloodBar");
+				t = slotGo.transform.Find ("BloodBar");
 				if (t) {
 					Destroy (t.gameObject);
 				}
@@ -1966,7 +1966,7 @@ public class BattleSceneUI : MonoBehaviour
 	public void OnStartBattleClick()
 	{
 		// Cleared first so a later auto toggle does not send a second start request.
-		m_bqWait2StartBattle = false;
+		m_bWait2StartBattle = false;
 		StartCoroutine (DoSendStartBattleCmd ());
 	}
 
@@ -2108,7 +2108,7 @@ public class BattleSceneUI : MonoBehaviour
 				m_autoBattleSprite.spriteName = "lianshua";
 				m_autoBattleSprite.MakePixelPerfect ();
 
-				if (m_bqWait2StartBattle == true) {
+				if (m_bWait2StartBattle == true) {
 					OnStartBattleClick ();
 				}
 			}
@@ -2122,16 +2122,16 @@ public class BattleSceneUI : MonoBehaviour
 	}
 
 	public void onAutoStartBattleClick(){
-		if (autoStarBattle) {
-			autoStarBattle = false;
+		if (autoStartBattle) {
+			autoStartBattle = false;
 			m_autoStartBattleSprite.spriteName = "shoudong";
 			m_autoStartBattleSprite.MakePixelPerfect();
 		} else {
-			autoStarBattle = true;
+			autoStartBattle = true;
 			m_autoStartBattleSprite.spriteName = "zidong";
 			m_autoStartBattleSprite.MakePixelPerfect();
 
-			if(m_bqWait2StartBattle) {
+			if(m_bWait2StartBattle) {
 				OnStartBattleClick();
 			}
 		}
