@@ -25,13 +25,13 @@ public class ParticleEmitStay : MonoBehaviour {
     private int i;
     private Transform myTransform;
     private Vector3[] fallSpeeds;
-    private float Y;
+    private float floorY;
     private bool[] onces;
 
     void Awake()
     {
         myTransform = transform;
-        Y = myTransform.position.y + biasY;
+        floorY = myTransform.position.y + biasY;
     }
 
 	// Use this for initialization
@@ -95,10 +95,10 @@ public class ParticleEmitStay : MonoBehaviour {
             while (i < particles.Length)
             {
                 fallSpeeds[i] += gravity * Time.deltaTime;
-                if (particles[i].position.y < Y)
+                if (particles[i].position.y < floorY)
                 {
                     // Particles below the floor are put back on it so they never sink through.
-                    particles[i].position = new Vector3(particles[i].position.x, Y, particles[i].position.z);
+                    particles[i].position = new Vector3(particles[i].position.x, floorY, particles[i].position.z);
 
                     if (onces[i])
                     {

@@ -19,7 +19,7 @@ public class RectParticle : MonoBehaviour {
     private float interval;
     private Transform myTransform;
     private Particle[] particles;
-    private int A, B, C;
+    private int leftEnd, topEnd, rightEnd;
 
     void Awake()
     {
@@ -36,28 +36,28 @@ public class RectParticle : MonoBehaviour {
         emitter.Emit(emitNum);
         particles = emitter.particles;
 
-        // A, B and C end the left, top and right sides. With spacing 6: A = floor(50/6) = 8, B = 8
-        // + floor(100/6) = 24, C = 8 + 24 = 32.
-        A = Mathf.FloorToInt(recV / interval);//2/4
-        B = Mathf.FloorToInt((A) + recH / interval);//6/8
-        C = A + B;//8/12
+        // With spacing 6: leftEnd = floor(50/6) = 8, topEnd = 8 + floor(100/6) = 24, rightEnd = 8 +
+        // 24 = 32.
+        leftEnd = Mathf.FloorToInt(recV / interval);//2/4
+        topEnd = Mathf.FloorToInt((leftEnd) + recH / interval);//6/8
+        rightEnd = leftEnd + topEnd;//8/12
         for (int index = 0; index < emitNum; index++)
         {
-            if (index >= 0 && index < A)//左边
+            if (index >= 0 && index < leftEnd)//左边
             {
                 particles[index].position = myTransform.position + new Vector3(-recH / 2, -recV / 2 + index * interval, 0) + new Vector3(bias.x, bias.y, 0);
             }
-            else if (index >= A && index < B)//上边
+            else if (index >= leftEnd && index < topEnd)//上边
             {
-                particles[index].position = myTransform.position + new Vector3(-recH / 2 + (index - (A)) * interval, recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
+                particles[index].position = myTransform.position + new Vector3(-recH / 2 + (index - (leftEnd)) * interval, recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
             }
-            else if (index >= B && index < C)//右边
+            else if (index >= topEnd && index < rightEnd)//右边
             {
-                particles[index].position = myTransform.position + new Vector3(recH / 2, recV / 2 - (index - (B)) * interval, 0) + new Vector3(bias.x, bias.y, 0);
+                particles[index].position = myTransform.position + new Vector3(recH / 2, recV / 2 - (index - (topEnd)) * interval, 0) + new Vector3(bias.x, bias.y, 0);
             }
-            else if (index >= C && index < emitNum)//下边
+            else if (index >= rightEnd && index < emitNum)//下边
             {
-                particles[index].position = myTransform.position + new Vector3(recH / 2 - ((index - (C))) * interval, -recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
+                particles[index].position = myTransform.position + new Vector3(recH / 2 - ((index - (rightEnd))) * interval, -recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
             }
 
             // Particles live briefly, 0.1 to 0.6 seconds.

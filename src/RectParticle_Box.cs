@@ -17,7 +17,7 @@ public class RectParticle_Box : MonoBehaviour {
     private float interval;
     private Transform myTransform;
     private Particle[] particles;
-    private int A, B, C;
+    private int leftEnd, topEnd, rightEnd;
 
     void Awake()
     {
@@ -33,27 +33,27 @@ public class RectParticle_Box : MonoBehaviour {
         emitter.Emit(emitNum);
         particles = emitter.particles;
 
-        // Defaults give A = 8, B = 24 and C = 32, ending the left, top and right sides.
-        A = Mathf.FloorToInt(recV / interval);//2/4
-        B = Mathf.FloorToInt((A) + recH / interval);//6/8
-        C = A + B;//8/12
+        // Defaults give leftEnd = 8, topEnd = 24 and rightEnd = 32.
+        leftEnd = Mathf.FloorToInt(recV / interval);//2/4
+        topEnd = Mathf.FloorToInt((leftEnd) + recH / interval);//6/8
+        rightEnd = leftEnd + topEnd;//8/12
         for (int index = 0; index < emitNum; index++)
         {
-            if (index >= 0 && index < A)//左边
+            if (index >= 0 && index < leftEnd)//左边
             {
                 particles[index].position = myTransform.position + new Vector3(-recH / 2, -recV / 2 + index * interval, 0) + new Vector3(bias.x, bias.y, 0);
             }
-            else if (index >= A && index < B)//上边
+            else if (index >= leftEnd && index < topEnd)//上边
             {
-                particles[index].position = myTransform.position + new Vector3(-recH / 2 + (index - (A)) * interval, recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
+                particles[index].position = myTransform.position + new Vector3(-recH / 2 + (index - (leftEnd)) * interval, recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
             }
-            else if (index >= B && index < C)//右边
+            else if (index >= topEnd && index < rightEnd)//右边
             {
-                particles[index].position = myTransform.position + new Vector3(recH / 2, recV / 2 - (index - (B)) * interval, 0) + new Vector3(bias.x, bias.y, 0);
+                particles[index].position = myTransform.position + new Vector3(recH / 2, recV / 2 - (index - (topEnd)) * interval, 0) + new Vector3(bias.x, bias.y, 0);
             }
-            else if (index >= C && index < emitNum)//下边
+            else if (index >= rightEnd && index < emitNum)//下边
             {
-                particles[index].position = myTransform.position + new Vector3(recH / 2 - ((index - (C))) * interval, -recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
+                particles[index].position = myTransform.position + new Vector3(recH / 2 - ((index - (rightEnd))) * interval, -recV / 2, 0) + new Vector3(bias.x, bias.y, 0);
             }
 
             particles[index].energy = Random.Range(0.1f, 0.5f);

@@ -20,13 +20,13 @@ public class SelectHeroTest : MonoBehaviour
         {
             if (panel.clipRange.x > 150.0f || panel.clipRange.x < -150.0f)
             {
-                Transform temp = gameObject.transform.FindChild("UIGrid");
-                if (temp)
+                Transform grid = gameObject.transform.FindChild("UIGrid");
+                if (grid)
                 {
-                    int count = temp.GetChildCount();
+                    int count = grid.GetChildCount();
                     for (int i = 0; i < count; i++)
                     {
-                        Transform child = temp.GetChild(i);
+                        Transform child = grid.GetChild(i);
                         if (child)
                         {
                             Destroy(child.gameObject);
