@@ -61,8 +61,8 @@ public class BattleSceneUI : MonoBehaviour
 	public OnPVPStimulateFinish m_OnPVPStimulateFinish = null;
 
 	public bool isNewGuide = true;
-	public bool autoStarBattle = true;
-	private bool m_bqWait2StartBattle = false;
+	public bool autoStartBattle = true;
+	private bool m_bWait2StartBattle = false;
 	
 	private void Awake()
 	{
@@ -289,7 +289,7 @@ public class BattleSceneUI : MonoBehaviour
 		Actor actor = Globals.Instance.PlayerManager.GetMainPlayer ();
 		PlayerPropertyMain pm = actor.m_property.m_mainPro;
 		PlayerPropertyCard pc = actor.m_property.m_CardPro;
-		PlayerPropertyFriend pf = (PlayerPropertyFriend)actor.m_property.m_FriendPro;
+		PlayerPropertyFriend pf = actor.m_property.m_FriendPro;
 		
 		int friendSlot = pm.m_SandboxInfo.friend;
 		for (int i = 0; i < 6; i++) {
@@ -366,13 +366,13 @@ public class BattleSceneUI : MonoBehaviour
 						childGO.transform.localPosition = new Vector3(0, 0, -1);
 						Transform tchild = childGO.transform.Find("Sprite");
 						if(tchild) {
-							tchild.transform.localScale *= SCALE_FACTOR;
+							tchild.localScale *= SCALE_FACTOR;
 							if (bCheckCard) {
 								BoxCollider bc = childGO.GetComponent<BoxCollider>();
 								if(bc == null) {
 									bc = childGO.AddComponent<BoxCollider>();
 								}
-								bc.size = tchild.transform.localScale;
+								bc.size = tchild.localScale;
 								CardHeadInfo chi = childGO.GetComponent<CardHeadInfo>();
 								if(chi == null) {
 									chi = childGO.AddComponent<CardHeadInfo>();
@@ -437,7 +437,7 @@ public class BattleSceneUI : MonoBehaviour
 						childGO.transform.localPosition = new Vector3(0, 0, -1);
 						Transform tchild = childGO.transform.Find("Sprite");
 						if(tchild) {
-							tchild.transform.localScale *= SCALE_FACTOR;
+							tchild.localScale *= SCALE_FACTOR;
 						}
 
 						GameObject bloodbarGo = Instantiate(BloodProgressBarPrefab) as GameObject;
@@ -673,13 +673,13 @@ public class BattleSceneUI : MonoBehaviour
 
 					if(!isBoss) {
 						if(tchild) {
-							tchild.transform.localScale *= SCALE_FACTOR;
+							tchild.localScale *= SCALE_FACTOR;
 							if (bCheckCard) {
 								BoxCollider bc = childGO.GetComponent<BoxCollider>();
 								if(bc == null) {
 									bc = childGO.AddComponent<BoxCollider>();
 								}
-								bc.size = tchild.transform.localScale;
+								bc.size = tchild.localScale;
 								CardHeadInfo chi = childGO.GetComponent<CardHeadInfo>();
 								if(chi == null) {
 									chi = childGO.AddComponent<CardHeadInfo>();
@@ -740,14 +740,14 @@ public class BattleSceneUI : MonoBehaviour
 	private IEnumerator DoEnemyComing(bool bChangeCard)
 	{
 		yield return new WaitForSeconds(0.2f);
-		int index = 2;
-		int index1 = 1;
+		int bannerIndex = 2;
+		int titleIndex = 1;
 		if (bChangeCard) {
-			index = 2;
-			index1 = 0;
+			bannerIndex = 2;
+			titleIndex = 0;
 		}
-		UISprite sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index].name);
-		UISprite sp1 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index1].name);
+		UISprite sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[bannerIndex].name);
+		UISprite sp1 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[titleIndex].name);
 		
 		if (sp != null) {
 			sp.MakePixelPerfect ();
@@ -897,7 +897,7 @@ public class BattleSceneUI : MonoBehaviour
 			
 			if (atlasindex != -1) {
 				UISprite sp = NGUITools.AddSprite (go, BattleAtlas, BattleAtlas.spriteList[atlasindex].name);
-				StartCoroutine(DoSpriteFadeInOut(go.gameObject, 0.5f, true));
+				StartCoroutine(DoSpriteFadeInOut(go, 0.5f, true));
 			}
 		}
 	}
@@ -1025,22 +1025,22 @@ public class BattleSceneUI : MonoBehaviour
 		}
 	}
 
-	private IEnumerator DoChangeCardAnim(GameObject tocard, GameObject fromCard, Actor m_Acor, bool isBoss)
+	private IEnumerator DoChangeCardAnim(GameObject tocard, GameObject fromCard, Actor actor, bool isBoss)
 	{
 		// The existing blood bar is carried over to the new icon so its current fill survives the
 		// swap.
 		Transform blood = fromCard.transform.Find("BloodBar");
 		if (blood) {
-			blood.transform.parent = tocard.transform;
+			blood.parent = tocard.transform;
 			if(!isBoss) {
-				blood.transform.localPosition = new Vector3(-52, -96, 0);
+				blood.localPosition = new Vector3(-52, -96, 0);
 			} else {
-				blood.transform.localPosition = new Vector3(-95, -125, 0);
+				blood.localPosition = new Vector3(-95, -125, 0);
 			}
 		}
 		// Immediate destruction leaves only the new "CardIcon" under the slot for later Find calls
 		// in this frame.
-		DestroyImmediate (fromCard.gameObject);
+		DestroyImmediate (fromCard);
 
 		UISprite sp = tocard.GetComponentInChildren<UISprite>();
 		Vector3 fromVec3 = new Vector3 (2, 2, 0);
@@ -1050,7 +1050,7 @@ public class BattleSceneUI : MonoBehaviour
 		yield return new WaitForSeconds (0.1f);
 		// The actor is re-initialised after the icon swap, with a short delay so the new icon is
 		// already in place.
-		m_Acor.Init ();
+		actor.Init ();
 	}
 
 	/// <summary>
@@ -1059,73 +1059,73 @@ public class BattleSceneUI : MonoBehaviour
 	/// </summary>
 	public void ShowRound(int num = -1)
 	{
-		UISprite sp = null;
-		UISprite sp1 = null;
-		UISprite sp2 = null;
-		int num1 = 12;
+		UISprite totalSprite = null;
+		UISprite sepSprite = null;
+		UISprite roundSprite = null;
+		int roundIndex = 12;
 		if (m_StageStateProto != null) {
 			if (num == -1) {
 				if (m_StageStateProto.currentBattleId == 1) {
-					num1 = 13;
+					roundIndex = 13;
 				} else if (m_StageStateProto.currentBattleId == 2) {
-					num1 = 15;
+					roundIndex = 15;
 				}
 			} else {
 				if(num == 1) {
-					num1 = 12;
+					roundIndex = 12;
 				} else if(num == 2) {
-					num1 = 13;
+					roundIndex = 13;
 				} else if(num == 3) {
-					num1 = 15;
+					roundIndex = 15;
 				}
 			}
 		}
 		
-		sp2 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[num1].name);
-		if(sp2) {
-			sp2.name = "num1";
-			sp2.MakePixelPerfect();
-			sp2.transform.localPosition = new Vector3(-50, 20, -1);
+		roundSprite = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[roundIndex].name);
+		if(roundSprite) {
+			roundSprite.name = "num1";
+			roundSprite.MakePixelPerfect();
+			roundSprite.transform.localPosition = new Vector3(-50, 20, -1);
 		}
 		
-		sp1 = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[14].name);
-		if(sp1) {
-			sp1.name = "sep";
-			sp1.MakePixelPerfect();
-			sp1.transform.localPosition = new Vector3(0, 0, -1);
+		sepSprite = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[14].name);
+		if(sepSprite) {
+			sepSprite.name = "sep";
+			sepSprite.MakePixelPerfect();
+			sepSprite.transform.localPosition = new Vector3(0, 0, -1);
 		}
 		
-		sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[15].name);
-		if(sp) {
-			sp.name = "num2";
-			sp.MakePixelPerfect();
-			sp.transform.localPosition = new Vector3(30, -20, -1);
+		totalSprite = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[15].name);
+		if(totalSprite) {
+			totalSprite.name = "num2";
+			totalSprite.MakePixelPerfect();
+			totalSprite.transform.localPosition = new Vector3(30, -20, -1);
 		}
 
-		StartCoroutine (DoRoundShow(sp2.gameObject, sp1.gameObject, sp.gameObject));
+		StartCoroutine (DoRoundShow(roundSprite.gameObject, sepSprite.gameObject, totalSprite.gameObject));
 	}
 
 	/// <summary>
 	/// Parameters are in the order round number, separator, total; only the outer two slide in. The
 	/// shared change-card callback fires when the sprites are gone.
 	/// </summary>
-	private IEnumerator DoRoundShow(GameObject sp1, GameObject sp2, GameObject sp3)
+	private IEnumerator DoRoundShow(GameObject roundNum, GameObject separator, GameObject total)
 	{
-		iTween.MoveFrom (sp1, iTween.Hash ("position", new Vector3 (-600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
-		iTween.MoveFrom (sp3, iTween.Hash ("position", new Vector3 (600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
+		iTween.MoveFrom (roundNum, iTween.Hash ("position", new Vector3 (-600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
+		iTween.MoveFrom (total, iTween.Hash ("position", new Vector3 (600, 0, -1), "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.4f));
 
 		yield return new WaitForSeconds (0.2f);
-		StartCoroutine (DoSpriteFadeInOut (sp2.gameObject, 4.0f, true));
+		StartCoroutine (DoSpriteFadeInOut (separator, 4.0f, true));
 
 		yield return new WaitForSeconds (1.0f);
-		StartCoroutine (DoSpriteFadeInOut(sp1.gameObject, 4.0f, false));
-		StartCoroutine (DoSpriteFadeInOut (sp2.gameObject, 4.0f, false));
-		StartCoroutine (DoSpriteFadeInOut (sp3.gameObject, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut(roundNum, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut (separator, 4.0f, false));
+		StartCoroutine (DoSpriteFadeInOut (total, 4.0f, false));
 
 		yield return new WaitForSeconds (0.4f);
-		Destroy(sp1.gameObject);
-		Destroy (sp2.gameObject);
-		Destroy (sp3.gameObject);
+		Destroy(roundNum);
+		Destroy (separator);
+		Destroy (total);
 		if (m_OnChangeCardFinish != null) {
 			m_OnChangeCardFinish(true);
 		}
@@ -1310,9 +1310,9 @@ public class BattleSceneUI : MonoBehaviour
 	/// </summary>
 	private IEnumerator DoShowStimulate()
 	{
-		int index = 2;
-		int index1 = 13;
-		UISprite sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index].name);
+		int bannerIndex = 2;
+		int titleIndex = 13;
+		UISprite sp = NGUITools.AddSprite (gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[bannerIndex].name);
 		
 		if (sp) {
 			sp.depth = 0;
@@ -1320,7 +1320,7 @@ public class BattleSceneUI : MonoBehaviour
 			sp.MakePixelPerfect ();
 		}
 		
-		UISprite sp1 = NGUITools.AddSprite (gameObject, PVPAtlas, PVPAtlas.spriteList[index1].name);
+		UISprite sp1 = NGUITools.AddSprite (gameObject, PVPAtlas, PVPAtlas.spriteList[titleIndex].name);
 		
 		if (sp1) {
 			sp1.depth = 1;
@@ -1347,8 +1347,8 @@ public class BattleSceneUI : MonoBehaviour
 		StartCoroutine(DoSpriteFadeInOut(sp1.gameObject, 1.0f, false));
 		yield return new WaitForSeconds(1.0f);
 		
-		Destroy (sp.gameObject.gameObject);
-		Destroy (sp1.gameObject.gameObject);
+		Destroy (sp.gameObject);
+		Destroy (sp1.gameObject);
 
 		Actor actor = Globals.Instance.PlayerManager.GetMainPlayer ();
 		PlayerPropertyMain pm = actor.m_property.m_mainPro;
@@ -1539,10 +1539,10 @@ public class BattleSceneUI : MonoBehaviour
 	{
 		AjustLayout (true, false, true);
 		Utility.DebugLog (">>>>>>>> start battle!!", this);
-		if (Globals.Instance.AutoBattleManager.isEnableAutoBattle () || autoStarBattle) {
+		if (Globals.Instance.AutoBattleManager.isEnableAutoBattle () || autoStartBattle) {
 			OnStartBattleClick ();
 		} else {
-			m_bqWait2StartBattle = true;
+			m_bWait2StartBattle = true;
 		}
 	}
 
@@ -1596,23 +1596,23 @@ public class BattleSceneUI : MonoBehaviour
 		int slot = info.actorId;
 		int casterslot = info.casterId;
 		
-		Actor ator = null;
+		Actor target = null;
 		
 		if (slot <= 5) {
-			ator = bottleSlots [slot].GetComponentInChildren<Actor> ();
+			target = bottleSlots [slot].GetComponentInChildren<Actor> ();
 		} else if (slot > 5 && slot < 12) {
-			ator = topSlots [slot - 6].GetComponentInChildren<Actor> ();
+			target = topSlots [slot - 6].GetComponentInChildren<Actor> ();
 		}
 		
-		Actor atork = null;
+		Actor caster = null;
 		
 		if (casterslot <= 5) {
-			atork = bottleSlots [casterslot].GetComponentInChildren<Actor> ();
+			caster = bottleSlots [casterslot].GetComponentInChildren<Actor> ();
 		} else if (casterslot > 5 && casterslot < 12) {
-			atork = topSlots [casterslot - 6].GetComponentInChildren<Actor> ();
+			caster = topSlots [casterslot - 6].GetComponentInChildren<Actor> ();
 		}
 		
-		if (atork == null || ator == null) {
+		if (caster == null || target == null) {
 			return;
 		}
 		
@@ -1627,7 +1627,7 @@ public class BattleSceneUI : MonoBehaviour
 		ba.bCure = bCure;
 		ba.hitPoint = info.hitPoint;
 		Utility.DebugLog ("SkilliD:" + info.skillId, this);
-		atork.m_SkillSystem.SkillStart (info.skillId, ator, ba);
+		caster.m_SkillSystem.SkillStart (info.skillId, target, ba);
 	}
 
 	private bool IsBoss(int slot)
@@ -1664,23 +1664,23 @@ public class BattleSceneUI : MonoBehaviour
 			}
 		}
 
-		GameObject fatheru = null;
+		GameObject slotGo = null;
 		if (slot <= 5) {
-			fatheru = bottleSlots[slot];
+			slotGo = bottleSlots[slot];
 		} else if (slot > 5 && slot < 12) {
-			fatheru = topSlots[slot-6];
+			slotGo = topSlots[slot-6];
 		}
-		UISlider yourSlider = fatheru.GetComponentInChildren<UISlider> ();
+		UISlider slider = slotGo.GetComponentInChildren<UISlider> ();
 
-		if (yourSlider != null) {
+		if (slider != null) {
 			// Fill is the fraction of the max hp stored by SetFighterInfo. For example, 300 of
 			// 1200 shows 0.25.
-			yourSlider.sliderValue = (float)hp / (float)maxhp;
+			slider.sliderValue = (float)hp / (float)maxhp;
 		}
 
 		if (hp <= 0) {
 			if (slot > 5 && slot < 12) {//enemy
-				Transform t = fatheru.transform.Find ("ActorProto");
+				Transform t = slotGo.transform.Find ("ActorProto");
 				if (t) {
 					StartCoroutine (DoEnemyDie (t, reward, bgold));
 				}
@@ -1688,7 +1688,7 @@ public class BattleSceneUI : MonoBehaviour
 				// DoBattleOver after the boxes fly in.
 				SetRewardItem (reward);
 			} else if (slot <= 5) {//own
-				Transform t = fatheru.transform.Find ("ActorProto");
+				Transform t = slotGo.transform.Find ("ActorProto");
 				if (t) {
 					Transform t1 = t.Find ("CardIcon");
 					if(t1) {
@@ -1698,7 +1698,7 @@ public class BattleSceneUI : MonoBehaviour
 					// battle.
 					StartCoroutine (DoOwnDie (t));
 				} 
-				t = fatheru.transform.Find ("BloodBar");
+				t = slotGo.transform.Find ("BloodBar");
 				if (t) {
 					Destroy (t.gameObject);
 				}
@@ -1904,7 +1904,7 @@ public class BattleSceneUI : MonoBehaviour
 					num ++;
 					// The boxes fly for 1.5 s but the wait is 1.2 s, so the callback can run
 					// before they finish shrinking.
-					iTween.MoveTo(t.gameObject, m_num1.gameObject.transform.position, 1.5f);
+					iTween.MoveTo(t.gameObject, m_num1.transform.position, 1.5f);
 					iTween.ScaleTo(t.gameObject, new Vector3(0, 0, 0), 1.5f);
 				}
 			}
@@ -1966,7 +1966,7 @@ public class BattleSceneUI : MonoBehaviour
 	public void OnStartBattleClick()
 	{
 		// Cleared first so a later auto toggle does not send a second start request.
-		m_bqWait2StartBattle = false;
+		m_bWait2StartBattle = false;
 		StartCoroutine (DoSendStartBattleCmd ());
 	}
 
@@ -2033,19 +2033,19 @@ public class BattleSceneUI : MonoBehaviour
 	{
 		Transform src = bottleSlots[srcSlot].transform.Find("ActorProto");
 		Transform dst = bottleSlots[dstSlot].transform.Find("ActorProto");
-		src.transform.parent = bottleSlots[dstSlot].transform;
-		dst.transform.parent = bottleSlots[srcSlot].transform;
-		src.transform.localPosition = new Vector3(0f, 0f, 0f);
-		dst.transform.localPosition = new Vector3(0f, 0f, 0f);
+		src.parent = bottleSlots[dstSlot].transform;
+		dst.parent = bottleSlots[srcSlot].transform;
+		src.localPosition = new Vector3(0f, 0f, 0f);
+		dst.localPosition = new Vector3(0f, 0f, 0f);
 		
-		Transform t = src.transform.Find("CardIcon");
+		Transform t = src.Find("CardIcon");
 		if (t) {
 			UISprite[] ls = t.GetComponentsInChildren<UISprite>();
 			for (int i=0; i<ls.Length; i++) {
 				ls[i].MarkAsChanged();
 			}
 		}
-		t = dst.transform.Find("CardIcon");
+		t = dst.Find("CardIcon");
 		if (t) {
 			UISprite us = t.GetComponentInChildren<UISprite>();
 			us.MarkAsChanged();
@@ -2108,7 +2108,7 @@ public class BattleSceneUI : MonoBehaviour
 				m_autoBattleSprite.spriteName = "lianshua";
 				m_autoBattleSprite.MakePixelPerfect ();
 
-				if (m_bqWait2StartBattle == true) {
+				if (m_bWait2StartBattle == true) {
 					OnStartBattleClick ();
 				}
 			}
@@ -2122,16 +2122,16 @@ public class BattleSceneUI : MonoBehaviour
 	}
 
 	public void onAutoStartBattleClick(){
-		if (autoStarBattle) {
-			autoStarBattle = false;
+		if (autoStartBattle) {
+			autoStartBattle = false;
 			m_autoStartBattleSprite.spriteName = "shoudong";
 			m_autoStartBattleSprite.MakePixelPerfect();
 		} else {
-			autoStarBattle = true;
+			autoStartBattle = true;
 			m_autoStartBattleSprite.spriteName = "zidong";
 			m_autoStartBattleSprite.MakePixelPerfect();
 
-			if(m_bqWait2StartBattle) {
+			if(m_bWait2StartBattle) {
 				OnStartBattleClick();
 			}
 		}
