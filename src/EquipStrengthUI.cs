@@ -57,7 +57,7 @@ public class EquipStrengthUI : MonoBehaviour {
             // The icon is built only once per panel. Later calls to Init keep the same icon, even
             // if the star count has changed.
             equipIcon = Globals.Instance.CreateCardHelper.CreateEquipIcon(eItemData.m_ItemIcon, null, eInfo.m_Star, 4);
-            if ((bool)equipIcon)
+            if (equipIcon)
             {
 				equipIcon.transform.parent = slot.transform;
 				equipIcon.transform.localPosition = new Vector3(0,0,0);

@@ -61,7 +61,7 @@ public class ItemDrawCard : MonoBehaviour
                 discountVal = 0.88f - actInfo.discountInfo.discountID * 0.1f;
                 //tag
                 UISprite tag = NGUITools.AddSprite(this.gameObject, DrawCardBagAtlas, DrawCardBagAtlas.spriteList[14].name);
-                if ((bool)tag)
+                if (tag)
                 {
                     tag.MakePixelPerfect();
                     tag.transform.localPosition = new Vector3(0, 0, -3);
@@ -98,7 +98,7 @@ public class ItemDrawCard : MonoBehaviour
         GameObject bgIconGo = Globals.Instance.IconManager.GetCardBagIcon(data.m_Icon);
         // Slot 0 always holds the pack art; slots 1 and up hold featured cards, so IconSlots needs
         // at least items.Count + 1 entries.
-        if ((bool)bgIconGo)
+        if (bgIconGo)
         {
             bgIconGo.name = "card0";
             bgIconGo.transform.parent = IconSlots[0].transform;
@@ -130,7 +130,7 @@ public class ItemDrawCard : MonoBehaviour
                 CardData cardD = Globals.Instance.CardManager.GetCardData(item.cardID);
                 if (cardD != null)
                 {
-					GameObject cardicon = Instantiate(Resources.Load(path + cardD.m_CardIcon)) as GameObject;;
+					GameObject cardicon = Instantiate(Resources.Load(path + cardD.m_CardIcon)) as GameObject;
                     if (cardicon != null)
                     {
                         m_bTwinke = true;
@@ -148,7 +148,7 @@ public class ItemDrawCard : MonoBehaviour
                         {
                             //bg tag
                             sp = NGUITools.AddSprite(IconSlots[i + 1], DrawCardBagAtlas, DrawCardBagAtlas.spriteList[15].name);
-                            if ((bool)sp)
+                            if (sp)
                             {
                                 sp.MakePixelPerfect();
                                 sp.transform.localPosition = new Vector3(0, 0, -1);
@@ -159,7 +159,7 @@ public class ItemDrawCard : MonoBehaviour
                         }
 
                         sp = cardicon.GetComponentInChildren<UISprite>();
-                        if ((bool)sp)
+                        if (sp)
                         {
                             sp.alpha = 0;
                         }
@@ -218,7 +218,7 @@ public class ItemDrawCard : MonoBehaviour
                 for (int i = 0; i < count1; i++)
                 {
                     UISprite sp = IconSlots[0].transform.GetChild(i).GetComponentInChildren<UISprite>();
-                    if ((bool)sp)
+                    if (sp)
                     {
                         sp.alpha = alpha;
                     }
@@ -234,7 +234,7 @@ public class ItemDrawCard : MonoBehaviour
                     for (int i = 0; i < count2; i++)
                     {
                         UISprite sp = IconSlots[index].transform.GetChild(i).GetComponentInChildren<UISprite>();
-                        if ((bool)sp)
+                        if (sp)
                         {
                             sp.alpha = 1 - alpha;
                         }
@@ -287,7 +287,7 @@ public class ItemDrawCard : MonoBehaviour
                         for (int j = 0; j < count; j++)
                         {
                             UISprite sp = IconSlots[i].transform.GetChild(j).GetComponentInChildren<UISprite>();
-                            if ((bool)sp)
+                            if (sp)
                             {
                                 sp.alpha = alpha;
                             }
@@ -299,7 +299,7 @@ public class ItemDrawCard : MonoBehaviour
                         for (int j = 0; j < count1; j++)
                         {
                             UISprite sp = IconSlots[i - 1].transform.GetChild(j).GetComponentInChildren<UISprite>();
-                            if ((bool)sp)
+                            if (sp)
                             {
                                 sp.alpha = 1 - alpha;
                             }

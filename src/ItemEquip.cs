@@ -65,7 +65,7 @@ public class ItemEquip : MonoBehaviour
 				continue;
 			}
 			
-			switch (i + 0)
+			switch (i)
 			{
 				case 0:
 					labelProp[n].text = Globals.Instance.LangManager.GetString(242) + " [00ff00]+"+ lisr[i];

@@ -55,14 +55,14 @@ public class ItemEquipDebris : MonoBehaviour
         GameObject isicon = null;
         if(m_Type == ItemEquipDebirsType.ItemEquipDebris)
         {
-            isicon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, (int)itemdata.m_typeData.m_itemType);
+            isicon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, itemdata.m_typeData.m_itemType);
         }
         else
         {
             // The icon type is fixed at 4 for materials; fragments use their own item type.
             isicon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, 4);
         }
-        if ((bool)isicon)
+        if (isicon)
         {
             isicon.transform.parent = iconSlot.transform;
             isicon.transform.localPosition = new Vector3(0, 0, -0.5f);
@@ -75,8 +75,8 @@ public class ItemEquipDebris : MonoBehaviour
 
 
 
-            GameObject icon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, (int)itemdata.m_typeData.m_itemType);
-            if ((bool)icon)
+            GameObject icon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, itemdata.m_typeData.m_itemType);
+            if (icon)
             {
                 icon.transform.parent = tranSlotLeft.transform;
                 icon.transform.localPosition = new Vector3(0, 0, -0.5f);
@@ -91,7 +91,7 @@ public class ItemEquipDebris : MonoBehaviour
             string  resultIcon = tempdata.m_EquipIcon;
             int tempColorLevel = Globals.Instance.EquipManager.GetEquipData(itemdata.m_typeData.m_itemProp1).m_ColorLvl;
             GameObject icon1 = Globals.Instance.CreateCardHelper.CreateEquipIcon(resultIcon, null, 0, 4);
-            if ((bool)icon1)
+            if (icon1)
             {
                 icon1.transform.parent = tranSlotRight.transform;
                 icon1.transform.localPosition = new Vector3(0, 0, -0.5f);
@@ -109,7 +109,7 @@ public class ItemEquipDebris : MonoBehaviour
             foreach(System.Collections.Generic.KeyValuePair<int,int> item in istemdata.m_needItems)
             {
                 int haveNum = info.m_num;
-                int needNum = (int)item.Value;
+                int needNum = item.Value;
                 string haveNumStr = haveNum >= item.Value ? "[ffff00]" + haveNum.ToString() : "[ff0000]" + haveNum.ToString();
                 string labelString = haveNumStr + "[ffffff]/" + needNum.ToString();
                 labelTrans.text = labelString;

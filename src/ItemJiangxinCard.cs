@@ -68,14 +68,14 @@ public class ItemJiangxinCard : MonoBehaviour
 
         //icon
         GameObject go = Globals.Instance.IconManager.GetHeadIcon(cd.m_CardIcon, cd.m_StarLevel, cardDiamondLevel);
-        if ((bool)go)
+        if (go)
         {
             go.transform.parent = this.IconSlot.transform;
             go.transform.localPosition = new Vector3(0, 0, -0.5f);
 
             //drag
             BoxCollider bc = go.AddComponent<BoxCollider>();
-            if((bool)bc)
+            if(bc)
             {
                 // The collider is wider than the icon and offset to the right, so a drag anywhere
                 // across the row scrolls the panel.
@@ -98,7 +98,7 @@ public class ItemJiangxinCard : MonoBehaviour
         if (flagid != -1)
         {
             UISprite sp = NGUITools.AddSprite(this.FlagSlot, m_Atlas1, m_Atlas1.spriteList[flagid].name);
-            if ((bool)sp)
+            if (sp)
             {
                 sp.MakePixelPerfect();
             }
@@ -111,14 +111,14 @@ public class ItemJiangxinCard : MonoBehaviour
         // curStar get a filled star.
         for (int i = 0; i < 7; i++)
         {
-            if ((i < maxStar))
+            if (i < maxStar)
             {
                 starSlots[i].SetActiveRecursively(true);
 
                 if (i < curStar)
                 {
                     UISprite sp = NGUITools.AddSprite(starSlots[i], m_Atlas, m_Atlas.spriteList[3].name);
-                    if ((bool)sp)
+                    if (sp)
                     {
                         sp.MakePixelPerfect();
                     }
@@ -181,7 +181,7 @@ public class ItemJiangxinCard : MonoBehaviour
         if (zhuanVal == 5)
         {
             UISprite sp = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[index].name);
-            if ((bool)sp)
+            if (sp)
             {
                 sp.name = "max";
                 sp.MakePixelPerfect();
@@ -191,7 +191,7 @@ public class ItemJiangxinCard : MonoBehaviour
         else
         {
             UISprite sp = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[10].name);
-            if ((bool)sp)
+            if (sp)
             {
                 sp.name = "add";
                 sp.MakePixelPerfect();
@@ -199,7 +199,7 @@ public class ItemJiangxinCard : MonoBehaviour
             }
 
             sp = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[index].name);
-            if ((bool)sp)
+            if (sp)
             {
                 sp.name = "number";
                 sp.MakePixelPerfect();
@@ -232,7 +232,7 @@ public class ItemJiangxinCard : MonoBehaviour
             for (int i = 0; i < count; i++)
             {
                 UISprite sp = TransformSlot.transform.GetChild(i).GetComponent<UISprite>();
-                if ((bool)sp)
+                if (sp)
                 {
                     sp.alpha = alpha;
                 }

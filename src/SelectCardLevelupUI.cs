@@ -80,9 +80,9 @@ public class SelectCardLevelupUI : CommonUI
                 vecEnd = touch.position;
                 float deltaX = vecEnd.x - vecBegin.x;
                 float deltaY = vecEnd.y - vecBegin.y;
-                float jiaodu = Mathf.Atan2((float)deltaY, (float)deltaX);
+                float jiaodu = Mathf.Atan2(deltaY, deltaX);
                 float jiaodu1 = jiaodu * 180.0f / Mathf.PI;
-                float distance = Mathf.Sqrt((float)deltaX * deltaX + (float)deltaY * deltaY);
+                float distance = Mathf.Sqrt(deltaX * deltaX + deltaY * deltaY);
 
                 // A rightward swipe longer than 200 pixels goes to the previous page, a leftward
                 // one to the next page.
@@ -141,9 +141,9 @@ public class SelectCardLevelupUI : CommonUI
         UIPanel panel = DragPanel.GetComponent<UIPanel>();
         if (panel != null)
         {
-            panel.clipRange = new Vector4(0, -82 + 0, panel.clipRange.z, panel.clipRange.w);
+            panel.clipRange = new Vector4(0, -82, panel.clipRange.z, panel.clipRange.w);
         }
-        DragPanel.transform.localPosition = new Vector3(0, (37 - 37), 0);
+        DragPanel.transform.localPosition = new Vector3(0, 0, 0);
 
         if (m_DragPanel != null)
         {

@@ -928,7 +928,7 @@ public class SingleCardUI : MonoBehaviour
         // fill data to equipItem
         for (int i = 0; i < 4; i++)
         {
-            ItemEqupIcon ieIco = EquipItemSlot[i].GetComponent<ItemEqupIcon>() as ItemEqupIcon;
+            ItemEqupIcon ieIco = EquipItemSlot[i].GetComponent<ItemEqupIcon>();
             ieIco.scu = this;
             ieIco.SetData(i, equipSlotData.slot[i], cardInstID);
         }
@@ -958,7 +958,7 @@ public class SingleCardUI : MonoBehaviour
             EquipInfo einfo = equipPro.GetEquip(id);
         }
 
-        SetBtnEnable(BtnAbsorb, (playerCardInfo.diamondLevel < 3) ? true : false);
+        SetBtnEnable(BtnAbsorb, playerCardInfo.diamondLevel < 3);
 
         // The role card made in FillData is updated to show the player's actual diamond tier.
         CreateCardHelper.UpdateCardIconDiamondCount(roleCard, playerCardInfo.diamondLevel);
