@@ -159,7 +159,6 @@ public class CreateCardHelper : MonoBehaviour {
         int currentDiamondLevel = 0;
         for (int i = 0; i < 5; i++)
         {
-            string str = "diamondIcon" + i;
             Transform trans = sprite.Find("diamondIcon" + (i + 1));
             if (trans != null)
             {
@@ -175,7 +174,6 @@ public class CreateCardHelper : MonoBehaviour {
 
         for (int i = 0; i < currentDiamondLevel; i++)
         {
-            string str = "diamondIcon" + i;
             Transform trans = sprite.Find("diamondIcon" + (i + 1));
             if (trans != null)
             {
@@ -298,14 +296,14 @@ public class CreateCardHelper : MonoBehaviour {
     }
 
     /// <summary>
-    /// The last character of na is the colour level 1..7 and the rest is the icon name. Example:
+    /// The last character of itemIcon is the colour level 1..7 and the rest is the icon name. Example:
     /// "Sword3" gives name "Sword" and a green frame. A non-digit last character makes int.Parse
     /// throw.
     /// </summary>
-    public GameObject CreateEquipIcon(string na, string displayName = null, int diamondStar = 0, int equipSubType = 4)
+    public GameObject CreateEquipIcon(string itemIcon, string displayName = null, int diamondStar = 0, int equipSubType = 4)
     {
-        int colorLevel = int.Parse(na.Substring(na.Length - 1));
-        string name = na.Substring(0, na.Length - 1);
+        int colorLevel = int.Parse(itemIcon.Substring(itemIcon.Length - 1));
+        string name = itemIcon.Substring(0, itemIcon.Length - 1);
 
         GameObject go = new GameObject();
         Transform t = go.transform;

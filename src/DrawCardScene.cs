@@ -77,18 +77,18 @@ public class DrawCardScene : CommonUI
 	{
         BundleManager bMgr = Globals.Instance.BundleManager;
 		string bundleName = icon;
-		UnityEngine.Object obj = bMgr.LoadBundle(bundleName);
-		if (obj == null)
+		UnityEngine.Object asset = bMgr.LoadBundle(bundleName);
+		if (asset == null)
 		{
 			while(bMgr.CheckBundleExist(bundleName) == false)
 			{
 				yield return 0;
 			}
 			
-			obj = bMgr.LoadBundle(bundleName);
+			asset = bMgr.LoadBundle(bundleName);
 		}
 		
-		GameObject go = Object.Instantiate(obj) as GameObject;
+		GameObject go = Object.Instantiate(asset) as GameObject;
 		if (go != null)
 		{			
 			go.name = "CardIcon";
@@ -378,9 +378,9 @@ public class DrawCardScene : CommonUI
     
     public void OnAgainBtnClick()
     {
-        Actor pObj = Globals.Instance.PlayerManager.GetMainPlayer();
-        PlayerPropertyMain pro = pObj.m_property.m_mainPro;
-        PlayerPropertyCard cpro = pObj.m_property.m_CardPro;
+        Actor mainPlayer = Globals.Instance.PlayerManager.GetMainPlayer();
+        PlayerPropertyMain pro = mainPlayer.m_property.m_mainPro;
+        PlayerPropertyCard cpro = mainPlayer.m_property.m_CardPro;
         
         // Draw again is sent only when the previous bag and type are known. Each type first checks
         // its cost, for example 20000 silver for type 0. A type without a check is sent with no
@@ -522,8 +522,8 @@ public class DrawCardScene : CommonUI
             }
             else
             {
-                Actor pObj = Globals.Instance.PlayerManager.GetMainPlayer();
-                PlayerPropertyCard cpro = pObj.m_property.m_CardPro;
+                Actor mainPlayer = Globals.Instance.PlayerManager.GetMainPlayer();
+                PlayerPropertyCard cpro = mainPlayer.m_property.m_CardPro;
                 Globals.Instance.GUIListener.OnSingleCardUIShow(true, SingleCardUI.ShowCardType.SCT_DrawCard);
                 Globals.Instance.GUIListener.singleCardUI.Init(m_CardDrawInfo, m_bNewGuide, m_Index);
                 Globals.Instance.GUIListener.singleCardUI.SetPanelDetailPage(0);

@@ -86,13 +86,13 @@ public class DrawCardUI : CommonUI
 			// back on once the list is complete.
 			dpanel.restrictWithinPanel = false;
 		}
-		List<int> tempList = new List<int>();
+		List<int> activityBagIDs = new List<int>();
 		int index = 0;
 		if(info != null)
         {
             List<CardDrawActivityInfo> actvitiyList = new List<CardDrawActivityInfo>();
-            int count1 = info.cardDrawActivities.Count;
-			for(int i = 0; i < count1; ++i)
+            int activityCount = info.cardDrawActivities.Count;
+			for(int i = 0; i < activityCount; ++i)
 			{
                 CardDrawActivityInfo activityInfo = new CardDrawActivityInfo();
                 activityInfo.SetActivityInfo(info.cardDrawActivities[i]);
@@ -104,26 +104,26 @@ public class DrawCardUI : CommonUI
                 actvitiyList.Sort(new CompareDrawCard());
             }
 
-            // This loops over count1, which matches actvitiyList.Count because each proto entry
+            // This loops over activityCount, which matches actvitiyList.Count because each proto entry
             // adds exactly one item.
-            for(int i = 0; i < count1; ++i)
+            for(int i = 0; i < activityCount; ++i)
             {
-                tempList.Add(actvitiyList[i].cardDrawID);
+                activityBagIDs.Add(actvitiyList[i].cardDrawID);
                 FillData(actvitiyList[i].cardDrawID, actvitiyList[i], index, bNewGuide);
                 index++;
                 yield return new WaitForSeconds(0.03f);
             }
 		}
-		List<CardBagData> m_CardBagDatas = cMgr.m_CardBagDatas;
-		m_CardBagDatas.Sort(new CompareCardBag());
-		int count = m_CardBagDatas.Count;
+		List<CardBagData> cardBagDatas = cMgr.m_CardBagDatas;
+		cardBagDatas.Sort(new CompareCardBag());
+		int count = cardBagDatas.Count;
 		for(int i = 0; i < count; ++i)
 		{
-			if(tempList.Contains(m_CardBagDatas[i].m_ID))
+			if(activityBagIDs.Contains(cardBagDatas[i].m_ID))
 			{
 				continue;
 			}
-			FillData(m_CardBagDatas[i].m_ID, null, index, bNewGuide);
+			FillData(cardBagDatas[i].m_ID, null, index, bNewGuide);
 			yield return new WaitForSeconds(0.03f);
 			index++;
 		}

@@ -213,9 +213,9 @@ public class ItemDrawCard : MonoBehaviour
                     alpha += Time.deltaTime;
                 }
 
-                int count1 = IconSlots[0].transform.childCount;
+                int artCount = IconSlots[0].transform.childCount;
 
-                for (int i = 0; i < count1; i++)
+                for (int i = 0; i < artCount; i++)
                 {
                     UISprite sp = IconSlots[0].transform.GetChild(i).GetComponentInChildren<UISprite>();
                     if (sp)
@@ -229,9 +229,9 @@ public class ItemDrawCard : MonoBehaviour
                     // On the first pass index is 0, so slot 0 is also set to 1 - alpha in the same
                     // frame; each later pass sets index to 0 before the card loop, so it again
                     // points at slot 0.
-                    int count2 = IconSlots[index].transform.childCount;
+                    int shownCount = IconSlots[index].transform.childCount;
 
-                    for (int i = 0; i < count2; i++)
+                    for (int i = 0; i < shownCount; i++)
                     {
                         UISprite sp = IconSlots[index].transform.GetChild(i).GetComponentInChildren<UISprite>();
                         if (sp)
@@ -295,8 +295,8 @@ public class ItemDrawCard : MonoBehaviour
 
                         // Fades out the previous slot as this one fades in. For i = 1 that is the
                         // pack art, and for later i that may be an empty slot.
-                        int count1 = IconSlots[i - 1].transform.childCount;
-                        for (int j = 0; j < count1; j++)
+                        int prevCount = IconSlots[i - 1].transform.childCount;
+                        for (int j = 0; j < prevCount; j++)
                         {
                             UISprite sp = IconSlots[i - 1].transform.GetChild(j).GetComponentInChildren<UISprite>();
                             if (sp)

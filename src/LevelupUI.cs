@@ -97,14 +97,14 @@ public class LevelupUI : CommonUI
 			spr.transform.localPosition = new Vector3(0f,0f,0f);
 		}
 		
-		float val = 0.0f;
+		float alpha = 0.0f;
 		while(true)
 		{
-			val += Time.deltaTime * 2.0f;
-			if(val > 1.0f)
-				val = 1.0f;
+			alpha += Time.deltaTime * 2.0f;
+			if(alpha > 1.0f)
+				alpha = 1.0f;
 			
-			spr.alpha = val;
+			spr.alpha = alpha;
 			spr.transform.Rotate( - Vector3.forward * (Time.deltaTime * 100.0f));
 			yield return 0;
 		}
