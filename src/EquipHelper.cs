@@ -43,10 +43,10 @@ public class EquipHelper
         }
 
         // Example: base 100, factor 10, level 5, coefficient 1.5 gives (100+40)*1.5 = 210.
-        int attack1 = (int)((edata.m_BaseAttack + (equipLv - 1) * edata.m_AttackFactor) * buildCoefficient);
+        int attack = (int)((edata.m_BaseAttack + (equipLv - 1) * edata.m_AttackFactor) * buildCoefficient);
         // Entries are always added in the order att, hp, cri, ten, hit, dod, res1, res2, cure;
         // callers index by this order.
-        equipEffect.Add(attack1);
+        equipEffect.Add(attack);
         int hp = (int)((edata.m_BaseLife + (equipLv - 1) * edata.m_LifeFactor) * buildCoefficient);
         equipEffect.Add(hp);
 
@@ -90,8 +90,8 @@ public class EquipHelper
         // card is not null-checked here, so an unknown instance id throws on card.equipsInstId.
         CardInfo card = CardPro.GetCard(cardInstId);
 
-        int num = 9;
-        for (int i = 0; i < num; ++i)
+        int effectCount = 9;
+        for (int i = 0; i < effectCount; ++i)
         {
             result.Add(0);
         }
@@ -103,7 +103,7 @@ public class EquipHelper
             if (eq != null)
             {
                 List<int> eqEffect = GetSingleEquipEffect(eq.m_Id, eq.m_Level, eq.m_Star);
-                for (int i = 0; i < num && i < eqEffect.Count; ++i)
+                for (int i = 0; i < effectCount && i < eqEffect.Count; ++i)
                 {
                     result[i] += eqEffect[i];
                 }

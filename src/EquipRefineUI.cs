@@ -362,17 +362,17 @@ public class EquipRefineUI : MonoBehaviour
 	
 	IEnumerator ClearPanelList()
 	{
-		List<Transform> tempList = new List<Transform>();
+		List<Transform> children = new List<Transform>();
 		int count = PanelScrollList.transform.GetChildCount();
 		for(int i = 0; i < count; ++i)
 		{
 			Transform t = PanelScrollList.transform.GetChild(i);
-			tempList.Add(t);
+			children.Add(t);
 		}
 		// Children are detached before they are destroyed, so the grid never sees rows that are
 		// already being removed.
 		PanelScrollList.transform.DetachChildren();
-		foreach(Transform t in tempList)
+		foreach(Transform t in children)
 		{
 			NGUITools.Destroy(t.gameObject);
 		}

@@ -33,15 +33,15 @@ public class ItemEquip : MonoBehaviour
 		lableName.text = itemdata.m_itemName;
 		LabelLevel.text = info.m_num.ToString ();
 
-		GameObject obj =  Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon,null,0,4);
-		if(obj)
+		GameObject icon =  Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon,null,0,4);
+		if(icon)
 		{
-			obj.transform.parent = iconSlot.transform;
-			obj.transform.localPosition = new Vector3(0,0,-0.5f);
+			icon.transform.parent = iconSlot.transform;
+			icon.transform.localPosition = new Vector3(0,0,-0.5f);
 		}
 
 		//装备效果
-		var lisr = EquipHelper.GetSingleEquipEffect(info.m_ItemID, 1);
+		var effects = EquipHelper.GetSingleEquipEffect(info.m_ItemID, 1);
 		// This assumes labelProp holds at least four labels. Stale text is cleared first, because
 		// fewer bonuses may follow.
 		labelProp[0].text = string.Empty;
@@ -53,14 +53,14 @@ public class ItemEquip : MonoBehaviour
 		// Non-zero bonuses are packed into the four labels in list order, and index i picks the
 		// caption. For example, effects [0,5,0,3] fill label 0 with caption 243 and label 1 with
 		// caption 245.
-		for (int i = 0; i < lisr.Count; ++i)
+		for (int i = 0; i < effects.Count; ++i)
 		{
 			if (n >= 4)
 			{
 				break;
 			}
 			
-			if (lisr[i] == 0)
+			if (effects[i] == 0)
 			{
 				continue;
 			}
@@ -68,39 +68,39 @@ public class ItemEquip : MonoBehaviour
 			switch (i)
 			{
 				case 0:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(242) + " [00ff00]+"+ lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(242) + " [00ff00]+"+ effects[i];
 					n++;
 					break;
 				case 1:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(243) + " [00ff00]+"+ lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(243) + " [00ff00]+"+ effects[i];
 					n++;
 					break;
 				case 2:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(244) + " [00ff00]+"+ lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(244) + " [00ff00]+"+ effects[i];
 					n++;
 					break;
 				case 3:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(245) + " [00ff00]+"+ lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(245) + " [00ff00]+"+ effects[i];
 					n++;
 					break;
 				case 4:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(246) + " [00ff00]+"+ lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(246) + " [00ff00]+"+ effects[i];
 					n++;
 					break;
 				case 5:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(247) + " [00ff00]+" + lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(247) + " [00ff00]+" + effects[i];
 					n++;
 					break;
 				case 6:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(248) + " [00ff00]+"+ lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(248) + " [00ff00]+"+ effects[i];
 					n++;
 					break;
 				case 7:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(249) + " [00ff00]+"+ lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(249) + " [00ff00]+"+ effects[i];
 					n++;
 					break;
 				case 8:
-					labelProp[n].text = Globals.Instance.LangManager.GetString(280) + " [00ff00]+"+ lisr[i];
+					labelProp[n].text = Globals.Instance.LangManager.GetString(280) + " [00ff00]+"+ effects[i];
 					n++;
 					break;
 			}

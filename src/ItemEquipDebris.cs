@@ -52,20 +52,20 @@ public class ItemEquipDebris : MonoBehaviour
         labelNum.text = "[ffffff]" + Globals.Instance.LangManager.GetStringWithArgs(221, args);
         labelName.text = itemdata.m_itemName;
 
-        GameObject isicon = null;
+        GameObject itemIcon = null;
         if(m_Type == ItemEquipDebirsType.ItemEquipDebris)
         {
-            isicon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, itemdata.m_typeData.m_itemType);
+            itemIcon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, itemdata.m_typeData.m_itemType);
         }
         else
         {
             // The icon type is fixed at 4 for materials; fragments use their own item type.
-            isicon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, 4);
+            itemIcon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, 4);
         }
-        if (isicon)
+        if (itemIcon)
         {
-            isicon.transform.parent = iconSlot.transform;
-            isicon.transform.localPosition = new Vector3(0, 0, -0.5f);
+            itemIcon.transform.parent = iconSlot.transform;
+            itemIcon.transform.localPosition = new Vector3(0, 0, -0.5f);
         }
 
         if (m_Type == ItemEquipDebirsType.ItemEquipDebris)
@@ -75,26 +75,26 @@ public class ItemEquipDebris : MonoBehaviour
 
 
 
-            GameObject icon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, itemdata.m_typeData.m_itemType);
-            if (icon)
+            GameObject leftIcon = Globals.Instance.CreateCardHelper.CreateEquipIcon(itemdata.m_ItemIcon, null, 0, itemdata.m_typeData.m_itemType);
+            if (leftIcon)
             {
-                icon.transform.parent = tranSlotLeft.transform;
-                icon.transform.localPosition = new Vector3(0, 0, -0.5f);
+                leftIcon.transform.parent = tranSlotLeft.transform;
+                leftIcon.transform.localPosition = new Vector3(0, 0, -0.5f);
                 tranSlotLeft.transform.localScale = new Vector3(0.5f, 0.5f, 1);
             }
 
             // m_itemProp1 of a fragment holds the ID of the equipment it combines into; that ID
             // must exist in both the equip and item tables.
             int resultEquip = itemdata.m_typeData.m_itemProp1;
-            EquipData tempdata = Globals.Instance.EquipManager.GetEquipData(resultEquip);
+            EquipData resultData = Globals.Instance.EquipManager.GetEquipData(resultEquip);
 
-            string  resultIcon = tempdata.m_EquipIcon;
+            string  resultIcon = resultData.m_EquipIcon;
             int tempColorLevel = Globals.Instance.EquipManager.GetEquipData(itemdata.m_typeData.m_itemProp1).m_ColorLvl;
-            GameObject icon1 = Globals.Instance.CreateCardHelper.CreateEquipIcon(resultIcon, null, 0, 4);
-            if (icon1)
+            GameObject rightIcon = Globals.Instance.CreateCardHelper.CreateEquipIcon(resultIcon, null, 0, 4);
+            if (rightIcon)
             {
-                icon1.transform.parent = tranSlotRight.transform;
-                icon1.transform.localPosition = new Vector3(0, 0, -0.5f);
+                rightIcon.transform.parent = tranSlotRight.transform;
+                rightIcon.transform.localPosition = new Vector3(0, 0, -0.5f);
                 tranSlotRight.transform.localScale = new Vector3(0.5f, 0.5f, 1);
             }
 
@@ -102,11 +102,11 @@ public class ItemEquipDebris : MonoBehaviour
 
 
 
-            ItemData istemdata = Globals.Instance.ItemManager.GetItemData(resultEquip);
+            ItemData resultItemData = Globals.Instance.ItemManager.GetItemData(resultEquip);
 
             // The label and button are overwritten on each entry, so only the last required item
             // decides what is shown. The count compared is always this fragment's own count.
-            foreach(System.Collections.Generic.KeyValuePair<int,int> item in istemdata.m_needItems)
+            foreach(System.Collections.Generic.KeyValuePair<int,int> item in resultItemData.m_needItems)
             {
                 int haveNum = info.m_num;
                 int needNum = item.Value;
@@ -130,9 +130,9 @@ public class ItemEquipDebris : MonoBehaviour
         ItemData itemdata = Globals.Instance.ItemManager.GetItemData(this.m_ItemID);
 
         // This sends the result equipment ID, not the fragment's own ID.
-        int instanceID = itemdata.m_typeData.m_itemProp1;
+        int resultEquipID = itemdata.m_typeData.m_itemProp1;
 
-        NetSender.Instance.SendItemComposeCmd(instanceID);
+        NetSender.Instance.SendItemComposeCmd(resultEquipID);
         
 
     }

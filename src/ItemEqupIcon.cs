@@ -74,22 +74,22 @@ public class ItemEqupIcon : MonoBehaviour
 		ItemData equipItem = Globals.Instance.ItemManager.GetItemData(equipID);
 		
 		//	计算合成所需数值
-		int		ussueNum = 0;	//	合成需要数量
+		int		needNum = 0;	//	合成需要数量
 		int		ownNum = 0;	//	拥有碎片数量
-		int		targetNum = -1;//	目标碎片ID
+		int		debrisID = -1;//	目标碎片ID
 		
 		if (equipItem.m_needItems != null)
 		{
 			// Only the last pair survives the loop, so the recipe is read as one fragment type and
-			// its count. With no recipe, targetNum stays -1 and ussueNum 0.
+			// its count. With no recipe, debrisID stays -1 and needNum 0.
 			foreach (KeyValuePair<int,int> item in equipItem.m_needItems)
 			{
-				ussueNum = item.Value;
-				targetNum = item.Key;
+				needNum = item.Value;
+				debrisID = item.Key;
 			}
 		}
 
-		ownNum = propMain.GetItemNum(targetNum);
+		ownNum = propMain.GetItemNum(debrisID);
 		
 		// IsDressedEquip gives the worn equip instance ID, or -1 when this card does not wear
 		// equipID.
@@ -143,7 +143,7 @@ public class ItemEqupIcon : MonoBehaviour
 			if ( propMain.GetItemNum(equipID) == 0)				// 未拥有
 			{
 				//	判断	是否拥有 合成目标物品 的碎片
-				if ( propMain.GetItemNum(targetNum) == 0)		// 未拥有碎片
+				if ( propMain.GetItemNum(debrisID) == 0)		// 未拥有碎片
 				{
 					//	显示黑白目标装备
 					ItemData item = Globals.Instance.ItemManager.GetItemData(equipID);		//	目标装备
@@ -179,7 +179,7 @@ public class ItemEqupIcon : MonoBehaviour
 				else//	拥有碎片		可以合成
 				{
 					//	显示可以合成物品
-					ItemData item = Globals.Instance.ItemManager.GetItemData(targetNum);		//	所需碎片
+					ItemData item = Globals.Instance.ItemManager.GetItemData(debrisID);		//	所需碎片
 					
 					// Shows the fragment icon, not the equipment, while crafting is pending.
 					equipIcon = Globals.Instance.CreateCardHelper.CreateEquipIcon(item.m_ItemIcon, null, 0, 4);
@@ -201,14 +201,14 @@ public class ItemEqupIcon : MonoBehaviour
 					labelTouchToDo.text = Globals.Instance.LangManager.GetString(266);
 
 					//	显示当前拥有碎片数量
-					string ownNumStr = (ownNum >= ussueNum) ? "[ffff00]" + ownNum : "[ff0000]" + ownNum;
+					string ownNumStr = (ownNum >= needNum) ? "[ffff00]" + ownNum : "[ff0000]" + ownNum;
 
 					labelOwnNum.text = ownNumStr + 
 										"[ffffff]/" + 
-										ussueNum;
+										needNum;
 					
 					// Below the count the state is IEI_EquipDebris, which OnClick ignores.
-					if(ownNum >= ussueNum)
+					if(ownNum >= needNum)
 					{
 						m_type = ItemEquipStateType.IEI_CanCombin;
 

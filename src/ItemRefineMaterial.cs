@@ -38,8 +38,6 @@ public class ItemRefineMaterial : MonoBehaviour {
 			Actor	LocalPlayer = Globals.Instance.PlayerManager.GetMainPlayer();
 			PlayerPropertyMain	propMain = LocalPlayer.m_property.m_mainPro;
 		
-			ItemManager itemMgr = Globals.Instance.ItemManager;
-		
 			ItemData item = Globals.Instance.ItemManager.GetItemData(equipID);	//	待强化材料
 		
 			itemTotalNum = propMain.GetItemNum(equipID);

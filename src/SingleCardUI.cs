@@ -236,8 +236,8 @@ public class SingleCardUI : MonoBehaviour
     
     void SetBtnEnable(UIButton btn, bool flag)
     {
-        Color color1 = btn.defaultColor;
-        Color color2 = btn.disabledColor;
+        Color defaultColor = btn.defaultColor;
+        Color disabledColor = btn.disabledColor;
         UISprite[] spList = btn.GetComponentsInChildren<UISprite>();
         btn.isEnabled = flag;
         foreach(UISprite sp in spList)
@@ -250,11 +250,11 @@ public class SingleCardUI : MonoBehaviour
             }
             if(flag)
             {
-                sp.color = color1;
+                sp.color = defaultColor;
             }
             else
             {
-                sp.color = color2;
+                sp.color = disabledColor;
             }
         }
     }
@@ -470,7 +470,7 @@ public class SingleCardUI : MonoBehaviour
 
         if (cd != null)
         {
-            string str = "[FFFF33]";
+            string titleColor = "[FFFF33]";
             m_NameVal.text = cd.m_CardName;
             m_MaxLevel.text = level + "/" + cd.m_MaxLevel.ToString();
             // The maximum transform count is the star level minus 2, floored at 0. A 5-star card
@@ -488,15 +488,15 @@ public class SingleCardUI : MonoBehaviour
             m_AttackFactor.text = (cd.m_BaseAttack + level * cd.m_AttackFactor).ToString();
             m_LifeFactor.text = (cd.m_BaseLife + level * cd.m_LifeFactor).ToString();
             m_LeaderShip.text = cd.m_LeaderShip.ToString();
-            m_Title1.text = str + LM.GetString(0);
+            m_Title1.text = titleColor + LM.GetString(0);
             m_Desc1.text = cd.m_CardTypeDesc;
-            m_Title2.text = str + LM.GetString(1) + " " + cd.m_ZhanName;
+            m_Title2.text = titleColor + LM.GetString(1) + " " + cd.m_ZhanName;
             m_Desc2.text = cd.m_ZhanDesc;
-            m_Title3.text = str + LM.GetString(206) + " " + cd.m_Title;
+            m_Title3.text = titleColor + LM.GetString(206) + " " + cd.m_Title;
             m_Desc3.text = cd.m_PersonSkillDesc;
-            m_Title4.text = str + LM.GetString(2) + " " + cd.m_MainSkillName;
+            m_Title4.text = titleColor + LM.GetString(2) + " " + cd.m_MainSkillName;
             m_Desc4.text = cd.m_MainSkillDesc;
-            m_Title5.text = str + LM.GetString(194);
+            m_Title5.text = titleColor + LM.GetString(194);
             m_Desc5.text = cd.m_CardExplain;
             // A card with no main skill description gets a blank fourth title, and its fourth
             // bullet point is hidden.
@@ -1018,10 +1018,10 @@ public class SingleCardUI : MonoBehaviour
         equipPara[2] = string.Empty;
         equipPara[3] = string.Empty;
 
-        int istr = 0;
+        int index = 0;
         for (int i = 0; i < effects.Count; i++)
         {
-            if (istr >= 4)
+            if (index >= 4)
             {
                 break;
             }
@@ -1030,64 +1030,64 @@ public class SingleCardUI : MonoBehaviour
                 case 0:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(242) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(242) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
                 case 1:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(243) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(243) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
                 case 2:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(244) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(244) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
                 case 3:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(245) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(245) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
                 case 4:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(246) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(246) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
                 case 5:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(247) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(247) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
                 case 6:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(248) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(248) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
                 case 7:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(249) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(249) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
                 case 8:
                     if (effects[i] != 0)
                     {
-                        equipPara[istr] = "[ffffff]" + Globals.Instance.LangManager.GetString(280) + " [00ff00]+" + effects[i];
-                        istr++;
+                        equipPara[index] = "[ffffff]" + Globals.Instance.LangManager.GetString(280) + " [00ff00]+" + effects[i];
+                        index++;
                     }
                     break;
             }
@@ -1215,11 +1215,11 @@ public class SingleCardUI : MonoBehaviour
         // not open another panel or re-init it with the new equipment.
         if (strengthUI == null)
         {
-            GameObject o = (GameObject)Instantiate(Resources.Load("GUI/Equip/EquipStrengthUI"));
-            o.transform.parent = this.gameObject.transform;
+            GameObject go = (GameObject)Instantiate(Resources.Load("GUI/Equip/EquipStrengthUI"));
+            go.transform.parent = this.gameObject.transform;
             // z = -11 places the child panel in front of this screen.
-            o.transform.localPosition = new Vector3(0, 0, -11);
-            strengthUI = o.GetComponent<EquipStrengthUI>();
+            go.transform.localPosition = new Vector3(0, 0, -11);
+            strengthUI = go.GetComponent<EquipStrengthUI>();
             strengthUI.Init(eInstID, eID);
         }
     }
@@ -1227,10 +1227,10 @@ public class SingleCardUI : MonoBehaviour
     {
         if (refineUI == null)
         {
-            GameObject o = (GameObject)Instantiate(Resources.Load("GUI/Equip/EquipRefineUI"));
-            o.transform.parent = this.gameObject.transform;
-            o.transform.localPosition = new Vector3(0, 0, -11);
-            refineUI = o.GetComponent<EquipRefineUI>();
+            GameObject go = (GameObject)Instantiate(Resources.Load("GUI/Equip/EquipRefineUI"));
+            go.transform.parent = this.gameObject.transform;
+            go.transform.localPosition = new Vector3(0, 0, -11);
+            refineUI = go.GetComponent<EquipRefineUI>();
             refineUI.Init(eInstID);
         }
     }
