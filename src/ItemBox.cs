@@ -51,12 +51,12 @@ public class ItemBox : MonoBehaviour
         DescLabel.text = "[00ff00]" + data.m_itemDesc;
 
         {
-            GameObject obj = Globals.Instance.IconManager.GetItemIcon( data.m_ItemIcon );
-            if( obj )
+            GameObject icon = Globals.Instance.IconManager.GetItemIcon( data.m_ItemIcon );
+            if( icon )
             {
-                obj.transform.parent = IconSlot.transform;
-                obj.transform.localPosition = new Vector3(0, 0, -1);
-                UISprite sp = obj.GetComponent<UISprite>();
+                icon.transform.parent = IconSlot.transform;
+                icon.transform.localPosition = new Vector3(0, 0, -1);
+                UISprite sp = icon.GetComponent<UISprite>();
                 if(sp != null)
                 {
                     sp.MakePixelPerfect();
@@ -82,12 +82,12 @@ public class ItemBox : MonoBehaviour
         ShowMaterial( data );
 
         {
-            GameObject obj = Globals.Instance.IconManager.GetItemIcon( data.m_ItemIcon );
-            if( obj )
+            GameObject icon = Globals.Instance.IconManager.GetItemIcon( data.m_ItemIcon );
+            if( icon )
             {
-                obj.transform.parent = IconSlotTarget.transform;
-                obj.transform.localPosition = new Vector3(0, 0, -1);
-                UISprite sp = obj.GetComponent<UISprite>();
+                icon.transform.parent = IconSlotTarget.transform;
+                icon.transform.localPosition = new Vector3(0, 0, -1);
+                UISprite sp = icon.GetComponent<UISprite>();
                 if(sp != null)
                 {
                     sp.MakePixelPerfect();
@@ -122,12 +122,12 @@ public class ItemBox : MonoBehaviour
             // m_bEnough.
             if( null!=itemData )
             {
-                GameObject obj = Globals.Instance.IconManager.GetItemIcon( itemData.m_ItemIcon );
-                if( obj )
+                GameObject icon = Globals.Instance.IconManager.GetItemIcon( itemData.m_ItemIcon );
+                if( icon )
                 {
-                    obj.transform.parent = MatSlots[index].transform;
-                    obj.transform.localPosition = new Vector3(0, 0, -1);
-                    UISprite sp = obj.GetComponent<UISprite>();
+                    icon.transform.parent = MatSlots[index].transform;
+                    icon.transform.localPosition = new Vector3(0, 0, -1);
+                    UISprite sp = icon.GetComponent<UISprite>();
                     if(sp != null)
                     {
                         sp.MakePixelPerfect();

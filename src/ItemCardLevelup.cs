@@ -139,27 +139,27 @@ public class ItemCardLevelup : MonoBehaviour
 
 
         {
-            GameObject obj = Globals.Instance.IconManager.GetHeadIcon( cd.m_CardIcon, cd.m_StarLevel, cardDiamondLevel );
-            if( obj )
+            GameObject icon = Globals.Instance.IconManager.GetHeadIcon( cd.m_CardIcon, cd.m_StarLevel, cardDiamondLevel );
+            if( icon )
             {
-                obj.transform.parent = IconSlot.transform;
-                obj.transform.localPosition = new Vector3(0, 0, 0);
-                UISprite sp = obj.GetComponent<UISprite>();
+                icon.transform.parent = IconSlot.transform;
+                icon.transform.localPosition = new Vector3(0, 0, 0);
+                UISprite sp = icon.GetComponent<UISprite>();
                 if(sp != null)
                 {
                     sp.MakePixelPerfect();
                 }
                 if (!bNewGuide)
                 {
-                    BoxCollider bc = obj.AddComponent<BoxCollider>();
+                    BoxCollider bc = icon.AddComponent<BoxCollider>();
                     if (bc)
                     {
                         bc.size = new Vector3(1.0f, 1.0f, 1.0f);
                     }
-                    CardHeadInfo info = obj.GetComponent<CardHeadInfo>();
+                    CardHeadInfo info = icon.GetComponent<CardHeadInfo>();
                     if (info == null)
                     {
-                        info = obj.AddComponent<CardHeadInfo>();
+                        info = icon.AddComponent<CardHeadInfo>();
                     }
                     info.m_CardID = cd.m_CardID;
                     info.m_Level = level;

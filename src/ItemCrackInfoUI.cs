@@ -32,13 +32,13 @@ public class ItemCrackInfoUI : MonoBehaviour
 
     void spawnCrackIcon( ItemData data )
     {
-        GameObject obj = Globals.Instance.IconManager.GetItemIcon( data.m_ItemIcon );
-        if( obj )
+        GameObject icon = Globals.Instance.IconManager.GetItemIcon( data.m_ItemIcon );
+        if( icon )
         {
-            obj.name = "item";
-            obj.transform.parent = m_CrackIconTrans;
-            obj.transform.localPosition = Vector3.zero;
-            UISprite sp = obj.GetComponent<UISprite>();
+            icon.name = "item";
+            icon.transform.parent = m_CrackIconTrans;
+            icon.transform.localPosition = Vector3.zero;
+            UISprite sp = icon.GetComponent<UISprite>();
             if(sp != null)
             {
                 sp.MakePixelPerfect();

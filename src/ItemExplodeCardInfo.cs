@@ -76,9 +76,9 @@ public class ItemExplodeCardInfo : MonoBehaviour
 			}
 
 			// Half the count, truncated: 5 gives 2, 1 gives 0.
-			int num = (int)(it.Value * 0.5f);
-			m_CardPrice = num;
-			PriceLabel.text = "X " + num;
+			int itemNum = (int)(it.Value * 0.5f);
+			m_CardPrice = itemNum;
+			PriceLabel.text = "X " + itemNum;
 			m_CardExplodeItemID = it.Key;
 		}
 		

@@ -82,7 +82,7 @@ public class ItemJiangxinCard : MonoBehaviour
                 bc.size = new Vector3(560, 100, 2);
                 bc.center = new Vector3(200, 0, 0);
             }
-            UIDragPanelContents dm = go.AddComponent<UIDragPanelContents>();
+            go.AddComponent<UIDragPanelContents>();
             CardHeadInfo chi = go.AddComponent<CardHeadInfo>();
             if(chi != null)
             {
