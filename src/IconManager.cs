@@ -49,49 +49,33 @@ public class IconManager : MonoBehaviour {
 
     public GameObject GetItemIcon(string name)
     {
-        GameObject iconObj = null;
         string path = "Common/HeadIcon/" + name;
         // Resources.Load returns null for a missing path, and Instantiate then throws.
-        iconObj = GameObject.Instantiate(Resources.Load(path)) as GameObject;
-
-
-        return iconObj;
+        return GameObject.Instantiate(Resources.Load(path)) as GameObject;
     }
 
 
     public GameObject GetBattleNumberIcon(int number)
     {
-        GameObject iconObj = null;
         string path = "Common/BattleNumber/Red/" + number;
-        iconObj = GameObject.Instantiate(Resources.Load(path)) as GameObject;
-
-        return iconObj;
+        return GameObject.Instantiate(Resources.Load(path)) as GameObject;
     }
 
     public GameObject GetBattleGreenNumberIcon(int number)
     {
-        GameObject iconObj = null;
         string path = "Common/BattleNumber/Green/" + number;
-        iconObj = GameObject.Instantiate(Resources.Load(path)) as GameObject;
-
-        return iconObj;
+        return GameObject.Instantiate(Resources.Load(path)) as GameObject;
     }
 
     public GameObject GetVipNumberIcon(int number)
     {
-        GameObject iconObj = null;
         string path = "Common/VipNumber/" + number;
-        iconObj = GameObject.Instantiate(Resources.Load(path)) as GameObject;
-
-        return iconObj;
+        return GameObject.Instantiate(Resources.Load(path)) as GameObject;
     }
 
     public GameObject GetCardBagIcon(string name)
     {
-        GameObject iconObj = null;
         string path = "Common/CardBag/" + name;
-        iconObj = GameObject.Instantiate(Resources.Load(path)) as GameObject;
-
-        return iconObj;
+        return GameObject.Instantiate(Resources.Load(path)) as GameObject;
     }
 }
