@@ -61,7 +61,7 @@ public class ItemDrawCard : MonoBehaviour
                 discountVal = 0.88f - actInfo.discountInfo.discountID * 0.1f;
                 //tag
                 UISprite tag = NGUITools.AddSprite(this.gameObject, DrawCardBagAtlas, DrawCardBagAtlas.spriteList[14].name);
-                if ((bool)tag)
+                if (tag)
                 {
                     tag.MakePixelPerfect();
                     tag.transform.localPosition = new Vector3(0, 0, -3);
@@ -98,7 +98,7 @@ public class ItemDrawCard : MonoBehaviour
         GameObject bgIconGo = Globals.Instance.IconManager.GetCardBagIcon(data.m_Icon);
         // Slot 0 always holds the pack art; slots 1 and up hold featured cards, so IconSlots needs
         // at least items.Count + 1 entries.
-        if ((bool)bgIconGo)
+        if (bgIconGo)
         {
             bgIconGo.name = "card0";
             bgIconGo.transform.parent = IconSlots[0].transform;
@@ -130,7 +130,7 @@ public class ItemDrawCard : MonoBehaviour
                 CardData cardD = Globals.Instance.CardManager.GetCardData(item.cardID);
                 if (cardD != null)
                 {
-					GameObject cardicon = Instantiate(Resources.Load(path + cardD.m_CardIcon)) as GameObject;;
+					GameObject cardicon = Instantiate(Resources.Load(path + cardD.m_CardIcon)) as GameObject;
                     if (cardicon != null)
                     {
                         m_bTwinke = true;
@@ -148,7 +148,7 @@ public class ItemDrawCard : MonoBehaviour
                         {
                             //bg tag
                             sp = NGUITools.AddSprite(IconSlots[i + 1], DrawCardBagAtlas, DrawCardBagAtlas.spriteList[15].name);
-                            if ((bool)sp)
+                            if (sp)
                             {
                                 sp.MakePixelPerfect();
                                 sp.transform.localPosition = new Vector3(0, 0, -1);
@@ -159,7 +159,7 @@ public class ItemDrawCard : MonoBehaviour
                         }
 
                         sp = cardicon.GetComponentInChildren<UISprite>();
-                        if ((bool)sp)
+                        if (sp)
                         {
                             sp.alpha = 0;
                         }
@@ -213,12 +213,12 @@ public class ItemDrawCard : MonoBehaviour
                     alpha += Time.deltaTime;
                 }
 
-                int count1 = IconSlots[0].transform.childCount;
+                int artCount = IconSlots[0].transform.childCount;
 
-                for (int i = 0; i < count1; i++)
+                for (int i = 0; i < artCount; i++)
                 {
                     UISprite sp = IconSlots[0].transform.GetChild(i).GetComponentInChildren<UISprite>();
-                    if ((bool)sp)
+                    if (sp)
                     {
                         sp.alpha = alpha;
                     }
@@ -229,12 +229,12 @@ public class ItemDrawCard : MonoBehaviour
                     // On the first pass index is 0, so slot 0 is also set to 1 - alpha in the same
                     // frame; each later pass sets index to 0 before the card loop, so it again
                     // points at slot 0.
-                    int count2 = IconSlots[index].transform.childCount;
+                    int shownCount = IconSlots[index].transform.childCount;
 
-                    for (int i = 0; i < count2; i++)
+                    for (int i = 0; i < shownCount; i++)
                     {
                         UISprite sp = IconSlots[index].transform.GetChild(i).GetComponentInChildren<UISprite>();
-                        if ((bool)sp)
+                        if (sp)
                         {
                             sp.alpha = 1 - alpha;
                         }
@@ -287,7 +287,7 @@ public class ItemDrawCard : MonoBehaviour
                         for (int j = 0; j < count; j++)
                         {
                             UISprite sp = IconSlots[i].transform.GetChild(j).GetComponentInChildren<UISprite>();
-                            if ((bool)sp)
+                            if (sp)
                             {
                                 sp.alpha = alpha;
                             }
@@ -295,11 +295,11 @@ public class ItemDrawCard : MonoBehaviour
 
                         // Fades out the previous slot as this one fades in. For i = 1 that is the
                         // pack art, and for later i that may be an empty slot.
-                        int count1 = IconSlots[i - 1].transform.childCount;
-                        for (int j = 0; j < count1; j++)
+                        int prevCount = IconSlots[i - 1].transform.childCount;
+                        for (int j = 0; j < prevCount; j++)
                         {
                             UISprite sp = IconSlots[i - 1].transform.GetChild(j).GetComponentInChildren<UISprite>();
-                            if ((bool)sp)
+                            if (sp)
                             {
                                 sp.alpha = 1 - alpha;
                             }
