@@ -20,11 +20,9 @@ namespace ProjectM.NetworkAPI
 		/// </summary>
 		public static void handleProtoMessages()
 		{
-			// The loop variable shares its name with the ProtoMessage type, so inside the loop
-			// ProtoMessage refers to the current message, not the type.
-			for (ProtoMessage ProtoMessage = Client.Instance.Receive(); ProtoMessage != null; ProtoMessage = Client.Instance.Receive()) {
+			for (ProtoMessage message = Client.Instance.Receive(); message != null; message = Client.Instance.Receive()) {
 				Utility.DebugLog("Client.Instance.Receive ();");
-				switch (ProtoMessage.Type) {
+				switch (message.Type) {
 				case MessageTypeDefine.S2C_LOGIN_FAIL:
 					{
 						Utility.DebugLog("login fail");
@@ -45,7 +43,7 @@ namespace ProjectM.NetworkAPI
 					{
 						// A direct cast rather than "as": a payload of another type throws
 						// InvalidCastException here instead of passing null to the handler.
-						var proto = (EnterGameRetProto)ProtoMessage.Data;
+						var proto = (EnterGameRetProto)message.Data;
 						NetReceiver.Instance.SysEnterGameCharInfo (proto.enterGameChar);
 						break;
 					}
@@ -54,37 +52,37 @@ namespace ProjectM.NetworkAPI
 						// Cases that use "as" get null when the payload is of another type; those
 						// that then read proto.value or proto.values throw NullReferenceException,
 						// the rest pass null on to the handler.
-						var proto = ProtoMessage.Data as CardProto;
+						var proto = message.Data as CardProto;
 						NetReceiver.Instance.CardAdd (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_CARD_REMOVE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.CardRemove (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_CARD_LEVEL_EXPERIENCE_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as CardLevelExperienceProto;
+						var proto = message.Data as CardLevelExperienceProto;
 						NetReceiver.Instance.CardLevelExpChange (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_CARD_TRANSFORM: 
 					{
-						var proto = ProtoMessage.Data as VariableValueProto;
+						var proto = message.Data as VariableValueProto;
 						NetReceiver.Instance.CardTransform (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_ENTERSTAGE: 
 					{
-						var proto = ProtoMessage.Data as StageStateProto;
+						var proto = message.Data as StageStateProto;
 						NetReceiver.Instance.EnterStage (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_LEAVESTAGE: 
 					{
-						var proto = ProtoMessage.Data as StageLeaveProto;
+						var proto = message.Data as StageLeaveProto;
 						NetReceiver.Instance.LeaveStage (proto);
 						break;
 					}
@@ -95,55 +93,55 @@ namespace ProjectM.NetworkAPI
 					}
 				case MessageTypeDefine.S2C_NORMAL_STAGE_ID_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.NormalStageIDChange (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_ENERGY_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.EnergyChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_TOKEN_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.TokenChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_ACCOUNT_EXPERIENCE_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.ExperienceChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_ACCOUNT_SILVER_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.SilverChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_ACCOUNT_GOLD1_CHANGE:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.Gold1Change (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_ACCOUNT_GOLD2_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.Gold2Change (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_ACCOUNT_LEVEL_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.LevelupChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_STAGE_FIGHT_RESULT: 
 					{
-						var proto = ProtoMessage.Data as BattleResultProto;
+						var proto = message.Data as BattleResultProto;
 						// Fight results go straight to the battle manager rather than through
 						// NetReceiver, as do the PvP, beachhead and resist results below.
 						Globals.Instance.BattleManager.StartBattle (proto);
@@ -151,133 +149,133 @@ namespace ProjectM.NetworkAPI
 					}
 				case MessageTypeDefine.S2C_SANDBOX_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as SandboxProto;
+						var proto = message.Data as SandboxProto;
 						NetReceiver.Instance.SandboxChange (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_ALL_FRIENDS:
 					{
-						var proto = ProtoMessage.Data as BriefPlayersProto;
+						var proto = message.Data as BriefPlayersProto;
 						NetReceiver.Instance.InitFriend(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_ALL_CONCERNS:
 					{
-						var proto = ProtoMessage.Data as BriefPlayersProto;
+						var proto = message.Data as BriefPlayersProto;
 						NetReceiver.Instance.AddConcerns(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_REMOVE_CONCERN:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.RemoveConcerns(proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_BECOME_FRIEND:
 					{
-						var proto = ProtoMessage.Data as BriefPlayerProto;
+						var proto = message.Data as BriefPlayerProto;
 						NetReceiver.Instance.BecomeFriend(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_FRIEND_ON_LINE:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.FriendOnLine(proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_FRIEND_OFF_LINE:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.FriendOffLine (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_BECOME_CONCERN:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.BecomeConcern (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_RANDOM_FRIENDS:
 					{
-						var proto = ProtoMessage.Data as BriefPlayersProto;
+						var proto = message.Data as BriefPlayersProto;
 						NetReceiver.Instance.InitStrangers (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_FRIEND_COOLDOWN_CHANGE:
 					{
-						var proto = ProtoMessage.Data as VariableValueProto;
+						var proto = message.Data as VariableValueProto;
 						NetReceiver.Instance.FriendCooldown (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_FRIEND_LEADER_CARD_CHANGE:
 					{
-						var proto = ProtoMessage.Data as FriendLeaderCardChangeProto;
+						var proto = message.Data as FriendLeaderCardChangeProto;
 						NetReceiver.Instance.FriendLeaderCardChange(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_FRIEND_LEVEL_CHANGE:
 					{
-						var proto = ProtoMessage.Data as VariableValueProto;
+						var proto = message.Data as VariableValueProto;
 						NetReceiver.Instance.FriendLevelChange(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_NOTIFY_MESSAGE:
 					{
-						var proto = ProtoMessage.Data as NoteProto;
+						var proto = message.Data as NoteProto;
 						NetReceiver.Instance.NotifyMessage(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_ADD_CONCEREN_SUCCESS:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.AddConcernSuccess (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_ADD_CONCEREN_FAIL:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.AddConcernFail (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_BIGSTAGE_STATUS_CHANGE:
 					{
-						var proto = ProtoMessage.Data as BigStageStatusChangeProto;
+						var proto = message.Data as BigStageStatusChangeProto;
 						NetReceiver.Instance.BigStageStatusChange(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_CUR_BIGSTAGE_CHANGE:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.CurrentBigStageChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_QUEST_FINISH:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.QuestFinished (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_QUEST_SUBMITTED:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.QuestSubmit (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_ADD_QUEST:
 					{
-						var proto = ProtoMessage.Data as QuestsProto;
+						var proto = message.Data as QuestsProto;
 						NetReceiver.Instance.AddQuestList(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_CONTSIGN_REWARD:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.ContSignReward(proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_CONTSIGN_DATA:
 					{
-						var proto = ProtoMessage.Data as ContSignProto;
+						var proto = message.Data as ContSignProto;
 						NetReceiver.Instance.ContSignData(proto);
 						break;
 					}
@@ -288,109 +286,109 @@ namespace ProjectM.NetworkAPI
 					}
 				case MessageTypeDefine.S2C_REALTIME: 
 					{
-						var proto = ProtoMessage.Data as LongValueProto;
+						var proto = message.Data as LongValueProto;
 						NetReceiver.Instance.UpdateRealTime (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_VIP_GIFT_RECEIVE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.VipGiftReceive (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_NORMAL_ACT_ACTIVITIES_INFO: 
 					{
-						var proto = ProtoMessage.Data as NormalActivitiesProto;
+						var proto = message.Data as NormalActivitiesProto;
 						NetReceiver.Instance.NormalActivityList(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_NORMAL_ACT_ACTIVITY_ITEMS_INFO: 
 					{
-						var proto = ProtoMessage.Data as NormalActivityItemsProto;
+						var proto = message.Data as NormalActivityItemsProto;
 						NetReceiver.Instance.NormalActivityItemList(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_NORMAL_ACT_ACTIVITY_GOTTEN: 
 					{
-						var proto = ProtoMessage.Data as VariableValueProto;
+						var proto = message.Data as VariableValueProto;
 						NetReceiver.Instance.NormalActivityGotten(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_NORMAL_ACT_ACTIVITY_OPERATE_TIME: 
 					{
-						var proto = ProtoMessage.Data as LongValueProto;
+						var proto = message.Data as LongValueProto;
 						NetReceiver.Instance.NormalActivityOperateTime(proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_ITEM_NUM_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as VariableValueProto;
+						var proto = message.Data as VariableValueProto;
 						NetReceiver.Instance.ItemNumChange(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_COMBINE_ITEM_SUCCESS: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.ItemCombined(proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_BUY_ENERGY_SUCCESS: 
 					{
-						var proto = ProtoMessage.Data as CountChangeProto;
+						var proto = message.Data as CountChangeProto;
 						NetReceiver.Instance.BuyEnergy(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_BUY_BAG_SLOT_SUCCESS: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.BuyBagSlot(proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_CARD_DRAWED:
 					{
-						var proto = ProtoMessage.Data as CardDrawedProto;
+						var proto = message.Data as CardDrawedProto;
 						NetReceiver.Instance.CardDrawed(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_ITEM_DRAWED:
 					{
-						var proto = ProtoMessage.Data as CardDrawedProto;
+						var proto = message.Data as CardDrawedProto;
 						NetReceiver.Instance.ItemDrawed(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_CARD_DRAW_ACTIVITIES_INFO:
 					{
-						var proto = ProtoMessage.Data as CardDrawActivitiesProto;
+						var proto = message.Data as CardDrawActivitiesProto;
 						NetReceiver.Instance.CardDrawActivitiesList(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_MAIL_NUM_INFO:
 					{
-						var proto = ProtoMessage.Data as MailNumProto;
+						var proto = message.Data as MailNumProto;
 						NetReceiver.Instance.MailNumInfo(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_MAIL_LIST_INFO:
 					{
-						var proto = ProtoMessage.Data as MailListProto;
+						var proto = message.Data as MailListProto;
 						NetReceiver.Instance.MailListInfo(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_MAIL_INFO:
 					{
-						var proto = ProtoMessage.Data as MailProto;
+						var proto = message.Data as MailProto;
 						NetReceiver.Instance.MailInfo(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_MAIL_GOTTEN:
 					{
-						var proto = ProtoMessage.Data as LongValueProto;
+						var proto = message.Data as LongValueProto;
 						NetReceiver.Instance.MailGotten(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_MAIL_REMOVE:
 					{
-						var proto = ProtoMessage.Data as LongValueProto;
+						var proto = message.Data as LongValueProto;
 						NetReceiver.Instance.MailRemove(proto);
 						break;
 					}
@@ -401,31 +399,31 @@ namespace ProjectM.NetworkAPI
 					}
 				case MessageTypeDefine.S2C_HEGEMONY_BATTLE_RESULT: 
 					{
-						var proto = ProtoMessage.Data as HegemonyBattleResultProto;
+						var proto = message.Data as HegemonyBattleResultProto;
 						Globals.Instance.BattleManager.StartPVPBattle(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_HEGEMONY_TARGET_STATUS_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as VariableValueProto;
+						var proto = message.Data as VariableValueProto;
 						NetReceiver.Instance.PvpTargetStatusChange(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_HEGEMONY_REFRESH_COUNT_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as CountChangeProto;
+						var proto = message.Data as CountChangeProto;
 						NetReceiver.Instance.PvpRefreshCountChange(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_HEGEMONY_TARGETS: 
 					{
-						var proto = ProtoMessage.Data as HegemonyTargetsProto;
+						var proto = message.Data as HegemonyTargetsProto;
 						NetReceiver.Instance.PvpTargetsChange(proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_HEGEMONY_RANKING_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as BriefPlayersProto;
+						var proto = message.Data as BriefPlayersProto;
 						// The ranking list arrives in BriefPlayersProto's concerns list, the same
 						// container used for friend and concern lists.
 						Utility.DebugLogWarning("MessageTypeDefine.S2C_HEGEMONY_RANKING_CHANGE: count:" + proto.concerns.Count);
@@ -450,91 +448,91 @@ namespace ProjectM.NetworkAPI
 					}
 				case MessageTypeDefine.S2C_HEGEMONY_PAY_INFO: 
 					{
-						var proto = ProtoMessage.Data as HegemonyGetPayProto;
+						var proto = message.Data as HegemonyGetPayProto;
 						NetReceiver.Instance.PvpGetpay (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_RANK_EXPERIENCE_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.RankExpChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_RANK_LEVEL_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.RankLevelChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_NEW_GUIDE_STEP_CHANGE: 
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.NewGuideStepChange (proto.value);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_SET_WALL_SUCCESS: 
 					{
-						var proto = ProtoMessage.Data as IntValuesProto;
+						var proto = message.Data as IntValuesProto;
 						NetReceiver.Instance.SetWallInfo (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_SET_MINE_SUCCESS: 
 					{
-						var proto = ProtoMessage.Data as IntValuesProto;
+						var proto = message.Data as IntValuesProto;
 						NetReceiver.Instance.SetMineInfo (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_SET_BARRACK_SUCCESS: 
 					{
-						var proto = ProtoMessage.Data as IntValuesProto;
+						var proto = message.Data as IntValuesProto;
 						NetReceiver.Instance.SetBarrackInfo (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_SET_ORDNANCE_SUCCESS: 
 					{
-						var proto = ProtoMessage.Data as IntValuesProto;
+						var proto = message.Data as IntValuesProto;
 						NetReceiver.Instance.SetOrdnanceInfo (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_SET_COUNCIL_SUCCESS: 
 					{
-						var proto = ProtoMessage.Data as IntValuesProto;
+						var proto = message.Data as IntValuesProto;
 						NetReceiver.Instance.SetCouncilInfo (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_MINE_INCOME: 
 					{
-						var proto = ProtoMessage.Data as MineIncomeProto;
+						var proto = message.Data as MineIncomeProto;
 						NetReceiver.Instance.SetMineIncomeInfo (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_OCCUPY: 
 					{
-						var proto = ProtoMessage.Data as OccupyProto;
+						var proto = message.Data as OccupyProto;
 						NetReceiver.Instance.SetOccupyInfo (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_BASETARGETS: 
 					{
-						var proto = ProtoMessage.Data as BaseTargetsProto;
+						var proto = message.Data as BaseTargetsProto;
 						NetReceiver.Instance.SetBeachHeadTargets (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_REMOVE_CAPE_COLLISON:
 					{
-						var proto = ProtoMessage.Data as IntValueProto;
+						var proto = message.Data as IntValueProto;
 						NetReceiver.Instance.RemoveCapeCollinson (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_ADD_CAPE_COLLISON:
 					{
-						var proto = ProtoMessage.Data as OccupyItemProto;
+						var proto = message.Data as OccupyItemProto;
 						NetReceiver.Instance.AddCapeCollinson (proto);
 						break;
 					}
 				case MessageTypeDefine.S2C_PVP_BEACHHEAD_BATTLE_RESULT:
 					{
-						var proto = ProtoMessage.Data as BattleResultProto;
+						var proto = message.Data as BattleResultProto;
 						// The false argument selects a mode of StartBeachHeadBattle; the resist
 						// result uses StartResistBattle instead.
 						Globals.Instance.BattleManager.StartBeachHeadBattle (proto,false);
@@ -542,7 +540,7 @@ namespace ProjectM.NetworkAPI
 					}
 				case MessageTypeDefine.S2C_PVP_BEACHHEAD_RESIST_RESULT:
 					{
-						var proto = ProtoMessage.Data as BaseResistanceBattleResultProto;
+						var proto = message.Data as BaseResistanceBattleResultProto;
 						Globals.Instance.BattleManager.StartResistBattle(proto);
 						break;
 					}	
@@ -553,7 +551,7 @@ namespace ProjectM.NetworkAPI
 					}
 				case MessageTypeDefine.S2C_VIP_CHANGE:
 					{
-						var proto = ProtoMessage.Data as VipProto;
+						var proto = message.Data as VipProto;
 						NetReceiver.Instance.SetVipData(proto);
 						break;
 					}
@@ -569,7 +567,7 @@ namespace ProjectM.NetworkAPI
 					}	
 				case MessageTypeDefine.S2C_TALK:
 				{
-					var proto = ProtoMessage.Data as S2CTalkProto;
+					var proto = message.Data as S2CTalkProto;
 					NetReceiver.Instance.S2CTalk(proto);
 					Utility.DebugLogWarning("S2C_TALK :"+proto.msg);
 					break;
@@ -579,7 +577,7 @@ namespace ProjectM.NetworkAPI
 					// The payload is a pair: values[0] is the card instance id and values[1] the
 					// equipment instance id; fewer than two values throws
 					// ArgumentOutOfRangeException.
-					var proto = ProtoMessage.Data as IntValuesProto;
+					var proto = message.Data as IntValuesProto;
 					int cardinstID = proto.values[0];
 					int equipinstID = proto.values[1];
 					NetReceiver.Instance.EquipDressed(cardinstID,equipinstID);
@@ -590,7 +588,7 @@ namespace ProjectM.NetworkAPI
 				{
 					// Same two-value layout as the dress message: card instance id first,
 					// equipment instance id second.
-					var proto = ProtoMessage.Data as IntValuesProto;
+					var proto = message.Data as IntValuesProto;
 					int cardinstID = proto.values[0];
 					int equipinstID = proto.values[1];
 					NetReceiver.Instance.EquipUndressed(cardinstID,equipinstID);
@@ -599,35 +597,35 @@ namespace ProjectM.NetworkAPI
 				}
 				case MessageTypeDefine.S2C_CARD_DIAMOND_LEVEL_CHANGE:
 				{
-					var proto = ProtoMessage.Data as CardDiamondLevelProto;
+					var proto = message.Data as CardDiamondLevelProto;
 					NetReceiver.Instance.CardDiamondLevelExpChange(proto);
 					Utility.DebugLogWarning("S2C_CARD_DIAMOND_LEVEL_CHANGE");
 					break;
 				}
 				case MessageTypeDefine.S2C_EQUIP_LEVEL_EXPERIENCE_CHANGE:
 				{
-					var proto = ProtoMessage.Data as EquipLevelExperienceProto;
+					var proto = message.Data as EquipLevelExperienceProto;
 					NetReceiver.Instance.EquipLevelExpChange(proto);
 					Utility.DebugLogWarning("S2C_EQUIP_LEVEL_EXPERIENCE_CHANGE");
 					break;
 				}
 				case MessageTypeDefine.S2C_EQUIP_STAR_EXPERIENCE_CHANGE:
 				{
-					var proto = ProtoMessage.Data as EquipStarExperienceProto;
+					var proto = message.Data as EquipStarExperienceProto;
 					NetReceiver.Instance.EquipStarExpChange(proto);
 					Utility.DebugLogWarning("S2C_EQUIP_STAR_EXPERIENCE_CHANGE");
 					break;
 				}
 				case MessageTypeDefine.S2C_EQUIP_ADD:
 				{
-					var proto = ProtoMessage.Data as EquipProto;
+					var proto = message.Data as EquipProto;
 					NetReceiver.Instance.EquipAdd(proto);
 					Utility.DebugLogWarning("S2C_EQUIP_ADD");
 					break;
 				}
 				case MessageTypeDefine.S2C_EQUIP_REMOVE:
 				{
-					var proto = ProtoMessage.Data as IntValueProto;
+					var proto = message.Data as IntValueProto;
 					NetReceiver.Instance.EquipRemove(proto.value);
 					Utility.DebugLogWarning("S2C_EQUIP_REMOVE");
 					break;
@@ -640,19 +638,19 @@ namespace ProjectM.NetworkAPI
 				}
 				case MessageTypeDefine.S2C_GOLD_EXCHANGE_SILVER_SUCCESS:
 				{
-					var proto = ProtoMessage.Data as CountChangeProto;
+					var proto = message.Data as CountChangeProto;
 					NetReceiver.Instance.GoldExchange(proto);
 					break;
 				}
 				// Unknown types are logged and skipped, so a new server message type needs its own
 				// case here to have any effect.
 				default:
-					Utility.DebugLog ("miss cmd id:" + ProtoMessage.Type);
+					Utility.DebugLog ("miss cmd id:" + message.Type);
 					break;
 				}
 				// Every handled or unknown message except a server disconnect notifies Globals;
 				// the null check always holds inside the loop.
-				if (ProtoMessage != null && ProtoMessage.Type != MessageTypeDefine.S2C_SERVER_DISCONNECT) {
+				if (message != null && message.Type != MessageTypeDefine.S2C_SERVER_DISCONNECT) {
 					Globals.Instance.MsgFromServer ();
 				}
 			}
