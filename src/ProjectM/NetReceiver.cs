@@ -86,7 +86,6 @@ namespace ProjectM
             Utility.DebugLog("################# EnterGameCharInfo");
             ParseCharDetailInfo(info);
             Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
-            PlayerPropertyMain mainPro = player.m_property.m_mainPro;
             // Runs after parsing so it gets the filled-in main property, not the defaults.
             LoginUI.submitLoginGameRole(player.m_property.m_mainPro);
         }
@@ -511,8 +510,8 @@ namespace ProjectM
         public void TokenChange(int token)
         {
             Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
-            PlayerPropertyPvp m_hegemony = player.m_property.m_PvpPro;
-            m_hegemony.m_Token = token;
+            PlayerPropertyPvp pvpPro = player.m_property.m_PvpPro;
+            pvpPro.m_Token = token;
             player.SetNotifyInfo(true, ObserverType.OT_MainInfo);
             // The extra argument 2 tells the PVP UI which part to refresh. The same values are
             // used by RankLevelChange (3) and PvpGetpay (1).
@@ -959,7 +958,6 @@ namespace ProjectM
         {
             Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
             PlayerPropertyMain mainpro = player.m_property.m_mainPro;
-            PlayerPropertyCard cardpro = player.m_property.m_CardPro;
             // The last argument is true while the tutorial is running, that is, when
             // m_NewGuideStep is not 0.
             if (mainpro.m_NewGuideStep == 0)
@@ -1237,13 +1235,13 @@ namespace ProjectM
             PlayerPropertyBeachHead beachPro = player.m_property.m_BeachHeadPro;
             beachPro.BeachHeadFree();
 
-            PVPUI m_pvpUI = Globals.Instance.GUIListener.pvpUI;
+            PVPUI pvpUI = Globals.Instance.GUIListener.pvpUI;
             BattleSceneUI battleSceneUI = Globals.Instance.GUIListener.battleSceneUI;
             // The PVP battle is cancelled only when the PVP UI is open and no battle scene is
             // running.
-            if (null != m_pvpUI && null == battleSceneUI)
+            if (null != pvpUI && null == battleSceneUI)
             {
-                m_pvpUI.OnCancelBattleClick();
+                pvpUI.OnCancelBattleClick();
             }
         }
         #endregion
@@ -1408,10 +1406,6 @@ namespace ProjectM
 
         public void EquipLevelExpChange(EquipLevelExperienceProto proto)
         {
-            int equipInstId = proto.equipInstId;
-            int level = proto.level;
-            int experience = proto.experience;
-
             Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
             PlayerPropertyEquip pro = player.m_property.m_EquipPro;
             pro.EquipLevelExpChange(proto);
@@ -1424,9 +1418,6 @@ namespace ProjectM
 
         public void CardDiamondLevelExpChange(CardDiamondLevelProto proto)
         {
-            int cardInstId = proto.cardInstId;
-            int diamondLevel = proto.diamondLevel;
-
             Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
             PlayerPropertyCard card = player.m_property.m_CardPro;
             card.CardDiamondLevelExpChange(proto);
