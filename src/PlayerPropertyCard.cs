@@ -92,52 +92,52 @@ public class PlayerPropertyCard : MonoBehaviour
         PlayerPropertyMain mainPro = player.m_property.m_mainPro;
 
         int cardNum = 0;
-        int[] MaxLevel = new int[2], maxExp = new int[2]; // per bucket: [0] free copies, [1] copies in use
+        int[] minLevel = new int[2], minDiamondLevel = new int[2]; // per bucket: [0] free copies, [1] copies in use
         cardInstID = 0;
 
-        int haveCompressBackup = 0; //处于滩头阵中
-        int haveNotCompressBackup = 0; //没有被艺能或舞台使用的备份卡
+        int usedCopyInstID = 0; //处于滩头阵中
+        int freeCopyInstID = 0; //没有被艺能或舞台使用的备份卡
 
-        foreach(KeyValuePair<int,CardInfo> pai in m_CardList)
+        foreach(KeyValuePair<int,CardInfo> pair in m_CardList)
         {
             // The card being transformed must not be counted as its own material.
-            if (pai.Value.instId == curTransformCardInstID)
+            if (pair.Value.instId == curTransformCardInstID)
                 continue;
-            if (pai.Value.id == cardID)
+            if (pair.Value.id == cardID)
             {
                 cardNum += 1;
                 // Each copy is weighed only against its own bucket: in the beach head or main
                 // lineup (1), or free (0), so a lower copy in use never hides a free one.
-                int used = beachHeadpro.HasCardInBuild(pai.Value.instId) || mainPro.HasCard(pai.Value.instId) ? 1 : 0;
+                int used = beachHeadpro.HasCardInBuild(pair.Value.instId) || mainPro.HasCard(pair.Value.instId) ? 1 : 0;
                 // Level 0 also counts as "unset", so a level-0 card never locks in as the minimum
                 // and later cards can replace it.
-                if (MaxLevel[used] == 0 || MaxLevel[used] > (int)pai.Value.level)
+                if (minLevel[used] == 0 || minLevel[used] > pair.Value.level)
                 {
-                    MaxLevel[used] = (int)pai.Value.level;
-                    maxExp[used] = (int)pai.Value.diamondLevel;
+                    minLevel[used] = pair.Value.level;
+                    minDiamondLevel[used] = pair.Value.diamondLevel;
                     if (used == 1)
                     {
-                        haveCompressBackup = pai.Value.instId;
+                        usedCopyInstID = pair.Value.instId;
                     }
                     else
                     {
-                        haveNotCompressBackup = pai.Value.instId;
+                        freeCopyInstID = pair.Value.instId;
                     }
                 }
-                else if (MaxLevel[used] == (int)pai.Value.level)
+                else if (minLevel[used] == pair.Value.level)
                 {
-                    // maxExp holds the lowest diamond level seen at the bucket's minimum level; it
-                    // is set anew whenever a lower level is found.
-                    if (maxExp[used] > (int)pai.Value.diamondLevel)
+                    // minDiamondLevel holds the lowest diamond level seen at the bucket's minimum
+                    // level; it is set anew whenever a lower level is found.
+                    if (minDiamondLevel[used] > pair.Value.diamondLevel)
                     {
-                        maxExp[used] = (int)pai.Value.diamondLevel;
+                        minDiamondLevel[used] = pair.Value.diamondLevel;
                         if (used == 1)
                         {
-                            haveCompressBackup = pai.Value.instId;
+                            usedCopyInstID = pair.Value.instId;
                         }
                         else
                         {
-                            haveNotCompressBackup = pai.Value.instId;
+                            freeCopyInstID = pair.Value.instId;
                         }
                     }
                 }
@@ -145,13 +145,13 @@ public class PlayerPropertyCard : MonoBehaviour
         }
         // A copy outside the beach head and sandbox wins; otherwise the one in use is offered; 0
         // means no candidate.
-        if (haveNotCompressBackup != 0)
+        if (freeCopyInstID != 0)
         {
-            cardInstID = haveNotCompressBackup;
+            cardInstID = freeCopyInstID;
         }
-        else if (haveCompressBackup != 0)
+        else if (usedCopyInstID != 0)
         {
-            cardInstID = haveCompressBackup;
+            cardInstID = usedCopyInstID;
         }
         return cardNum;
     }

@@ -62,9 +62,9 @@ public class PlayerPropertyEquip : MonoBehaviour
         m_EquipList.Clear();
         for (int i = 0, imax = info.equips.Count; i < imax; i++)
         {
-            EquipInfo card = new EquipInfo();
-            card.SetInfo(info.equips[i]);
-            m_EquipList.Add(info.equips[i].instId, card);
+            EquipInfo equip = new EquipInfo();
+            equip.SetInfo(info.equips[i]);
+            m_EquipList.Add(info.equips[i].instId, equip);
         }
     }
     public void AddEquip(myth.EquipProto proto)
@@ -72,9 +72,9 @@ public class PlayerPropertyEquip : MonoBehaviour
         // Equipment already held is not overwritten by a repeated add.
         if (!m_EquipList.ContainsKey(proto.instId))
         {
-            EquipInfo Equip = new EquipInfo();
-            Equip.SetInfo(proto);
-            m_EquipList.Add(Equip.m_InstId, Equip);
+            EquipInfo equip = new EquipInfo();
+            equip.SetInfo(proto);
+            m_EquipList.Add(equip.m_InstId, equip);
         }
     }
     public void RemoveEquip(int id)
