@@ -373,17 +373,17 @@ public class DataAnalysisManager : MonoBehaviour
         if (!PlayerPrefs.HasKey("KD_BATTLE_RESULT"))
             return;
 
-        if (PlayerPrefs.GetInt("KD_BATTLE_TYPE") > 0 && PlayerPrefs.GetString("KD_BATTLE_RESULT") != "-1")
+        if (PlayerPrefs.GetInt("KD_BATTLE_TYPE") > (int)BattleType.None && PlayerPrefs.GetString("KD_BATTLE_RESULT") != "-1")
         {
             switch (PlayerPrefs.GetInt("KD_BATTLE_TYPE"))
             {
-                case 1:
+                case (int)BattleType.Normal:
                     CollectData(DataAnalysisType.NormalBattle, data);
                     break;
-                case 2:
+                case (int)BattleType.Elite:
                     CollectData(DataAnalysisType.EliteBattle, data);
                     break;
-                case 3:
+                case (int)BattleType.Activity:
                     CollectData(DataAnalysisType.ActivityBattle, data);
                     break;
             }
@@ -717,34 +717,34 @@ public class DataAnalysisManager : MonoBehaviour
         // Ids 1 to 7 map to the same price strings as PaymentManager.priceFromProductID; ids
         // outside that range fall back to "6". Ids 8 to 11, which have prices in PaymentManager,
         // are also reported as "6".
-        string log = "6";
+        string price = "6";
 
 		switch (PlayerPrefs.GetInt("KD_RECHANGE_MONEY_ID"))
         {
             case 1:
-                log = "6";
+                price = "6";
                 break;
             case 2:
-                log = "30";
+                price = "30";
                 break;
             case 3:
-                log = "68";
+                price = "68";
                 break;
             case 4:
-                log = "153";
+                price = "153";
                 break;
             case 5:
-                log = "278";
+                price = "278";
                 break;
             case 6:
-                log = "388";
+                price = "388";
                 break;
             case 7:
-                log = "648";
+                price = "648";
                 break;
         }
 
-        Analytics.Event("RechargeGold", log);
+        Analytics.Event("RechargeGold", price);
         // Clearing to 0 stops the same top-up being reported again by a later call.
         PlayerPrefs.SetInt("KD_RECHANGE_MONEY_ID", 0);
     }

@@ -48,24 +48,24 @@ public class LogPanel : MonoBehaviour
 		tx = (vend.x-vbegin.x);
 		ty = (vend.y-vbegin.y);
 		
-		float fangle;
-		// Atan2 gives -180..180 degrees. From (0,0) to (10,0) is 0°, logged as right. Exactly 45°
-		// or 135° logs no direction.
-		fangle = Mathf.Atan2(ty,tx);
+		float fradian;
+		// Atan2 gives -π..π radians, -180..180 degrees below. From (0,0) to (10,0) is 0°, logged
+		// as right. Exactly 45° or 135° logs no direction.
+		fradian = Mathf.Atan2(ty,tx);
 		
-		float fangle2;
-		fangle2 = fangle*(180f/3.141592653f);
+		float fdegree;
+		fdegree = fradian*Mathf.Rad2Deg;
 		
 		
 		float fllength;
 		fllength = Mathf.Sqrt(tx*tx+ty*ty);
-		Utility.DebugLogWarning("tocuh angle:"+fangle2+"lenght:"+fllength);
+		Utility.DebugLogWarning("tocuh angle:"+fdegree+"lenght:"+fllength);
 		
-		if(fangle2<45&&fangle2>-45)
+		if(fdegree<45&&fdegree>-45)
 		{
 			Utility.DebugLogWarning("tocuh --->");
 		}
-		else if((fangle2<180&&fangle2>135)||(fangle2<-135&&fangle2>-180))
+		else if((fdegree<180&&fdegree>135)||(fdegree<-135&&fdegree>-180))
 		{
 			Utility.DebugLogWarning("tocuh <---");
 		}

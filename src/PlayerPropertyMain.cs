@@ -73,9 +73,9 @@ public class SandboxInfo
 		leader = info.leader;
 		friend = info.helper;
 		
-		foreach(VariableValueProto var in info.slots.values)
+		foreach(VariableValueProto slot in info.slots.values)
 		{
-			slots.Add(var.id, var.value);
+			slots.Add(slot.id, slot.value);
 		}
 	}
 }
