@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Card collection screen (GUI/AllCardHeadUI): a head icon for every collectable card of
-/// CardManager (m_CardData1), in rows of PerRow; the cards the player owns carry an "Owned"
+/// CardManager (m_CollectableCards), in rows of PerRow; the cards the player owns carry an "Owned"
 /// label, and m_CountLabel shows owned/total.
 /// </summary>
 public class AllCardHeadUI : CommonUI
@@ -18,7 +18,7 @@ public class AllCardHeadUI : CommonUI
     {
         Utility.DebugLog("AllCardHeadUI.Init");
         PlayerPropertyCard cardPro = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_CardPro;
-        var cards = Globals.Instance.CardManager.m_CardData1;
+        var cards = Globals.Instance.CardManager.m_CollectableCards;
         int owned = 0;
         for (int i = 0; i < cards.Count; ++i)
         {

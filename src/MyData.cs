@@ -1013,7 +1013,7 @@ public class CardManager
 	/// </summary>
 	private Dictionary<int, CardData> m_CardData = new Dictionary<int, CardData>(2100);
 	private Dictionary<int, CardSlotData> m_CardSlotData = new Dictionary<int, CardSlotData>(2100);
-	public List<CardData> m_CardData1 = new List<CardData>();
+	public List<CardData> m_CollectableCards = new List<CardData>();
 	
 	public CardManager()
 	{
@@ -1049,11 +1049,11 @@ public class CardManager
 			CardData tmp = new CardData();
 			tmp.Parse(data);
 			m_CardData.Add(tmp.m_CardID, tmp);
-			// m_CardData1 only holds cards with an id under 100000, a ZhuanVal of 0, and a
+			// m_CollectableCards only holds cards with an id under 100000, a ZhuanVal of 0, and a
 			// non-empty first origin name.
 			if(tmp.m_CardID < 100000 && tmp.m_ZhuanVal == 0 && tmp.m_OriginName1.Length > 0)
 			{
-				m_CardData1.Add (tmp);
+				m_CollectableCards.Add (tmp);
 				str = str + tmp.m_CardID.ToString() + ",";
 			}
 		}

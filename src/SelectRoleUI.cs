@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Character creation (GUI/Login/SelectRoleUI), opened when the account has no character yet. The
 /// player picks a starting card and types a name; confirm sends both to the server. The starting
 /// cards: for each card type (m_CardTypeID), the first card with star level 1 to 3 in the table
-/// order of CardManager.m_CardData1, listed in that order. If the server refuses the name,
+/// order of CardManager.m_CollectableCards, listed in that order. If the server refuses the name,
 /// NetReceiver.CreateCharError calls OnNameTaken.
 /// </summary>
 public class SelectRoleUI : MonoBehaviour
@@ -40,7 +40,7 @@ public class SelectRoleUI : MonoBehaviour
     {
         List<int> cards = new List<int>();
         List<int> types = new List<int>();
-        foreach (CardData data in Globals.Instance.CardManager.m_CardData1)
+        foreach (CardData data in Globals.Instance.CardManager.m_CollectableCards)
         {
             if (data.m_StarLevel >= 1 && data.m_StarLevel <= 3 && !types.Contains(data.m_CardTypeID))
             {

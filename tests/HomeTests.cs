@@ -356,7 +356,7 @@ public class HomeTests
 			int ownedId = 0;
 			foreach (CardInfo c in GameRun.Me.m_CardPro.m_CardList.Values)
 				ownedId = c.id;
-			int total = Globals.Instance.CardManager.m_CardData1.Count;
+			int total = Globals.Instance.CardManager.m_CollectableCards.Count;
 			AllCardHeadUI ui = GameRun.UI.allCardHeadUI;
 			Assert.Equal(total, ui.m_Grid.transform.childCount);
 			Assert.NotNull(ui.m_Grid.transform.Find("Card" + ownedId + "/Owned"));
