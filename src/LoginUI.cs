@@ -404,7 +404,6 @@ public class LoginUI : MonoBehaviour, anysdk.ILoginCallbackInterface {
     void onShowServicesListBtnClick()
     {
         GameObject serviceChoiceUI = (GameObject)Instantiate(Resources.Load("GUI/ServiceSelectUI"));
-        ServiceSelectUI serviceUI = serviceChoiceUI.GetComponent<ServiceSelectUI>();
         serviceChoiceUI.name = "ServiceChoiceUI";
         serviceChoiceUI.transform.parent = GameObject.Find("Anchor").transform;
         serviceChoiceUI.transform.localPosition = new Vector3(0, 0, -20);

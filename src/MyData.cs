@@ -1042,7 +1042,6 @@ public class CardManager
 	{
 		TextAsset txt = Globals.Instance.BundleManager.LoadResource("ClientProto", "CardDataConfig.protodata") as TextAsset;
 		ProtoData<m.CardDataConfig> protodata = new ProtoData<m.CardDataConfig>(txt.bytes);
-		string str = string.Empty;
 		for (int i=0; i<protodata.Count; ++ i)
 		{
 			m.CardDataConfig data = protodata[i];
@@ -1054,7 +1053,6 @@ public class CardManager
 			if(tmp.m_CardID < 100000 && tmp.m_ZhuanVal == 0 && tmp.m_OriginName1.Length > 0)
 			{
 				m_CollectableCards.Add (tmp);
-				str = str + tmp.m_CardID.ToString() + ",";
 			}
 		}
 	}
