@@ -12,11 +12,11 @@ public class CardExpManager
     public CardExpManager()
     {
         UnityEngine.TextAsset ta = (UnityEngine.TextAsset)Globals.Instance.BundleManager.LoadResource("ClientProto", "CardExpConfig.protodata");
-        ProtoData<m.CardExpConfig> PD = new ProtoData<m.CardExpConfig>(ta.bytes);
+        ProtoData<m.CardExpConfig> protoData = new ProtoData<m.CardExpConfig>(ta.bytes);
 
-        for (int index = 0; index < PD.Count; ++index)
+        for (int index = 0; index < protoData.Count; ++index)
         {
-            m.CardExpConfig info = PD[index];
+            m.CardExpConfig info = protoData[index];
             CardExpData item = new CardExpData();
             item.SetData(info);
             // Dictionary.Add throws on a duplicate level, so the table must list each level once.

@@ -555,11 +555,11 @@ public class Actor : MonoBehaviour, IObservable
 			if (info.mNotify == bNoti && info.type == t && info.mEvent == eve)
 				return;
 		}
-		NotifyInfo not = new NotifyInfo();
-		not.mNotify = bNoti;
-		not.type = t;
-		not.mEvent = eve;
-		mNotifyInfo.Add (not);
+		NotifyInfo notice = new NotifyInfo();
+		notice.mNotify = bNoti;
+		notice.type = t;
+		notice.mEvent = eve;
+		mNotifyInfo.Add (notice);
 	}
 	#endregion
 	

@@ -12,9 +12,9 @@ public class NetWorkInfo {
     {
         string physicalAddress = string.Empty;
         // Every interface the platform reports is scanned in its returned order.
-        NetworkInterface[] nice = NetworkInterface.GetAllNetworkInterfaces();
+        NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
        
-        foreach (NetworkInterface adaper in nice)
+        foreach (NetworkInterface adaper in interfaces)
         {
             Utility.DebugLog("adaper.Description:" + adaper.Description);
             // An interface whose description is "en0" wins outright and ends the search.

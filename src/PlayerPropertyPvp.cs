@@ -130,21 +130,21 @@ public class PlayerPropertyPvp : MonoBehaviour
 	//<<<<<<<<上次领奖信息
 	public PvPGetPayInfo m_GetPayInfo = new PvPGetPayInfo();
 
-    private PlayerPropertyMain m_Pm;
+    private PlayerPropertyMain m_PlayerMain;
 	
 	// Use this for initialization
 	void Start () 
     {
         Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
-        m_Pm = player.m_property.m_mainPro;
+        m_PlayerMain = player.m_property.m_mainPro;
 	}
 
     void Update()
     {
-        if (m_Pm != null)
+        if (m_PlayerMain != null)
         {
             //目标刷新按钮点击次数的日期判定，用于判断次数是否需要清0
-            int dayNumber = (int)(((m_Pm.CurTimeMillisecond / 1000) / 3600 + 8) / 24);
+            int dayNumber = (int)(((m_PlayerMain.CurTimeMillisecond / 1000) / 3600 + 8) / 24);
             if (dayNumber > m_LastRefreshHegemonyDay)
             {
                 m_LastRefreshHegemonyDay = dayNumber;
