@@ -769,26 +769,26 @@ public class LoginUI : MonoBehaviour, anysdk.ILoginCallbackInterface {
 
     private void initLastService()
     {
-        string LastServerIDStr = PlayerPrefs.GetString("LastServiceID").ToString();
-        if (LastServerIDStr == string.Empty)
+        string lastServiceIDStr = PlayerPrefs.GetString("LastServiceID");
+        if (lastServiceIDStr == string.Empty)
         {
             Hashtable serversTable = Globals.Instance.GUIListener.loginUI.getServices();
             ArrayList serviceArray = (ArrayList)serversTable["services"];
 
-            Hashtable oldestTable = null;
+            Hashtable chosenTable = null;
             for (int i = 0; i < serviceArray.Count; ++i)
             {
-                oldestTable = (Hashtable)serviceArray[i];
-                string status = oldestTable["status"].ToString();
+                chosenTable = (Hashtable)serviceArray[i];
+                string status = chosenTable["status"].ToString();
                 if (status != "shutdown")
                 {
                     break;
                 }
             }
-            if (oldestTable != null)
+            if (chosenTable != null)
             {
-                lastServiceID = int.Parse(oldestTable["id"].ToString());
-                lastServiceName = oldestTable["name"].ToString();
+                lastServiceID = int.Parse(chosenTable["id"].ToString());
+                lastServiceName = chosenTable["name"].ToString();
                 PlayerPrefs.SetString("LastServiceID", lastServiceID.ToString());
                 PlayerPrefs.SetString("LastServiceName", lastServiceName);
                 Utility.DebugLog("create LastServiceID:" + lastServiceID + " LastServiceName:" + lastServiceName, this);
@@ -796,7 +796,7 @@ public class LoginUI : MonoBehaviour, anysdk.ILoginCallbackInterface {
         }
         else
         {
-            lastServiceID = int.Parse(LastServerIDStr);
+            lastServiceID = int.Parse(lastServiceIDStr);
 
             Hashtable serversTable = Globals.Instance.GUIListener.loginUI.getServices();
             ArrayList serviceArray = (ArrayList)serversTable["services"];
