@@ -555,11 +555,11 @@ public class Actor : MonoBehaviour, IObservable
 			if (info.mNotify == bNoti && info.type == t && info.mEvent == eve)
 				return;
 		}
-		NotifyInfo not = new NotifyInfo();
-		not.mNotify = bNoti;
-		not.type = t;
-		not.mEvent = eve;
-		mNotifyInfo.Add (not);
+		NotifyInfo notice = new NotifyInfo();
+		notice.mNotify = bNoti;
+		notice.type = t;
+		notice.mEvent = eve;
+		mNotifyInfo.Add (notice);
 	}
 	#endregion
 	
@@ -1013,7 +1013,7 @@ public class CardManager
 	/// </summary>
 	private Dictionary<int, CardData> m_CardData = new Dictionary<int, CardData>(2100);
 	private Dictionary<int, CardSlotData> m_CardSlotData = new Dictionary<int, CardSlotData>(2100);
-	public List<CardData> m_CardData1 = new List<CardData>();
+	public List<CardData> m_CollectableCards = new List<CardData>();
 	
 	public CardManager()
 	{
@@ -1042,19 +1042,17 @@ public class CardManager
 	{
 		TextAsset txt = Globals.Instance.BundleManager.LoadResource("ClientProto", "CardDataConfig.protodata") as TextAsset;
 		ProtoData<m.CardDataConfig> protodata = new ProtoData<m.CardDataConfig>(txt.bytes);
-		string str = string.Empty;
 		for (int i=0; i<protodata.Count; ++ i)
 		{
 			m.CardDataConfig data = protodata[i];
 			CardData tmp = new CardData();
 			tmp.Parse(data);
 			m_CardData.Add(tmp.m_CardID, tmp);
-			// m_CardData1 only holds cards with an id under 100000, a ZhuanVal of 0, and a
+			// m_CollectableCards only holds cards with an id under 100000, a ZhuanVal of 0, and a
 			// non-empty first origin name.
 			if(tmp.m_CardID < 100000 && tmp.m_ZhuanVal == 0 && tmp.m_OriginName1.Length > 0)
 			{
-				m_CardData1.Add (tmp);
-				str = str + tmp.m_CardID.ToString() + ",";
+				m_CollectableCards.Add (tmp);
 			}
 		}
 	}
