@@ -35,7 +35,7 @@ public class ItemMu : MonoBehaviour
         this.StageNameLabel.text = stageName;
         this.m_State = state;
         GameObject go = Globals.Instance.IconManager.GetHeadIcon(sIcon);
-        if ((bool)go)
+        if (go)
         {
             go.transform.parent = this.IconSlot.transform;
             go.transform.localPosition = new Vector3(0, 0, -1f);

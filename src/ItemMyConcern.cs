@@ -64,12 +64,12 @@ public class ItemMyConcern : MonoBehaviour
         if (cardData != null)
         {
             GameObject go = Globals.Instance.IconManager.GetHeadIcon(cardData.m_CardIcon, cardData.m_StarLevel, info.leaderCardDiamond);
-            if ((bool)go)
+            if (go)
             {
                 go.transform.parent = this.IconSlot.transform;
                 go.transform.localPosition = new Vector3(0, 0, 0);
                 BoxCollider bc = go.AddComponent<BoxCollider>();
-                if ((bool)bc)
+                if (bc)
                 {
                     // A unit size on the icon's collider; its actual extent depends on the icon's
                     // scale.

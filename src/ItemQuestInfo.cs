@@ -37,7 +37,7 @@ public class ItemQuestInfo : MonoBehaviour
         if (bFinish)
         {
             UISprite sp = NGUITools.AddSprite(gameObject, m_Atlas, m_Atlas.spriteList[1].name);
-            if ((bool)sp)
+            if (sp)
             {
                 sp.MakePixelPerfect();
                 sp.transform.localPosition = new Vector3(180, 20, -2);
@@ -46,7 +46,7 @@ public class ItemQuestInfo : MonoBehaviour
         else
         {
             UISprite sp = NGUITools.AddSprite(gameObject, m_Atlas, m_Atlas.spriteList[2].name);
-            if ((bool)sp)
+            if (sp)
             {
                 sp.MakePixelPerfect();
                 sp.transform.localPosition = new Vector3(180, 20, -2);
@@ -69,7 +69,7 @@ public class ItemQuestInfo : MonoBehaviour
             if (rewardType == 0)
             {
                 BoxCollider bc = go.AddComponent<BoxCollider>();
-                if ((bool)bc)
+                if (bc)
                 {
                     bc.size = new Vector3(1, 1, 1);
                 }

@@ -330,7 +330,7 @@ public class MailUI : CommonUI
 		{
 			// Ceiling division, so 21 mails give 3 pages. With zero mails the previous total is
 			// kept and the label keeps showing it.
-			m_TotalPage = (int)count % MAIL_PAGE == 0 ? (int)count / MAIL_PAGE : (int)count / MAIL_PAGE + 1;
+			m_TotalPage = count % MAIL_PAGE == 0 ? count / MAIL_PAGE : count / MAIL_PAGE + 1;
 		}
 		
 		PageLabel.text = (m_Page + 1) + "/" + m_TotalPage;

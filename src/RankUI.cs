@@ -76,9 +76,9 @@ public class RankUI : CommonUI,IObserver
                 float deltaY = vecEnd.y - vecBegin.y;
                 // Atan2 gives the swipe direction in radians from -pi to pi; for example a
                 // straight right swipe gives 0 degrees and a straight left swipe gives 180.
-                float jiaodu = Mathf.Atan2((float)deltaY, (float)deltaX);
+                float jiaodu = Mathf.Atan2(deltaY, deltaX);
                 float jiaodu1 = jiaodu * 180.0f / Mathf.PI;
-                float distance = Mathf.Sqrt((float)deltaX * deltaX + (float)deltaY * deltaY);
+                float distance = Mathf.Sqrt(deltaX * deltaX + deltaY * deltaY);
 
                 // A rightward swipe (within 45 degrees of horizontal) goes to the previous page, a
                 // leftward one to the next page.
