@@ -1815,7 +1815,6 @@ public class GUIListener : MonoBehaviour
                                           Transform root, Vector3 position, Vector3 scale, 
                                           bool isFresh = true,int cardDiamondStar = 0)
     {
-        string head = "Common/CardIcon/";
         GameObject  go = Globals.Instance.CreateCardHelper.CreateCardIcon(icon, starLv, cardType,cardDiamondStar);
         if (go != null)
         {
@@ -1842,7 +1841,6 @@ public class GUIListener : MonoBehaviour
     public GameObject InstantiateCardFresh(string icon, int starLv, Transform root, Vector3 position, Vector3 scale)
     {
         //闪光背景
-        Transform trans = root.FindChild("cardfresh");
         // Only cards with a star level of 5 or more get the shine. Lower levels return null.
         if (starLv > 4)
         {

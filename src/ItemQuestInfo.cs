@@ -28,7 +28,6 @@ public class ItemQuestInfo : MonoBehaviour
 
     public void SetData( int questid,string name, string reward, bool bFinish, string icon, int rewardType, int id)
     {
-        var lang = Globals.Instance.LangManager;
         this.m_bFinish = bFinish;
         this.m_QuestID = questid;
 
