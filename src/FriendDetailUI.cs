@@ -94,7 +94,7 @@ public class FriendDetailUI : CommonUI
 	{
 		// This reads the ID back from the label set in Init, so the label must keep holding the
 		// plain integer ID.
-		int iD = int.Parse(m_PlayerID.text);
-		Globals.Instance.GUIListener.OnTalkUIShow(TalkUI.UIType.PrivateTalk, iD, m_NameVal.text); 
+		int playerID = int.Parse(m_PlayerID.text);
+		Globals.Instance.GUIListener.OnTalkUIShow(TalkUI.UIType.PrivateTalk, playerID, m_NameVal.text); 
 	}
 }

@@ -1702,11 +1702,11 @@ public class GUIListener : MonoBehaviour
         }
     }
    
-    public void OnFriendDetailShow(BriefPlayersInfo m_PlayerInfo)
+    public void OnFriendDetailShow(BriefPlayersInfo info)
     {
-        StartCoroutine(DoOnFriendDetailShow(m_PlayerInfo));
+        StartCoroutine(DoOnFriendDetailShow(info));
     }
-    IEnumerator DoOnFriendDetailShow(BriefPlayersInfo m_PlayerInfo)
+    IEnumerator DoOnFriendDetailShow(BriefPlayersInfo info)
     {
         if (friendDetailUI == null)
         {
@@ -1718,7 +1718,7 @@ public class GUIListener : MonoBehaviour
             go.transform.parent = GameObject.Find("Anchor").transform;
             go.transform.localPosition = new Vector3(0, 18, 20);
             friendDetailUI = go.GetComponent<FriendDetailUI>();
-            friendDetailUI.Init(m_PlayerInfo);
+            friendDetailUI.Init(info);
             GlobalObj = friendDetailUI;
         }
     }
@@ -1848,13 +1848,13 @@ public class GUIListener : MonoBehaviour
 
             // The shine is placed 2 units lower on z than the icon. For an icon at z 0, the shine
             // goes to z -2.
-            Vector3 position2 = new Vector3(position.x, position.y, position.z - 2);
+            Vector3 freshPosition = new Vector3(position.x, position.y, position.z - 2);
             //偏移需要转换坐标
             if (go != null)
             {
                 go.name = "cardfresh";
                 go.transform.parent = root;
-                go.transform.localPosition = position2;
+                go.transform.localPosition = freshPosition;
                 go.transform.localScale    = scale;
                 return go;
             }

@@ -53,11 +53,11 @@ public class ItemConquer : MonoBehaviour
             CardData cd = Globals.Instance.CardManager.GetCardData( target.leaderCardID );
             if( cd != null )
             {
-                GameObject obj = Globals.Instance.IconManager.GetHeadIcon( cd.m_CardIcon, cd.m_StarLevel, 0 );
-                if( obj != null )
+                GameObject headIcon = Globals.Instance.IconManager.GetHeadIcon( cd.m_CardIcon, cd.m_StarLevel, 0 );
+                if( headIcon != null )
                 {
-                    obj.transform.parent = IconSlot.transform;
-                    obj.transform.localPosition = new Vector3( 0, 0, -1);
+                    headIcon.transform.parent = IconSlot.transform;
+                    headIcon.transform.localPosition = new Vector3( 0, 0, -1);
                 }
             }
         }

@@ -40,8 +40,8 @@ public class ItemSocialMessage : MonoBehaviour {
         m_InstID = instID;
         m_Name = name;
         m_Index = index;
-        Actor playManager = Globals.Instance.PlayerManager.GetMainPlayer();
-        PlayerPropertyFriend propertyFriend = playManager.m_property.m_FriendPro;
+        Actor mainPlayer = Globals.Instance.PlayerManager.GetMainPlayer();
+        PlayerPropertyFriend propertyFriend = mainPlayer.m_property.m_FriendPro;
         LangManager langMgr = Globals.Instance.LangManager;
         // Already-followed players get a fixed coloured text in place of their description.
         if(propertyFriend.IsFriend(instID))

@@ -88,8 +88,8 @@ public class MailUI : CommonUI
 				vecEnd = touch.position;
 				float fdeltax = vecEnd.x - vecBegin.x;
 				float fdeltay = vecEnd.y - vecBegin.y;
-				float fdegree = Mathf.Atan2(fdeltay, fdeltax);
-				float fAngle = fdegree * 180.0f/Mathf.PI;
+				float fRadian = Mathf.Atan2(fdeltay, fdeltax);
+				float fAngle = fRadian * 180.0f/Mathf.PI;
 				float fDis = Mathf.Sqrt(fdeltax * fdeltax + fdeltay * fdeltay);
 				// A swipe to the right (within 45 degrees of the x axis and longer than 200
 				// pixels) goes to the previous page, and a swipe to the left goes to the next.
@@ -436,7 +436,7 @@ public class MailUI : CommonUI
 			ids[1] = string.Empty;
 
 			int count = info.items.Count;
-			int bench = 0;
+			int slotIndex = 0;
 			int itemsCount = 0;
 			for (int index = 0; index < count; index++)
 			{
@@ -469,17 +469,17 @@ public class MailUI : CommonUI
 				{
 					go.name = "Icon";
 					
-					// bench counts up from zero and indexes ItemSlots, so the number of rewards
+					// slotIndex counts up from zero and indexes ItemSlots, so the number of rewards
 					// shown is bounded by the slot array length.
-					go.transform.parent = ItemSlots[bench].transform;
+					go.transform.parent = ItemSlots[slotIndex].transform;
 					go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 					
-					UILabel numLabel = ItemSlots[bench].GetComponentInChildren<UILabel>();
+					UILabel numLabel = ItemSlots[slotIndex].GetComponentInChildren<UILabel>();
 					// Cards always show a count of 1; items show their own amount.
 					int num = item.type == (int)RewardItemType.RIT_Item ? item.num : 1;
 					numLabel.text = "[fff000]"+ num;
 				}
-				bench++;
+				slotIndex++;
 				itemsCount++;
 
 				// After the fifth reward is placed, the analytics call and the button activation
@@ -501,14 +501,14 @@ public class MailUI : CommonUI
 				{
 					go.name = "Icon";
 					
-					go.transform.parent = ItemSlots[bench].transform;
+					go.transform.parent = ItemSlots[slotIndex].transform;
 					go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 					
-					// For gold and the later rewards, bench and the count advance only when an
+					// For gold and the later rewards, slotIndex and the count advance only when an
 					// icon was created. Item and card rewards advance even when no icon exists.
 					UILabel numLabel = go.transform.parent.GetComponentInChildren<UILabel>();
 					numLabel.text = "[fff000]" + info.gold;
-					bench++;
+					slotIndex++;
 					itemsCount++;
 
 					if (itemsCount==5)
@@ -529,12 +529,12 @@ public class MailUI : CommonUI
 				{
 					go.name = "Icon";
 					
-					go.transform.parent = ItemSlots[bench].transform;
+					go.transform.parent = ItemSlots[slotIndex].transform;
 					go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 					
 					UILabel numLabel = go.transform.parent.GetComponentInChildren<UILabel>();
 					numLabel.text = "[fff000]" + info.silver;
-					bench++;
+					slotIndex++;
 					itemsCount++;
 
 					if (itemsCount==5)
@@ -554,12 +554,12 @@ public class MailUI : CommonUI
 				{
 					go.name = "Icon";
 					
-					go.transform.parent = ItemSlots[bench].transform;
+					go.transform.parent = ItemSlots[slotIndex].transform;
 					go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 					
 					UILabel numLabel = go.transform.parent.GetComponentInChildren<UILabel>();
 					numLabel.text = "[fff000]" + info.experience;
-					bench++;
+					slotIndex++;
 					itemsCount++;
 
 					if (itemsCount==5)
@@ -579,12 +579,12 @@ public class MailUI : CommonUI
 				{
 					go.name = "Icon";
 					
-					go.transform.parent = ItemSlots[bench].transform;
+					go.transform.parent = ItemSlots[slotIndex].transform;
 					go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 					
 					UILabel numLabel = go.transform.parent.GetComponentInChildren<UILabel>();
 					numLabel.text = "[fff000]" + info.energy;
-					bench++;
+					slotIndex++;
 					itemsCount++;
 
 					if (itemsCount==5)

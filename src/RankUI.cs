@@ -76,19 +76,19 @@ public class RankUI : CommonUI,IObserver
                 float deltaY = vecEnd.y - vecBegin.y;
                 // Atan2 gives the swipe direction in radians from -pi to pi; for example a
                 // straight right swipe gives 0 degrees and a straight left swipe gives 180.
-                float jiaodu = Mathf.Atan2(deltaY, deltaX);
-                float jiaodu1 = jiaodu * 180.0f / Mathf.PI;
+                float angleRadian = Mathf.Atan2(deltaY, deltaX);
+                float angleDegree = angleRadian * 180.0f / Mathf.PI;
                 float distance = Mathf.Sqrt(deltaX * deltaX + deltaY * deltaY);
 
                 // A rightward swipe (within 45 degrees of horizontal) goes to the previous page, a
                 // leftward one to the next page.
-                if ((jiaodu1 < 45.0f) && (jiaodu1 > -45.0f) && distance > 200.0f)
+                if ((angleDegree < 45.0f) && (angleDegree > -45.0f) && distance > 200.0f)
                 {
 
                     OnLeftArrowBtnClick();
                 }
-                else if (((jiaodu1 < 180.0f) && (jiaodu1 > 135.0f) && distance > 200.0f) ||
-                    ((jiaodu1 > -180.0f) && (jiaodu1 < -135.0f) && distance > 200.0f))
+                else if (((angleDegree < 180.0f) && (angleDegree > 135.0f) && distance > 200.0f) ||
+                    ((angleDegree > -180.0f) && (angleDegree < -135.0f) && distance > 200.0f))
                 {
                     OnRightArrowBtnClick();
                 }

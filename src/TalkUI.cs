@@ -344,11 +344,11 @@ public class TalkUI : CommonUI,IObserver
         }
     }
 
-    private IEnumerator DoClearScrollList(bool bOwn)
+    private IEnumerator DoClearScrollList(bool bWorld)
     {
         int count = 0;
 
-        if (bOwn)
+        if (bWorld)
         {
             count = WorldScrollList.transform.GetChildCount();
         }
@@ -362,7 +362,7 @@ public class TalkUI : CommonUI,IObserver
         for (int i = 0; i < count; i++)
         {
             Transform t = null;
-            if (bOwn)
+            if (bWorld)
             {
                 t = WorldScrollList.transform.GetChild(i);
             }
