@@ -77,7 +77,7 @@ public class ItemConquer : MonoBehaviour
                 m_TargetInfo.rank,
                 m_Slot,
                 m_TargetInfo.id,
-                2 );
+                PVPUI.OriginConquer );
             Globals.Instance.DataAnalysisManager.CollectConquerTarget(m_TargetInfo.id);
         }
     }
