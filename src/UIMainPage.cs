@@ -192,12 +192,12 @@ public class UIMainPage : CommonUI,IObserver
         // key. If the leader key is absent while slots is non-empty, the indexer throws
         // KeyNotFoundException.
         Dictionary<int, long> slots = mainPro.m_SandboxInfo.slots;
-        int leaderInstId = mainPro.m_SandboxInfo.leader;
+        int leaderSlot = mainPro.m_SandboxInfo.leader;
         // The leader always takes slot 0, so the loop below fills the other cards from slot 1
         // onward in dictionary order.
         if (slots.Count > 0)
         {
-            CardInfo cardInfo = cardPro.GetCard((int)(slots[leaderInstId]));
+            CardInfo cardInfo = cardPro.GetCard((int)(slots[leaderSlot]));
             if (cardInfo != null)
             {
                 CardData cardData = Globals.Instance.CardManager.GetCardData(cardInfo.id);
@@ -247,7 +247,7 @@ public class UIMainPage : CommonUI,IObserver
                 CardData cardData = Globals.Instance.CardManager.GetCardData(cardInfo.id);
                 if (cardData != null)
                 {
-                    if (pair.Key != leaderInstId)
+                    if (pair.Key != leaderSlot)
                     {
                         GameObject head = Globals.Instance.IconManager.GetHeadIcon(cardData.m_CardIcon, cardData.m_StarLevel, cardInfo.diamondLevel);
                         if (head != null)
