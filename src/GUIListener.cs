@@ -7,7 +7,7 @@ using CardDrawActivitiesProto = myth.CardDrawActivitiesProto;
 using CardDrawedProto = myth.CardDrawedProto;
 using NormalActivitiesProto = myth.NormalActivitiesProto;
 using NormalActivityItemsProto = myth.NormalActivityItemsProto;
-using Player = myth.BriefPlayersProto;
+using BriefPlayersProto = myth.BriefPlayersProto;
 
 public class GUIListener : MonoBehaviour
 {
@@ -871,11 +871,11 @@ public class GUIListener : MonoBehaviour
         }
     }
 
-    public void OnPVPRankUIShow(Player info)
+    public void OnPVPRankUIShow(BriefPlayersProto info)
     {
         StartCoroutine(DoOnPVPRankUIShow(info));
     }
-    IEnumerator DoOnPVPRankUIShow(Player info)
+    IEnumerator DoOnPVPRankUIShow(BriefPlayersProto info)
     {
         if (rankUI == null)
         {
@@ -893,7 +893,7 @@ public class GUIListener : MonoBehaviour
         }
     }
 
-    public void OnMainRankUIShow(Player info)
+    public void OnMainRankUIShow(BriefPlayersProto info)
     {
         StartCoroutine(DoOnMainRankUIShow(info));
     }
@@ -901,7 +901,7 @@ public class GUIListener : MonoBehaviour
     /// Unlike the PVP rank view, an existing main ranking screen is refreshed with the new info
     /// instead of being left as it is.
     /// </summary>
-    IEnumerator DoOnMainRankUIShow(Player info)
+    IEnumerator DoOnMainRankUIShow(BriefPlayersProto info)
     {
         if (mainrankUI == null)
         {
