@@ -7,7 +7,7 @@ using CardDrawActivitiesProto = myth.CardDrawActivitiesProto;
 using CardDrawedProto = myth.CardDrawedProto;
 using NormalActivitiesProto = myth.NormalActivitiesProto;
 using NormalActivityItemsProto = myth.NormalActivityItemsProto;
-using Player = myth.BriefPlayersProto;
+using BriefPlayersProto = myth.BriefPlayersProto;
 
 public class GUIListener : MonoBehaviour
 {
@@ -871,11 +871,11 @@ public class GUIListener : MonoBehaviour
         }
     }
 
-    public void OnPVPRankUIShow(Player info)
+    public void OnPVPRankUIShow(BriefPlayersProto info)
     {
         StartCoroutine(DoOnPVPRankUIShow(info));
     }
-    IEnumerator DoOnPVPRankUIShow(Player info)
+    IEnumerator DoOnPVPRankUIShow(BriefPlayersProto info)
     {
         if (rankUI == null)
         {
@@ -893,7 +893,7 @@ public class GUIListener : MonoBehaviour
         }
     }
 
-    public void OnMainRankUIShow(Player info)
+    public void OnMainRankUIShow(BriefPlayersProto info)
     {
         StartCoroutine(DoOnMainRankUIShow(info));
     }
@@ -901,7 +901,7 @@ public class GUIListener : MonoBehaviour
     /// Unlike the PVP rank view, an existing main ranking screen is refreshed with the new info
     /// instead of being left as it is.
     /// </summary>
-    IEnumerator DoOnMainRankUIShow(Player info)
+    IEnumerator DoOnMainRankUIShow(BriefPlayersProto info)
     {
         if (mainrankUI == null)
         {
@@ -1702,11 +1702,11 @@ public class GUIListener : MonoBehaviour
         }
     }
    
-    public void OnFriendDetailShow(BriefPlayersInfo m_PlayerInfo)
+    public void OnFriendDetailShow(BriefPlayersInfo info)
     {
-        StartCoroutine(DoOnFriendDetailShow(m_PlayerInfo));
+        StartCoroutine(DoOnFriendDetailShow(info));
     }
-    IEnumerator DoOnFriendDetailShow(BriefPlayersInfo m_PlayerInfo)
+    IEnumerator DoOnFriendDetailShow(BriefPlayersInfo info)
     {
         if (friendDetailUI == null)
         {
@@ -1718,7 +1718,7 @@ public class GUIListener : MonoBehaviour
             go.transform.parent = GameObject.Find("Anchor").transform;
             go.transform.localPosition = new Vector3(0, 18, 20);
             friendDetailUI = go.GetComponent<FriendDetailUI>();
-            friendDetailUI.Init(m_PlayerInfo);
+            friendDetailUI.Init(info);
             GlobalObj = friendDetailUI;
         }
     }
@@ -1815,7 +1815,6 @@ public class GUIListener : MonoBehaviour
                                           Transform root, Vector3 position, Vector3 scale, 
                                           bool isFresh = true,int cardDiamondStar = 0)
     {
-        string head = "Common/CardIcon/";
         GameObject  go = Globals.Instance.CreateCardHelper.CreateCardIcon(icon, starLv, cardType,cardDiamondStar);
         if (go != null)
         {
@@ -1842,7 +1841,6 @@ public class GUIListener : MonoBehaviour
     public GameObject InstantiateCardFresh(string icon, int starLv, Transform root, Vector3 position, Vector3 scale)
     {
         //闪光背景
-        Transform trans = root.FindChild("cardfresh");
         // Only cards with a star level of 5 or more get the shine. Lower levels return null.
         if (starLv > 4)
         {
@@ -1850,13 +1848,13 @@ public class GUIListener : MonoBehaviour
 
             // The shine is placed 2 units lower on z than the icon. For an icon at z 0, the shine
             // goes to z -2.
-            Vector3 position2 = new Vector3(position.x, position.y, position.z - 2);
+            Vector3 freshPosition = new Vector3(position.x, position.y, position.z - 2);
             //偏移需要转换坐标
             if (go != null)
             {
                 go.name = "cardfresh";
                 go.transform.parent = root;
-                go.transform.localPosition = position2;
+                go.transform.localPosition = freshPosition;
                 go.transform.localScale    = scale;
                 return go;
             }

@@ -28,7 +28,6 @@ public class ItemQuestInfo : MonoBehaviour
 
     public void SetData( int questid,string name, string reward, bool bFinish, string icon, int rewardType, int id)
     {
-        var lang = Globals.Instance.LangManager;
         this.m_bFinish = bFinish;
         this.m_QuestID = questid;
 
@@ -37,7 +36,7 @@ public class ItemQuestInfo : MonoBehaviour
         if (bFinish)
         {
             UISprite sp = NGUITools.AddSprite(gameObject, m_Atlas, m_Atlas.spriteList[1].name);
-            if ((bool)sp)
+            if (sp)
             {
                 sp.MakePixelPerfect();
                 sp.transform.localPosition = new Vector3(180, 20, -2);
@@ -46,7 +45,7 @@ public class ItemQuestInfo : MonoBehaviour
         else
         {
             UISprite sp = NGUITools.AddSprite(gameObject, m_Atlas, m_Atlas.spriteList[2].name);
-            if ((bool)sp)
+            if (sp)
             {
                 sp.MakePixelPerfect();
                 sp.transform.localPosition = new Vector3(180, 20, -2);
@@ -69,7 +68,7 @@ public class ItemQuestInfo : MonoBehaviour
             if (rewardType == 0)
             {
                 BoxCollider bc = go.AddComponent<BoxCollider>();
-                if ((bool)bc)
+                if (bc)
                 {
                     bc.size = new Vector3(1, 1, 1);
                 }
