@@ -227,7 +227,7 @@ namespace ProjectM
                     // argument below is always false.
                     if (info.guideStep != 0) bAddRes = false;
                     Globals.Instance.GUIListener.EnterMainUI(bAddRes);
-                    Globals.Instance.GUIListener.OnFirstMainPageShow(UIMainPage.MainPageType.MPT_MainPage, info.guideStep == 0 ? false : true);
+                    Globals.Instance.GUIListener.OnFirstMainPageShow(UIMainPage.MainPageType.MPT_MainPage, info.guideStep != 0);
                 }
 
             }
